@@ -123,7 +123,8 @@ namespace Misarex.Core
 		/// <returns>The host.</returns>
 		public static string GetHost()
 		{
-			return "http://www.avisos-municipales.example";
+			// The setting MISAREX_HOST points the app at another server (a test server on this machine)
+			return Environment.GetEnvironmentVariable("MISAREX_HOST") ?? "http://www.avisos-municipales.example";
 		}
 
 		/// <summary>

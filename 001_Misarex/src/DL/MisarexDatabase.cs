@@ -1133,10 +1133,18 @@ namespace Misarex.DL
                     me.BeginTransaction();
                 try
                 {
-                    // Existence is checked by language and ID2, but Update writes by primary key.
-                    // The incoming item must therefore carry the stored ID.
-                    if (GetCategoria(item.Idioma, item.ID2) != null)
+                    // Existence is checked by language and ID2 and Update writes by primary key, so
+                    // the stored ID is carried over, with the icon and child count the server lacks.
+                    Categoria stored = GetCategoria(item.Idioma, item.ID2);
+                    if (stored != null)
+                    {
+                        item.ID = stored.ID;
+                        if (item.IcoID == 0)
+                            item.IcoID = stored.IcoID;
+                        if (item.NumHijos == 0)
+                            item.NumHijos = stored.NumHijos;
                         res = me.Update(item);
+                    }
                     else
                         res = me.Insert(item);
                     if (txn)

@@ -232,9 +232,9 @@ namespace Misarex.Droid {
             public const int androidx_core_ripple_material_light = 2131034113;
             public const int androidx_core_secondary_text_default_material_light = 2131034114;
             public const int bglistas = 2131034138;
-            public const int bg_agenda = 2131034115;
-            public const int bg_asociaciones = 2131034116;
-            public const int bg_misarex = 2131034117;
+            public const int colorAvisosAgenda = 2131034115;
+            public const int colorAvisosAsociaciones = 2131034116;
+            public const int colorAvisosMisarex = 2131034117;
             public const int bg_contactos = 2131034118;
             public const int bg_contactos_asociaciones = 2131034119;
             public const int bg_contactos_bancos = 2131034120;
@@ -248,13 +248,13 @@ namespace Misarex.Droid {
             public const int bg_contactos_seguridad = 2131034128;
             public const int bg_contactos_transporte = 2131034129;
             public const int bg_contactos_urbanizaciones = 2131034130;
-            public const int bg_empleo = 2131034131;
-            public const int bg_guia_comercial = 2131034132;
+            public const int colorAvisosOfertaempleo = 2131034131;
+            public const int colorAvisosComerciales = 2131034132;
             public const int bg_incidencias = 2131034133;
             public const int bg_mascotas = 2131034134;
-            public const int bg_noticias = 2131034135;
+            public const int colorAvisosNoticias = 2131034135;
             public const int bg_rutas = 2131034136;
-            public const int bg_vivienda = 2131034137;
+            public const int colorAvisosAlquiler = 2131034137;
             public const int black = 2131034139;
             public const int blue = 2131034140;
             public const int bluetext = 2131034141;
@@ -338,6 +338,9 @@ namespace Misarex.Droid {
             public const int transparent = 2131034219;
             public const int white = 2131034220;
             public const int winbg = 2131034221;
+            public const int colorReutilizacion = 2131034222;
+            public const int colorRecursos = 2131034223;
+            public const int colorImagenesTemporales = 2131034224;
             
             static Color() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -593,6 +596,7 @@ namespace Misarex.Droid {
             public const int tab_inicio_selected = 2131165380;
             public const int tab_inicio_unselected = 2131165381;
             public const int z_img_android_issue_20283 = 2131165382;
+            public const int ajax_loader = 2131165383;
             
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -606,12 +610,12 @@ namespace Misarex.Droid {
             
             public const int IcoRight = 2131230720;
             public const int Imagen = 2131230721;
-            public const int ImgMenu = 2131230722;
+            public const int ivItemInicio = 2131230722;
             public const int InfoTextView = 2131230723;
             public const int MenuListView = 2131230724;
             public const int TipoIncidencia = 2131230725;
-            public const int TxtCont = 2131230726;
-            public const int TxtMenu = 2131230727;
+            public const int tvUnreadCount = 2131230726;
+            public const int tvItemTitulo = 2131230727;
             public const int accessibility_action_clickable_span = 2131230728;
             public const int accessibility_custom_action_0 = 2131230729;
             public const int accessibility_custom_action_1 = 2131230730;
@@ -653,7 +657,7 @@ namespace Misarex.Droid {
             public const int actions = 2131230766;
             public const int adjust_height = 2131230767;
             public const int adjust_width = 2131230768;
-            public const int ajaxLoading = 2131230769;
+            public const int imgAnimSplash = 2131230769;
             public const int all = 2131230770;
             public const int androidx_window_activity_scope = 2131230771;
             public const int @async = 2131230772;
@@ -693,15 +697,15 @@ namespace Misarex.Droid {
             public const int center = 2131230806;
             public const int center_horizontal = 2131230807;
             public const int center_vertical = 2131230808;
-            public const int chkPrivacy = 2131230809;
-            public const int chkToS = 2131230810;
+            public const int chkLopd = 2131230809;
+            public const int chkTos = 2131230810;
             public const int chronometer = 2131230811;
             public const int clip_horizontal = 2131230812;
             public const int clip_vertical = 2131230813;
             public const int cmdAceptar = 2131230814;
             public const int cmdAdd = 2131230815;
             public const int cmdAyuda = 2131230816;
-            public const int cmdBuscarAyto = 2131230817;
+            public const int buscar_postal_submit = 2131230817;
             public const int cmdCerrar = 2131230818;
             public const int cmdConectar = 2131230819;
             public const int cmdEnviar = 2131230820;
@@ -836,8 +840,8 @@ namespace Misarex.Droid {
             public const int text = 2131230949;
             public const int text2 = 2131230950;
             public const int textDesc = 2131230951;
-            public const int textPrivacy = 2131230952;
-            public const int textToS = 2131230953;
+            public const int lnkPrivacy = 2131230952;
+            public const int lnkTos = 2131230953;
             public const int textView1 = 2131230954;
             public const int textView5 = 2131230955;
             public const int textViewStatus = 2131230956;
@@ -854,7 +858,7 @@ namespace Misarex.Droid {
             public const int txtAnunciate = 2131230967;
             public const int txtAseos = 2131230968;
             public const int txtAviso1 = 2131230969;
-            public const int txtCodigoPostal = 2131230970;
+            public const int buscar_muni_code = 2131230970;
             public const int txtComentarios = 2131230971;
             public const int txtDia = 2131230972;
             public const int txtDiaFin = 2131230973;
@@ -875,7 +879,7 @@ namespace Misarex.Droid {
             public const int txtInfo = 2131230988;
             public const int txtInforme = 2131230989;
             public const int txtIntro = 2131230990;
-            public const int txtMensaje = 2131230991;
+            public const int splashMensaje = 2131230991;
             public const int txtMetros = 2131230992;
             public const int txtMunicipio = 2131230993;
             public const int txtNombre = 2131230994;
@@ -911,6 +915,11 @@ namespace Misarex.Droid {
             public const int visible_removing_fragment_view_tag = 2131231024;
             public const int vivienda_info_list = 2131231025;
             public const int wide = 2131231026;
+            public const int splashimage = 2131231027;
+            public const int txtTitle = 2131231028;
+            public const int txtRespuesta = 2131231029;
+            public const int btnCancelar = 2131231030;
+            public const int btnOk = 2131231031;
 
             static Id()
             {
@@ -959,7 +968,7 @@ namespace Misarex.Droid {
             public const int browser_actions_context_menu_page = 2131361806;
             public const int browser_actions_context_menu_row = 2131361807;
             public const int buscar_header_lista = 2131361808;
-            public const int buscar_municipio = 2131361809;
+            public const int BuscarMunicipio = 2131361809;
             public const int cabecera = 2131361810;
             public const int comercios_evento_info_detail = 2131361811;
             public const int comercios_evento_list_item = 2131361812;
@@ -984,7 +993,7 @@ namespace Misarex.Droid {
             public const int favoritos_screen = 2131361831;
             public const int image_gallery = 2131361832;
             public const int image_zoom = 2131361833;
-            public const int img_list_item = 2131361834;
+            public const int InicioListItem = 2131361834;
             public const int incidencia_geoloc = 2131361835;
             public const int incidencia_list_item = 2131361836;
             public const int incidencia_rellenar = 2131361837;
@@ -998,7 +1007,7 @@ namespace Misarex.Droid {
             public const int loading = 2131361845;
             public const int loadingimage = 2131361846;
             public const int loadingprogress = 2131361847;
-            public const int lopd_page = 2131361848;
+            public const int LopdScreenLayout = 2131361848;
             public const int mascotas = 2131361850;
             public const int mascota_grid_item = 2131361849;
             public const int mascotas_listado = 2131361851;
@@ -1023,14 +1032,14 @@ namespace Misarex.Droid {
             public const int notification_template_media_custom = 2131361870;
             public const int notification_template_part_chronometer = 2131361871;
             public const int notification_template_part_time = 2131361872;
-            public const int nuevo_municipio = 2131361873;
+            public const int NuevoMunicipio = 2131361873;
             public const int portada_municipio = 2131361874;
             public const int rutas_info_detail = 2131361875;
             public const int rutas_info_list = 2131361876;
             public const int rutas_list_item = 2131361877;
             public const int rutas_screen = 2131361878;
             public const int saluda_alcalde = 2131361879;
-            public const int splash_screen = 2131361880;
+            public const int splashscreen = 2131361880;
             public const int text_list_item = 2131361881;
             public const int vivienda_info_detail = 2131361882;
             public const int vivienda_info_list = 2131361883;
@@ -1070,7 +1079,7 @@ namespace Misarex.Droid {
             public const int androidx_startup = 2131492878;
             public const int ApplicationName = 2131492865;
             public const int app_name = 2131492879;
-            public const int Buscar = 2131492866;
+            public const int BuscarBoton = 2131492866;
             public const int call_notification_answer_action = 2131492880;
             public const int call_notification_answer_video_action = 2131492881;
             public const int call_notification_decline_action = 2131492882;
@@ -1097,15 +1106,15 @@ namespace Misarex.Droid {
             public const int common_open_on_phone = 2131492902;
             public const int common_signin_button_text = 2131492903;
             public const int common_signin_button_text_long = 2131492904;
-            public const int Consultando = 2131492868;
+            public const int Actualizando = 2131492868;
             public const int copy_toast_msg = 2131492905;
             public const int default_web_client_id = 2131492906;
-            public const int Error = 2131492874;
+            public const int ErrorTitle = 2131492874;
             public const int Err_AytoNoEnSistema = 2131492869;
-            public const int Err_Comunicaciones = 2131492872;
-            public const int Err_CPNovalido = 2131492870;
-            public const int Err_CPostalYaExiste = 2131492871;
-            public const int Err_NoHayRed = 2131492873;
+            public const int ErrorRefreshingData = 2131492872;
+            public const int CodigoPostalIncorrecto = 2131492870;
+            public const int MsgCodigoPostalExiste = 2131492871;
+            public const int NoHayInternet = 2131492873;
             public const int fallback_menu_item_copy_link = 2131492907;
             public const int fallback_menu_item_open_in_browser = 2131492908;
             public const int fallback_menu_item_share_link = 2131492909;
@@ -1120,7 +1129,7 @@ namespace Misarex.Droid {
             public const int hello = 2131492918;
             public const int Hello = 2131492875;
             public const int library_name = 2131492919;
-            public const int MunicipioCreadoOk = 2131492876;
+            public const int MsgCargadoNuevoMunicipio = 2131492876;
             public const int option_menu_ajustes = 2131492920;
             public const int option_menu_emergencias = 2131492921;
             public const int option_menu_inicio = 2131492922;
@@ -1130,6 +1139,11 @@ namespace Misarex.Droid {
             public const int ptrsharp_release_to_refresh = 2131492926;
             public const int status_bar_notification_info_overflow = 2131492927;
             public const int tipo_incidencia_prompt = 2131492928;
+            public const int Cancelar = 2131492929;
+            public const int noconnection = 2131492930;
+            public const int atentto = 2131492931;
+            public const int cerrar = 2131492932;
+            public const int muni_yadisponible = 2131492933;
             
             static String() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();

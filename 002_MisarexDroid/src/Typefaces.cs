@@ -28,7 +28,7 @@ namespace Misarex.Droid
 			}
 		}
 
-		public static void Set(View view, TF font, TypefaceStyle tfstyle)
+		public static void Set(View view, TF font, TypefaceStyle tfstyle = TypefaceStyle.Normal)
 		{
 			string str = "";
 			switch (font)

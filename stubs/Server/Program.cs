@@ -25,10 +25,20 @@ using Microsoft.Extensions.Logging;
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
 
+// --data PATH; a relative PATH is looked up in the current directory, then in $PWD (dotnet run
+// starts the program in the project directory, while the shell that ran it is in $PWD).
 string dataPath = builder.Configuration["data"];
-dataPath = Path.GetFullPath(string.IsNullOrEmpty(dataPath) ? Path.Combine(AppContext.BaseDirectory, "data.json") : dataPath);
+if (string.IsNullOrEmpty(dataPath)) dataPath = Path.Combine(AppContext.BaseDirectory, "data.json");
+else if (!Path.IsPathRooted(dataPath) && !File.Exists(dataPath) && !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PWD")))
+    dataPath = Path.Combine(Environment.GetEnvironmentVariable("PWD"), dataPath);
+dataPath = Path.GetFullPath(dataPath);
 var store = new DataStore(dataPath);
-store.Get(); // fail at start-up when the data file is missing or broken
+try { store.Get(); }
+catch (Exception ex)
+{
+    Console.Error.WriteLine("Cannot read the data file " + dataPath + ": " + ex.Message);
+    return 1;
+}
 Console.WriteLine("Data file: " + dataPath);
 
 var state = new MemoryState();

@@ -8,7 +8,6 @@ using Misarex.BL;
 using Misarex.BL.Managers;
 using Android.OS;
 using System.Linq;
-using Misarex.Core.Services;
 
 namespace Misarex.Droid.Adapters
 {

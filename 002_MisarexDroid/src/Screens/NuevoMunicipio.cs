@@ -33,7 +33,7 @@ namespace Misarex.Droid.Screens
 				// Finish is called before the checks; the alerts below are built on this finishing
 				// activity.
 				Finish();
-				if (!Misarex.Droid.Screens.Helpers.HayInternet(this))
+				if (!Helpers.HayInternet(this))
 				{
 					new AlertDialog.Builder(this).SetMessage(Resource.String.noconnection).SetTitle(Resource.String.atentto).SetPositiveButton(Resource.String.cerrar, (s, args)=>{ /* Do nothing */ }).Show();
 					return;

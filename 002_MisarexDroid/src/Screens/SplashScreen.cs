@@ -28,9 +28,10 @@ namespace Misarex.Droid.Screens
 		Icon = "@drawable/icon",
 		ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait, 
 		AlwaysRetainTaskState = true,
-		LaunchMode = Android.Content.PM.LaunchMode.ClearTop ,
+		LaunchMode = Android.Content.PM.LaunchMode.SingleTop ,
+		MainLauncher = true,
 		NoHistory = true)]
-	public class SplashScreen : Activity
+	public class SplashScreen : Android.App.Activity
 	{
 		private const string TAG = "soporte@correo.example";
 		private Stopwatch sw = null;

@@ -4,6 +4,7 @@ using System.Json;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Android.App;
 using Misarex.Core;
 using Misarex.DL;
 using Misarex.DAL;
@@ -52,6 +53,7 @@ public static class UpdateManager
             SeedData seed = MisarexSiteParser.DeserializeSeedData(xml);
             if (seed != null)
             {
+                SetIcoID(seed.Categorias);
                 DataManager.DeleteCategorias();
                 DataManager.InsertCategorias(seed.Categorias);
                 DataManager.SaveParametros(seed.Parametros);
@@ -63,6 +65,20 @@ public static class UpdateManager
             AppLogManager.AddLog("UpdateFromFile exception " + ex.Message + "\n" + ex.StackTrace);
         }
         UpdateFinished?.Invoke(null, new UpdateFinishedEventArgs(UpdateType.Initialization, success));
+    }
+
+    /// <summary>
+    /// The seed names each category's icon; the app's drawable of that name gives IcoID (0 where no
+    /// app is running, as in the core's own tests).
+    /// </summary>
+    private static void SetIcoID(IEnumerable<Categoria> cats)
+    {
+        var ctx = Application.Context;
+        foreach (Categoria cat in cats)
+        {
+            cat.IcoID = ctx == null || string.IsNullOrEmpty(cat.Ico) ? 0 : ctx.Resources.GetIdentifier(cat.Ico, "drawable", ctx.PackageName);
+            SetIcoID(cat.CatHijas);
+        }
     }
 
     /// <summary>

@@ -1,0 +1,128 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Net;
+using Android.Util;
+using Android.Views.InputMethods;
+using Android.Widget;
+using Firebase.Iid;
+using Misarex.BL;
+using Misarex.BL.Managers;
+using Misarex.SAL;
+
+namespace Misarex.Droid
+{
+	/// <summary>
+	/// Helpers of the Android app; the core's own are in Misarex.Core.Helpers.
+	/// </summary>
+	public static class Helpers
+	{
+		public static void WriteToDebug(string tag, string msg)
+		{
+			Log.Debug(tag, msg);
+		}
+
+		public static bool HayInternet(Context ctx)
+		{
+			var cm = (ConnectivityManager)ctx.GetSystemService(Context.ConnectivityService);
+			return cm.ActiveNetworkInfo != null && cm.ActiveNetworkInfo.IsConnected;
+		}
+
+		public static int GetAppVersion(Context ctx)
+		{
+			return ctx.PackageManager.GetPackageInfo(ctx.PackageName, 0).VersionCode;
+		}
+
+		public static string GetVersionName(Context ctx)
+		{
+			return ctx.PackageManager.GetPackageInfo(ctx.PackageName, 0).VersionName;
+		}
+
+		public static void LogNetworkConnection(Context ctx, string tag)
+		{
+			var cm = (ConnectivityManager)ctx.GetSystemService(Context.ConnectivityService);
+			NetworkInfo ni = cm.ActiveNetworkInfo;
+			AppLogManager.AddLog(tag + " " + (ni == null ? "sin red" : ni.Type.ToString() + (ni.IsConnected ? " conectado" : " desconectado")));
+		}
+
+		/// <summary>
+		/// After a server refresh: the current municipality must be one the device holds (else the
+		/// last one chosen, else the first), and the device registers its municipalities for push.
+		/// </summary>
+		public static void HandleFinishedUpdate_ServerData(Activity activity, UpdateFinishedEventArgs args, MisarexApp app)
+		{
+			if (MunicipiosManager.GetMunicipio(app.CodigoMuni, false) == null)
+			{
+				Municipio muni = MunicipiosManager.GetMunicipio(Convert.ToInt32(ParametrosManager.GetParametro_LastMuni("-1")), false)
+					?? MunicipiosManager.GetMunicipios().FirstOrDefault();
+				if (muni != null)
+					app.SetMuniValues(muni.ID, muni.Poblacion, muni.Provincia);
+			}
+			if (args.Success)
+				new Thread(new ThreadStart(() => RegisterCGM(activity))).Start();
+		}
+
+		/// <summary>
+		/// Registers the Firebase token with the municipalities and their notification settings.
+		/// </summary>
+		public static void RegisterCGM(Context ctx)
+		{
+			string token = FirebaseInstanceId.Instance.Token;
+			if (!string.IsNullOrEmpty(token))
+				QueryServer.RegisterOnServer(token, "android", 10000).Wait();
+		}
+
+		public static int dpToPx(float dp)
+		{
+			return (int)(dp * Application.Context.Resources.DisplayMetrics.Density + 0.5f);
+		}
+
+		public static int pxToDp(int px)
+		{
+			return (int)(px / Application.Context.Resources.DisplayMetrics.Density);
+		}
+
+		public static void Alert(Context ctx, string title, string msg)
+		{
+			Alert(ctx, title, msg, false, null);
+		}
+
+		/// <summary>
+		/// With showButtons, Aceptar and Cancelar answer Result.Ok and Result.Canceled; else one Aceptar.
+		/// </summary>
+		public static void Alert(Context ctx, string title, string msg, bool showButtons, Action<Result> cb)
+		{
+			var builder = new AlertDialog.Builder(ctx)
+				.SetTitle(title)
+				.SetMessage(msg)
+				.SetPositiveButton(Resource.String.Aceptar, (object s, DialogClickEventArgs e) => cb?.Invoke(Result.Ok));
+			if (showButtons)
+				builder.SetNegativeButton(Resource.String.Cancelar, (object s, DialogClickEventArgs e) => cb?.Invoke(Result.Canceled));
+			builder.Show();
+		}
+
+		public static void ShowKeyboard(EditText view, Context ctx)
+		{
+			view.RequestFocus();
+			var imm = (InputMethodManager)ctx.GetSystemService(Context.InputMethodService);
+			imm.ShowSoftInput(view, ShowFlags.Implicit);
+		}
+
+		public static string GetHost()
+		{
+			return Misarex.Core.Helpers.GetHost();
+		}
+
+		public static string GetPrefNotif(Context ctx, int muniID)
+		{
+			return Misarex.Core.Helpers.GetPrefNotif(muniID);
+		}
+
+		public static void SavePrefNotif(int muniID, string valor)
+		{
+			Misarex.Core.Helpers.SavePrefNotif(muniID, valor);
+		}
+	}
+}

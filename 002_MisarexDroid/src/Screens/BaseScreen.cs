@@ -1,0 +1,36 @@
+using Android.App;
+using Android.Content;
+using Android.Widget;
+
+namespace Misarex.Droid.Screens
+{
+	/// <summary>
+	/// Base of the app's screens: the shared header with the current municipality and its buttons.
+	/// </summary>
+	public class BaseScreen : Activity
+	{
+		protected void ConfigCabecera(string localClassName)
+		{
+			MisarexApp app = (MisarexApp)Application;
+			TextView txtMunicipio = FindViewById<TextView>(Resource.Id.txtMunicipio);
+			if (txtMunicipio != null)
+				txtMunicipio.Text = (app.PoblacionMuni + " " + app.ProvinciaMuni).Trim();
+			Button btnMunicipio = FindViewById<Button>(Resource.Id.btnMunicipio);
+			if (btnMunicipio != null)
+			{
+				btnMunicipio.Click -= BtnMunicipio_Click;
+				btnMunicipio.Click += BtnMunicipio_Click;
+			}
+		}
+
+		/// <summary>
+		/// The municipality button leads home, where the municipality is chosen.
+		/// </summary>
+		protected virtual void BtnMunicipio_Click(object sender, System.EventArgs e)
+		{
+			var intent = new Intent(this, typeof(InicioScreen));
+			intent.SetFlags(ActivityFlags.ClearTop);
+			StartActivity(intent);
+		}
+	}
+}

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using Android.App;
 using Android.Content;
+using Android.Media;
 using Android.Net;
 using Android.Util;
 using Android.Views.InputMethods;
@@ -45,6 +46,17 @@ namespace Misarex.Droid
 			var cm = (ConnectivityManager)ctx.GetSystemService(Context.ConnectivityService);
 			NetworkInfo ni = cm.ActiveNetworkInfo;
 			AppLogManager.AddLog(tag + " " + (ni == null ? "sin red" : ni.Type.ToString() + (ni.IsConnected ? " conectado" : " desconectado")));
+		}
+
+		/// <summary>
+		/// The ringer mode and the ring and notification volumes, for the log.
+		/// </summary>
+		public static string GetVolumenConfig(Context ctx)
+		{
+			var am = (AudioManager)ctx.GetSystemService(Context.AudioService);
+			return "modo " + am.RingerMode.ToString()
+				+ " timbre " + am.GetStreamVolume(Stream.Ring) + "/" + am.GetStreamMaxVolume(Stream.Ring)
+				+ " notif " + am.GetStreamVolume(Stream.Notification) + "/" + am.GetStreamMaxVolume(Stream.Notification);
 		}
 
 		/// <summary>

@@ -31,7 +31,7 @@ public class NetworkStatusMonitor
     // test for connection
     if (activeNetwork != null && activeNetwork.IsConnectedOrConnecting)
     {
-      this._state = (activeNetwork.Type == Android.Net.ConnectivityType.Wifi) ? NetworkState.WiFi : NetworkState.CellOrWifi;
+      this._state = (activeNetwork.Type == Android.Net.ConnectivityType.Wifi) ? NetworkState.ConnectedWifi : NetworkState.ConnectedData;
     }
     else
     {

@@ -58,6 +58,7 @@ namespace Android.App
 
         public virtual Intent Intent { get => intent; set => intent = value; }
         public Application Application => Host.App;
+        public string LocalClassName => GetType().FullName;
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed => state == State.Destroyed;
         public string Title { get; set; }
@@ -76,6 +77,7 @@ namespace Android.App
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }
+        protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
         public virtual void OnWindowFocusChanged(bool hasFocus) { }
         public virtual void OnBackPressed() => Finish();
 

@@ -39,7 +39,13 @@ namespace Android.Content
         public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => Android.Preferences.SharedPreferences.Get(name);
 
-        public virtual void StartActivity(Intent intent) => Android.App.Tasks.Start(this as Android.App.Activity, intent, -1);
+        /// <summary>As on Android 9+, a context that is not an activity needs FLAG_ACTIVITY_NEW_TASK.</summary>
+        public virtual void StartActivity(Intent intent)
+        {
+            if ((intent.Flags & ActivityFlags.NewTask) == 0)
+                throw new Android.Util.AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag. Is this really what you want?");
+            Android.App.Tasks.Start(null, intent, -1);
+        }
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public virtual void SendBroadcast(Intent intent) => Android.App.Tasks.SendBroadcast(intent);
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
@@ -72,7 +78,7 @@ namespace Android.Content
                     Context.TelephonyService => new Android.Telephony.TelephonyManager(),
                     _ => null,
                 };
-                if (made == null) Host.Debug("stand-in: no system service \"" + name + "\"");
+                if (made == null) Host.Print("NOTE: the stand-in has no system service \"" + name + "\"");
                 else cache[name] = made;
                 return made;
             }
@@ -511,7 +517,8 @@ namespace Android.Preferences
             }));
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
             var tmp = file + ".tmp";
-            new XDocument(root).Save(tmp);
+            using (var w = System.Xml.XmlWriter.Create(tmp, new System.Xml.XmlWriterSettings { Indent = true, Encoding = new System.Text.UTF8Encoding(false) }))
+                new XDocument(new XDeclaration("1.0", "utf-8", "yes"), root).Save(w);
             File.Move(tmp, file, true);
         }
 

@@ -74,7 +74,7 @@ namespace Android.Runtime
         // ---- package ----
         internal static void ReadManifest()
         {
-            var path = AppFile("AndroidManifest.xml");
+            var path = AppFile("AndroidManifest.xml") ?? AppFile(System.IO.Path.Combine("Properties", "AndroidManifest.xml"));
             if (path == null) { PackageName = AppAssembly?.GetName().Name?.ToLowerInvariant() ?? "app"; return; }
             var root = XDocument.Load(path).Root;
             PackageName = (string)root.Attribute("package") ?? PackageName;
@@ -232,6 +232,13 @@ namespace Android.Runtime
         internal static string GetString(int id)
         {
             LoadValues();
+            switch (id)
+            {
+                case Android.Resource.String.Ok: return "OK";
+                case Android.Resource.String.Cancel: return "Cancel";
+                case Android.Resource.String.Yes: return "Yes";
+                case Android.Resource.String.No: return "No";
+            }
             var name = ResName("String", id);
             if (name == null || !Strings.TryGetValue(name, out var s))
                 throw new Android.Content.Res.Resources.NotFoundException("String resource ID #0x" + id.ToString("x"));

@@ -103,8 +103,20 @@ namespace Java.Lang
         public IntPtr Handle => IntPtr.Zero;
         public void Dispose() { }
     }
-    public class Exception : Throwable { public Exception() { } public Exception(string message) : base(message) { } }
-    public class RuntimeException : Exception { public RuntimeException() { } public RuntimeException(string message) : base(message) { } }
+    public class Exception : Throwable
+    {
+        public Exception() { }
+        public Exception(string message) : base(message) { }
+        public Exception(string message, Throwable cause) : base(message, cause) { }
+        internal Exception(string message, System.Exception cause) : base(message, cause) { }
+    }
+    public class RuntimeException : Exception
+    {
+        public RuntimeException() { }
+        public RuntimeException(string message) : base(message) { }
+        public RuntimeException(string message, Throwable cause) : base(message, cause) { }
+        internal RuntimeException(string message, System.Exception cause) : base(message, cause) { }
+    }
     public class IllegalStateException : RuntimeException { public IllegalStateException() { } public IllegalStateException(string message) : base(message) { } }
     public class IllegalArgumentException : RuntimeException { public IllegalArgumentException() { } public IllegalArgumentException(string message) : base(message) { } }
     public class ClassCastException : RuntimeException { public ClassCastException(string message) : base(message) { } }

@@ -243,6 +243,12 @@ namespace Android.Util
         public AndroidException(string message) : base(message) { }
     }
 
+    public class AndroidRuntimeException : Java.Lang.RuntimeException
+    {
+        public AndroidRuntimeException() { }
+        public AndroidRuntimeException(string message) : base(message) { }
+    }
+
     public interface IAttributeSet : IJavaObject
     {
         int AttributeCount { get; }

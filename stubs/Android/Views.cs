@@ -148,7 +148,7 @@ namespace Android.Views
             if (id != null)
             {
                 IdName = id.Substring(id.IndexOf('/') + 1);
-                int value = Host.ResId("Id", IdName);
+                int value = id.StartsWith("@android:id/") ? PlatformId(IdName) : Host.ResId("Id", IdName);
                 Id = value != 0 ? value : XmlAttrs.MadeId(IdName);
             }
             switch (a.Get("visibility")) { case "invisible": Visibility = ViewStates.Invisible; break; case "gone": Visibility = ViewStates.Gone; break; }
@@ -158,6 +158,12 @@ namespace Android.Views
             var bg = a.Get("background");
             if (bg != null && bg.StartsWith("@")) Background = Android.Graphics.Drawables.Drawable.FromReference(bg);
         }
+
+        static int PlatformId(string name) => name switch
+        {
+            "text1" => Android.Resource.Id.Text1, "text2" => Android.Resource.Id.Text2, "list" => Android.Resource.Id.List,
+            "empty" => Android.Resource.Id.Empty, "content" => Android.Resource.Id.Content, _ => 0,
+        };
 
         public interface IOnClickListener : IJavaObject { void OnClick(View v); }
 

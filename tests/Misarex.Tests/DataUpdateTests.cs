@@ -26,6 +26,8 @@ namespace Misarex.Tests
 
         private static UpdateFinishedEventArgs LoadSeed()
         {
+            // as the splash does, so that the next sync brings the server's categories again
+            ParametrosManager.UpdateParametro("lastUpdParams", "00010101000000");
             UpdateFinishedEventArgs raised = null;
             EventHandler handler = (s, e) => raised = (UpdateFinishedEventArgs)e;
             UpdateManager.UpdateFinished += handler;

@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Misarex.Tests
+{
+    /// <summary>
+    /// The start path as a person uses it: the app on the device stand-in, against the server
+    /// stand-in. Each run is a start of the app on the same phone (data folder).
+    /// </summary>
+    [Collection("server")]
+    public class StartPathTests
+    {
+        private readonly ServerFixture server;
+
+        public StartPathTests(ServerFixture server)
+        {
+            this.server = server;
+        }
+
+        private static string Run(string dataFolder, params string[] commands)
+        {
+            string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+            string Bin(params string[] path) => Path.Combine(new[] { ServerFixture.RepoRoot }.Concat(path).Concat(new[] { "bin", configuration, "net10.0" }).ToArray());
+            var psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (string arg in new[] { Path.Combine(Bin("stubs", "Device"), "Device.dll"), "--app", Path.Combine(Bin("002_MisarexDroid"), "MisarexDroid.dll"), "--data", dataFolder })
+                psi.ArgumentList.Add(arg);
+            using (Process device = Process.Start(psi))
+            {
+                var error = device.StandardError.ReadToEndAsync();
+                // the splash stays at least 3 s while it syncs
+                device.StandardInput.WriteLine("wait 4000");
+                foreach (string command in commands)
+                    device.StandardInput.WriteLine(command);
+                device.StandardInput.Close();
+                string output = device.StandardOutput.ReadToEnd();
+                device.WaitForExit();
+                Assert.DoesNotContain("CRASH", output + error.Result);
+                return output;
+            }
+        }
+
+        /// <summary>The screen printed after the last command.</summary>
+        private static string LastScreen(string output)
+        {
+            return output.Substring(output.LastIndexOf("\n> ") + 1);
+        }
+
+        private static string NewPhone()
+        {
+            return Path.Combine(TestData.Home, "phone-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void FirstStartShowsTheTermsAndAcceptingThemOpensHome()
+        {
+            string phone = NewPhone();
+            string output = Run(phone, "screen", "tap chkTos", "tap btnSave");
+            Assert.StartsWith("> screen\n== LopdScreen ==", LastScreen(output.Substring(0, output.IndexOf("> tap chkTos"))));
+            Assert.Contains("-- dialog: Aceptar los Términos --", LastScreen(output));
+            Assert.Contains("== LopdScreen ==", LastScreen(output));
+            Assert.True(File.Exists(Path.Combine(phone, "MisarexDB.db3")));
+
+            output = Run(phone, "dialog Aceptar", "tap chkTos", "tap chkLopd", "tap btnSave");
+            Assert.Contains("== InicioScreen ==", LastScreen(output));
+            Assert.Contains("txtMunicipio TextView \"Su Municipio\"", LastScreen(output));
+            // the next start goes straight home
+            Assert.Contains("== InicioScreen ==", LastScreen(Run(phone, "screen")));
+        }
+
+        [Fact]
+        public void AddingMunicipalitiesByPostcodeAndSwitchingBetweenThem()
+        {
+            string phone = NewPhone();
+            Run(phone, "tap chkTos", "tap chkLopd", "tap btnSave");
+
+            string output = Run(phone, "tap btnMunicipio", "dialog Añadir municipio", "type buscar_muni_code 42x", "tap buscar_postal_submit");
+            Assert.Contains("El código postal no es correcto", LastScreen(output));
+            output = Run(phone, "tap btnMunicipio", "dialog Añadir municipio", "type buscar_muni_code 42002", "tap buscar_postal_submit");
+            Assert.Contains("Se ha cargado el municipio Valdemarín de Arriba", LastScreen(output));
+            string home = LastScreen(Run(phone, "screen"));
+            Assert.Contains("txtMunicipio TextView \"Valdemarín de Arriba Soria\"", home);
+            Assert.Contains("tvItemTitulo TextView \"Noticias\"\n      tvUnreadCount TextView \"2\"", home);
+            Assert.Contains("\"Incidencias\"", home);
+
+            output = Run(phone, "tap btnMunicipio", "dialog Añadir municipio", "type buscar_muni_code 42003", "tap buscar_postal_submit");
+            Assert.Contains("ya está en su lista", LastScreen(output));
+
+            output = Run(phone, "tap btnMunicipio", "dialog Añadir municipio", "type buscar_muni_code 42100", "tap buscar_postal_submit", "dialog Aceptar");
+            home = LastScreen(output);
+            Assert.Contains("txtMunicipio TextView \"Fuentesoria del Río Soria\"", home);
+            Assert.DoesNotContain("\"Vivienda\"", home);
+            Assert.DoesNotContain("\"Rutas\"", home);
+
+            output = Run(phone, "tap btnMunicipio", "dialog Valdemarín de Arriba Soria");
+            Assert.Contains("\"Rutas\"", LastScreen(output));
+            Assert.Contains("txtMunicipio TextView \"Valdemarín de Arriba Soria\"", LastScreen(Run(phone, "screen")));
+        }
+
+        [Fact]
+        public void WithTheServerDownTheAppStillReachesHome()
+        {
+            string phone = NewPhone();
+            Run(phone, "tap chkTos", "tap chkLopd", "tap btnSave");
+            Environment.SetEnvironmentVariable("MISAREX_HOST", "http://127.0.0.1:1");
+            try
+            {
+                Assert.Contains("== InicioScreen ==", LastScreen(Run(phone, "screen")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MISAREX_HOST", server.Url);
+            }
+        }
+    }
+}

@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Util;
 using Firebase.Iid;
 using Misarex.BL.Managers;
+using Misarex.SAL;
 
 namespace Misarex.Droid
 {
@@ -19,6 +20,7 @@ namespace Misarex.Droid
     }
     void SendRegistrationToServer(string token)
     {
+      QueryServer.RegisterOnServer(token, "android", 10000);
     }
   }
 }

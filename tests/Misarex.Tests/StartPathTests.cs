@@ -100,6 +100,14 @@ namespace Misarex.Tests
         }
 
         [Fact]
+        public void ANewPushTokenIsRegisteredWithTheServer()
+        {
+            string output = Run(NewPhone(), "token");
+            string token = output.Split('\n').Last(x => x.StartsWith("TOKEN: ")).Substring(7).Trim();
+            Assert.Equal("Registered", Misarex.SAL.QueryServer.ChkRegidOnServer(token, 1).Result);
+        }
+
+        [Fact]
         public void WithTheServerDownTheAppStillReachesHome()
         {
             string phone = NewPhone();

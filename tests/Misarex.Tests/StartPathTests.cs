@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Misarex.Tests
@@ -22,23 +24,44 @@ namespace Misarex.Tests
 
         private static string Run(string dataFolder, params string[] commands)
         {
+            return Run(dataFolder, null, commands);
+        }
+
+        /// <summary>
+        /// Starts the app on the phone and types the commands; at a null command, once the device
+        /// has done the ones before it, runs midway.
+        /// </summary>
+        private static string Run(string dataFolder, Action midway, params string[] commands)
+        {
             string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
             string Bin(params string[] path) => Path.Combine(new[] { ServerFixture.RepoRoot }.Concat(path).Concat(new[] { "bin", configuration, "net10.0" }).ToArray());
             var psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             foreach (string arg in new[] { Path.Combine(Bin("stubs", "Device"), "Device.dll"), "--app", Path.Combine(Bin("002_MisarexDroid"), "MisarexDroid.dll"), "--data", dataFolder })
                 psi.ArgumentList.Add(arg);
+            var output = new StringBuilder();
             using (Process device = Process.Start(psi))
             {
+                device.OutputDataReceived += (s, e) => { lock (output) output.Append(e.Data).Append('\n'); };
+                device.BeginOutputReadLine();
                 var error = device.StandardError.ReadToEndAsync();
                 // the splash stays at least 3 s while it syncs
                 device.StandardInput.WriteLine("wait 4000");
                 foreach (string command in commands)
-                    device.StandardInput.WriteLine(command);
+                {
+                    if (command != null)
+                    {
+                        device.StandardInput.WriteLine(command);
+                        continue;
+                    }
+                    device.StandardInput.WriteLine("wait 1");
+                    device.StandardInput.Flush();
+                    Assert.True(TestData.WaitFor(() => { lock (output) return output.ToString().Contains("> wait 1"); }, 60000));
+                    midway();
+                }
                 device.StandardInput.Close();
-                string output = device.StandardOutput.ReadToEnd();
                 device.WaitForExit();
                 Assert.DoesNotContain("CRASH", output + error.Result);
-                return output;
+                return output.ToString();
             }
         }
 
@@ -97,6 +120,24 @@ namespace Misarex.Tests
             output = Run(phone, "tap btnMunicipio", "dialog Valdemarín de Arriba Soria");
             Assert.Contains("\"Rutas\"", LastScreen(output));
             Assert.Contains("txtMunicipio TextView \"Valdemarín de Arriba Soria\"", LastScreen(Run(phone, "screen")));
+        }
+
+        [Fact]
+        public void ADetectedMunicipalityIsAddedAndPullToRefreshBringsWhatTheServerGained()
+        {
+            string phone = NewPhone();
+            string output = Run(phone, () =>
+            {
+                JsonNode data = JsonNode.Parse(File.ReadAllText(server.DataFile));
+                data["infos"].AsArray().Add(new JsonObject { ["id"] = 20899, ["tinf"] = 8, ["muni"] = 2, ["cat"] = 8, ["upd"] = DateTime.UtcNow.AddMinutes(1).ToString("yyyyMMddHHmmss"), ["fec"] = "2026-12-12T10:00:00", ["tit"] = "Gato perdido" });
+                File.WriteAllText(server.DataFile, data.ToJsonString());
+            },
+                "tap chkTos", "tap chkLopd", "tap btnSave", "start NuevoMunicipio cpostal=42100 poblacion=Fuentesoria provincia=Soria", "tap btnOk",
+                "screen", null, "swipe swipeRefreshLayout");
+            string before = LastScreen(output.Substring(0, output.IndexOf("> wait 1")));
+            Assert.Contains("txtMunicipio TextView \"Fuentesoria del Río Soria\"", before);
+            Assert.Contains("\"Mascotas\"\n      tvUnreadCount TextView \"1\"", before);
+            Assert.Contains("\"Mascotas\"\n      tvUnreadCount TextView \"2\"", LastScreen(output));
         }
 
         [Fact]

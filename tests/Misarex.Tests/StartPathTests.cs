@@ -44,8 +44,18 @@ namespace Misarex.Tests
                 device.OutputDataReceived += (s, e) => { lock (output) output.Append(e.Data).Append('\n'); };
                 device.BeginOutputReadLine();
                 var error = device.StandardError.ReadToEndAsync();
-                // the splash stays at least 3 s while it syncs
-                device.StandardInput.WriteLine("wait 4000");
+                string Text() { lock (output) return output.ToString(); }
+                int Count(string text) => (text.Length - text.Replace("> screen\n", "").Length) / 9;
+                // the splash stays at least 3 s while it syncs: look until it has closed
+                for (int i = 0; LastScreen(Text()).Contains("== SplashScreen ==") || i == 0; i++)
+                {
+                    Assert.True(i < 60, "the splash never closed");
+                    int asked = Count(Text());
+                    device.StandardInput.WriteLine("wait 500");
+                    device.StandardInput.WriteLine("screen");
+                    device.StandardInput.Flush();
+                    Assert.True(TestData.WaitFor(() => Count(Text()) > asked && Text().Substring(Text().LastIndexOf("> screen\n")).Contains("\n== "), 60000));
+                }
                 foreach (string command in commands)
                 {
                     if (command != null)

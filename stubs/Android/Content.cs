@@ -240,7 +240,6 @@ namespace Android.Content
         int GetInt(string key, int defValue);
         long GetLong(string key, long defValue);
         string GetString(string key, string defValue);
-        ICollection<string> GetStringSet(string key, ICollection<string> defValues);
         void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
         void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
     }
@@ -255,7 +254,6 @@ namespace Android.Content
         ISharedPreferencesEditor PutInt(string key, int value);
         ISharedPreferencesEditor PutLong(string key, long value);
         ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values);
         ISharedPreferencesEditor Remove(string key);
     }
 
@@ -540,7 +538,6 @@ namespace Android.Preferences
         public int GetInt(string key, int defValue) => Get(key, defValue);
         public long GetLong(string key, long defValue) => Get(key, defValue);
         public string GetString(string key, string defValue) => Get(key, defValue);
-        public ICollection<string> GetStringSet(string key, ICollection<string> defValues) => Get<List<string>>(key, null) ?? defValues;
         public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener l) { lock (listeners) listeners.Add(l); }
         public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener l) { lock (listeners) listeners.Remove(l); }
 
@@ -556,7 +553,6 @@ namespace Android.Preferences
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
             public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
-            public ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values) => Put(key, values?.ToList());
             public ISharedPreferencesEditor Remove(string key) => Put(key, null);
             public ISharedPreferencesEditor Clear() { clear = true; return this; }
             public void Apply() => Commit();

@@ -115,12 +115,6 @@ namespace Android.Widget
         public void SetSelection(int index) { }
     }
 
-    public class AutoCompleteTextView : EditText
-    {
-        public AutoCompleteTextView(Context context) : base(context) { }
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public abstract class CompoundButton : Button
     {
         bool isChecked;
@@ -149,17 +143,6 @@ namespace Android.Widget
     {
         public CheckBox(Context context) : base(context) { }
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-    public class RadioButton : CompoundButton
-    {
-        public RadioButton(Context context) : base(context) { }
-        public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public override void Toggle() { if (!Checked) Checked = true; }
-    }
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ImageView : View
@@ -488,12 +471,6 @@ namespace Android.Widget
     {
         public Gallery(Context context) : base(context) { }
         public Gallery(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class Spinner : AbsSpinner
-    {
-        public Spinner(Context context) : base(context) { }
-        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     // ---- Toast ----

@@ -152,7 +152,6 @@ namespace Device
             if (!(Find(id, byText: false) is AdapterView list)) { Host.Print("NOTE: no list \"" + id + "\" on the screen"); return; }
             if (list.Rows.Count != list.Count) list.MakeRows();
             if (pos < 0 || pos >= list.Rows.Count) { Host.Print("NOTE: " + id + " has " + list.Rows.Count + " rows"); return; }
-            if (list is Spinner spinner) { spinner.SetSelection(pos); return; }
             if (!list.PerformItemClick(list.Rows[pos], pos, list.GetItemIdAtPosition(pos))) Host.Print("NOTE: nothing handles a tap on row " + pos + " of " + id);
         }
 

@@ -45,7 +45,7 @@ namespace Misarex.Tests
                 device.BeginOutputReadLine();
                 var error = device.StandardError.ReadToEndAsync();
                 string Text() { lock (output) return output.ToString(); }
-                int Count(string text) => (text.Length - text.Replace("> screen\n", "").Length) / 9;
+                int Count(string text) => (text.Length - text.Replace("> screen\n", "").Length) / "> screen\n".Length;
                 // the splash stays at least 3 s while it syncs: look until it has closed
                 for (int i = 0; LastScreen(Text()).Contains("== SplashScreen ==") || i == 0; i++)
                 {

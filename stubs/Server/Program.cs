@@ -196,6 +196,25 @@ app.MapPost("/api/{cmd}", async (HttpRequest req, string cmd) =>
     return J.Reply(new JsonObject { ["result"] = true, ["msg"] = $"Recibido {cmd} n.º {n}: {c.Fields.Count} campo(s), {c.Files.Count} fichero(s)" });
 });
 
+// 11. Reverse geocoding (stands in for Google's geocoding service, which the app reaches through
+// MISAREX_GEOCODING_HOST): the data file's nearest place within about 5 km of latlng=LAT,LNG.
+app.MapGet("/maps/api/geocode/json", (HttpRequest req) =>
+{
+    string[] ll = ((string)req.Query["latlng"] ?? "").Split(',');
+    if (ll.Length != 2 || !double.TryParse(ll[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double lat)
+        || !double.TryParse(ll[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double lng))
+        return J.Reply(new JsonObject { ["status"] = "INVALID_REQUEST", ["results"] = new JsonArray() });
+    Data d = store.Get();
+    JsonObject place = ((d.Root["places"] as JsonArray) ?? new JsonArray()).OfType<JsonObject>()
+        .Select(p => (p, dist: Math.Pow((double)p["lat"] - lat, 2) + Math.Pow((double)p["lng"] - lng, 2)))
+        .Where(x => x.dist < 0.05 * 0.05).OrderBy(x => x.dist).Select(x => x.p).FirstOrDefault();
+    if (place == null) return J.Reply(new JsonObject { ["status"] = "ZERO_RESULTS", ["results"] = new JsonArray() });
+    JsonObject Comp(string name, string type) => new JsonObject { ["long_name"] = name, ["short_name"] = name, ["types"] = new JsonArray(type) };
+    var comps = new JsonArray(Comp(J.Str(place["num"]), "street_number"), Comp(J.Str(place["via"]), "route"),
+        Comp(J.Str(d.MuniByCp((int)place["cp"])?["pob"]) ?? "", "locality"), Comp(J.Str(place["cp"]), "postal_code"), Comp("Spain", "country"));
+    return J.Reply(new JsonObject { ["status"] = "OK", ["results"] = new JsonArray(new JsonObject { ["address_components"] = comps }) });
+});
+
 // What requests have left in memory (for tests and debugging).
 app.MapGet("/_stub/state", () => J.Reply(state.ToJson()));
 

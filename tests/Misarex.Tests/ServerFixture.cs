@@ -46,6 +46,7 @@ namespace Misarex.Tests
                 }, 30000), "the server stand-in did not start");
             }
             Environment.SetEnvironmentVariable("MISAREX_HOST", Url);
+            Environment.SetEnvironmentVariable("MISAREX_GEOCODING_HOST", Url);
         }
 
         private static string FindRepoRoot()

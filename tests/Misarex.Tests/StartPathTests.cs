@@ -22,7 +22,7 @@ namespace Misarex.Tests
             this.server = server;
         }
 
-        private static string Run(string dataFolder, params string[] commands)
+        internal static string Run(string dataFolder, params string[] commands)
         {
             return Run(dataFolder, null, commands);
         }
@@ -31,7 +31,7 @@ namespace Misarex.Tests
         /// Starts the app on the phone and types the commands; at a null command, once the device
         /// has done the ones before it, runs midway.
         /// </summary>
-        private static string Run(string dataFolder, Action midway, params string[] commands)
+        internal static string Run(string dataFolder, Action midway, params string[] commands)
         {
             string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
             string Bin(params string[] path) => Path.Combine(new[] { ServerFixture.RepoRoot }.Concat(path).Concat(new[] { "bin", configuration, "net10.0" }).ToArray());
@@ -76,14 +76,22 @@ namespace Misarex.Tests
         }
 
         /// <summary>The screen printed after the last command.</summary>
-        private static string LastScreen(string output)
+        internal static string LastScreen(string output)
         {
             return output.Substring(output.LastIndexOf("\n> ") + 1);
         }
 
-        private static string NewPhone()
+        internal static string NewPhone()
         {
             return Path.Combine(TestData.Home, "phone-" + Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>A phone past the terms, at home with Valdemarín de Arriba (municipality 1).</summary>
+        internal static string PhoneAtHome()
+        {
+            string phone = NewPhone();
+            Run(phone, "tap chkTos", "tap chkLopd", "tap btnSave", "tap btnMunicipio", "dialog Añadir municipio", "type buscar_muni_code 42001", "tap buscar_postal_submit", "dialog Aceptar");
+            return phone;
         }
 
         [Fact]

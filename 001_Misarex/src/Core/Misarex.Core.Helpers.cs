@@ -128,6 +128,15 @@ namespace Misarex.Core
 		}
 
 		/// <summary>
+		/// The geocoding service's URL: the setting MISAREX_GEOCODING_HOST puts another host in place of the given one.
+		/// </summary>
+		public static string GetGeocodingUrl(string url)
+		{
+			string host = Environment.GetEnvironmentVariable("MISAREX_GEOCODING_HOST");
+			return host == null ? url : host + url.Substring(url.IndexOf("/maps/"));
+		}
+
+		/// <summary>
 		/// Obtiene la fecha/hora del dispositivo, ajustado a hora de la España peninsular (no Canarias)
 		/// </summary>
 		public static DateTime GetCurrentLocalDateTime()
@@ -211,7 +220,7 @@ namespace Misarex.Core
 		{
 			string sLat = lat.ToStringCoords();
 			string sLng = lng.ToStringCoords();
-			string url = "http://maps.googleapis.com/maps/api/geocode/json?sensor=true&latlng=" + sLat + "," + sLng;
+			string url = GetGeocodingUrl("http://maps.googleapis.com/maps/api/geocode/json?sensor=true&latlng=") + sLat + "," + sLng;
 
 			// Control de tiempo límite de respuesta
 			Stopwatch sw = new Stopwatch();
@@ -304,7 +313,7 @@ namespace Misarex.Core
 			string sLat = lat.ToStringCoords();
 			string sLng = lng.ToStringCoords();
 
-			string url = "https://maps.googleapis.com/maps/api/geocode/json?key=YOUR_GOOGLE_MAPS_API_KEY&sensor=true&latlng=" + sLat + "," + sLng;
+			string url = GetGeocodingUrl("https://maps.googleapis.com/maps/api/geocode/json?key=YOUR_GOOGLE_MAPS_API_KEY&sensor=true&latlng=") + sLat + "," + sLng;
 
 			// Control de tiempo límite de respuesta
 			Stopwatch sw = new Stopwatch();

@@ -28,6 +28,8 @@ namespace Misarex.Droid.Screens
 			SetContentView(Resource.Layout.inicio);
 			lvCategorias = FindViewById<ListView>(Resource.Id.MenuListView);
 			swipeRefreshLayout = FindViewById<SwipeRefreshLayout>(Resource.Id.swipeRefreshLayout);
+			lvCategorias.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) =>
+				AbrirCategoria(((InicioListAdapter)lvCategorias.Adapter)[e.Position].idCat);
 			swipeRefreshLayout.Refresh += (object sender, EventArgs e) =>
 			{
 				UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
@@ -61,6 +63,23 @@ namespace Misarex.Droid.Screens
 		{
 			ConfigCabecera(LocalClassName);
 			lvCategorias.Adapter = new InicioListAdapter(this, Misarex.Constants.CurLang, ((MisarexApp)Application).CodigoMuni);
+		}
+
+		/// <summary>
+		/// A category row opens its screen for the current municipality.
+		/// </summary>
+		private void AbrirCategoria(int idCat)
+		{
+			Type screen = null;
+			switch (idCat)
+			{
+			}
+			if (screen == null)
+				return;
+			var intent = new Intent(this, screen);
+			intent.PutExtra("MunicipioID", ((MisarexApp)Application).CodigoMuni);
+			intent.PutExtra("CategoriaID", idCat);
+			StartActivity(intent);
 		}
 
 		/// <summary>

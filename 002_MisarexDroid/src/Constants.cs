@@ -13,6 +13,33 @@ namespace Misarex.Droid
 		public const string SET_LEIDO_ACTION		= "es.misarex.SetLeido";
 
 		public static int[] iCatOrdenDef = Misarex.Constants.iCatOrdenDef;
+		public static string[] sColoresContactos = Misarex.Constants.sColoresContactos;
+
+		// Subcategories of the bandos (1) and of the agenda (2)
+		public const int _ID_TIPO_BANDO_AYUNTAIMIENTO = Misarex.Constants.IdCatBandoGeneral;
+		public const int _ID_TIPO_BANDO_POLICIA_LOCAL = Misarex.Constants.IdCatBandoPolicia;
+		public const int _ID_TIPO_BANDO_DEFUNCION = Misarex.Constants.IdCatBandoDefuncion;
+		public const int _ID_TIPO_BANDO_ASOCIACION = Misarex.Constants.IdCatBandoAsociacion;
+		public const int _ID_TIPO_BANDO_OFERTA_COMERCIO = Misarex.Constants.IdCatBandoComercio;
+		public const int _ID_TIPO_BANDO_FARMACIAS_GUARDIA = Misarex.Constants.IdCatBandoFarmacias;
+		public const int iCatMisarexAyuntamiento = Misarex.Constants.IdCatBandoGeneral;
+		public const int iCatMisarexPolicia = Misarex.Constants.IdCatBandoPolicia;
+		public const int iCatMisarexDefuncion = Misarex.Constants.IdCatBandoDefuncion;
+		public const int iCatMisarexAsociacion = Misarex.Constants.IdCatBandoAsociacion;
+		public const int iCatMisarexOferta = Misarex.Constants.IdCatBandoComercio;
+
+		public const int _ID_CATEGORIA_AYUNTAMIENTO = Misarex.Constants.IdCatAgendaAyuntamiento;
+		public const int _ID_CATEGORIA_RECAUDACION = Misarex.Constants.IdCatAgendaTributos;
+		public const int _ID_CATEGORIA_ASOCIACIONES = Misarex.Constants.IdCatAgendaAsociaciones;
+		public const int _ID_CATEGORIA_FIESTAS = Misarex.Constants.IdCatAgendaFiestas;
+		public const int _ID_CATEGORIA_CULTURA = Misarex.Constants.IdCatAgendaCultura;
+		public const int _ID_CATEGORIA_COMERCIOS = Misarex.Constants.IdCatAgendaComercios;
+		public const int _ID_CATEGORIA_DEPORTES = Misarex.Constants.IdCatAgendaDeportes;
+		public const int iCatAgendaAyuntamiento = Misarex.Constants.IdCatAgendaAyuntamiento;
+		public const int iCatAgendaRecaudacion = Misarex.Constants.IdCatAgendaTributos;
+		public const int iCatAgendaAsociacion = Misarex.Constants.IdCatAgendaAsociaciones;
+		public const int iCatAgendaFiesta = Misarex.Constants.IdCatAgendaFiestas;
+		public const int iCatAgendaComercio = Misarex.Constants.IdCatAgendaComercios;
 
 		// Info.TipoInfo values (the root category ids)
 		public const sbyte iTipoInfoBando = 1;

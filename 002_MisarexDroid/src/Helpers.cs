@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Android.App;
@@ -11,6 +12,7 @@ using Android.Widget;
 using Firebase.Iid;
 using Misarex.BL;
 using Misarex.BL.Managers;
+using Misarex.Droid.Adapters;
 using Misarex.SAL;
 
 namespace Misarex.Droid
@@ -84,6 +86,24 @@ namespace Misarex.Droid
 			string token = FirebaseInstanceId.Instance.Token;
 			if (!string.IsNullOrEmpty(token))
 				QueryServer.RegisterOnServer(token, "android", 10000).Wait();
+		}
+
+		/// <summary>
+		/// The listed infos that are unread are saved as read: their "new" mark shows this time, and
+		/// the home screen's counts drop.
+		/// </summary>
+		public static void PlanificarSetLeido(List<InfoMini> infos, Activity activity)
+		{
+			Misarex.Core.Helpers.SetAllInfosToLeido(infos.Where(x => !x.Leido).Select(x => InfoManager.GetInfo(x.id)).Where(x => x != null).ToList());
+		}
+
+		/// <summary>
+		/// Once unsubscribed from an association or a shop, its infos (SubcategoriaID) no longer count as unread.
+		/// </summary>
+		public static void ClearNoLeidosDeInfoMini_Async(int muniID, int infoID)
+		{
+			new Thread(new ThreadStart(() =>
+				Misarex.Core.Helpers.SetAllInfosToLeido(InfoManager.GetInfosPorMunicipio(muniID).Where(x => x.SubcategoriaID == infoID).ToList()))).Start();
 		}
 
 		public static int dpToPx(float dp)

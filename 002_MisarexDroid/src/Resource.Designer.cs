@@ -597,6 +597,26 @@ namespace Misarex.Droid {
             public const int tab_inicio_unselected = 2131165381;
             public const int z_img_android_issue_20283 = 2131165382;
             public const int ajax_loader = 2131165383;
+            public const int IcoEventAyuntamiento = 2131165384;
+            public const int IcoEventRecaudacion = 2131165385;
+            public const int IcoEventAsociacion = 2131165386;
+            public const int IcoEventFiestas = 2131165387;
+            public const int IcoEventCultura = 2131165388;
+            public const int IcoEventDeportes = 2131165389;
+            public const int IcoBandoAyuntamiento = 2131165390;
+            public const int IcoBandoPoliciaLocal = 2131165391;
+            public const int IcoBandoDefuncion = 2131165392;
+            public const int IcoBandoOferta = 2131165393;
+            public const int IcoBandoFarmacias = 2131165394;
+            public const int IcoAsociaciones = 2131165395;
+            public const int IcoComercios = 2131165396;
+            public const int IcoEmpleo = 2131165397;
+            public const int IcoTracks = 2131165398;
+            public const int IcoVivienda = 2131165399;
+            public const int ic_star_on = 2131165400;
+            public const int ic_star_off = 2131165401;
+            public const int ic_star_on_comercio = 2131165402;
+            public const int ic_star_off_comercio = 2131165403;
             
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -920,6 +940,23 @@ namespace Misarex.Droid {
             public const int txtRespuesta = 2131231029;
             public const int btnCancelar = 2131231030;
             public const int btnOk = 2131231031;
+            public const int events_texto_info_evento = 2131231032;
+            public const int events_item_tipo = 2131231033;
+            public const int events_item_titulo = 2131231034;
+            public const int events_image_evento = 2131231035;
+            public const int events_item_tiene_nuevo = 2131231036;
+            public const int contact_item_image = 2131231037;
+            public const int contact_item_nombre = 2131231038;
+            public const int contact_item_telefono = 2131231039;
+            public const int info_btn_suscribir = 2131231040;
+            public const int info_empllanc_titulo = 2131231041;
+            public const int info_empllanc_tipo = 2131231042;
+            public const int info_ruta_dificultad = 2131231043;
+            public const int info_vivienda_m2 = 2131231044;
+            public const int info_vivienda_baños = 2131231045;
+            public const int info_vivienda_habitaciones = 2131231046;
+            public const int info_vivienda_precio = 2131231047;
+            public const int vivienda_direccion = 2131231048;
 
             static Id()
             {
@@ -952,17 +989,17 @@ namespace Misarex.Droid {
         {
 
             public const int agenda_info_detail = 2131361792;
-            public const int agenda_list_item = 2131361793;
+            public const int list_item_info_agenda = 2131361793;
             public const int agenda_screen = 2131361794;
             public const int asociaciones_evento_info_detail = 2131361795;
-            public const int asociaciones_evento_list_item = 2131361796;
+            public const int list_item_images_asoc_eventos_bando = 2131361796;
             public const int asociaciones_info_detail_header = 2131361797;
             public const int asociaciones_info_screen = 2131361798;
-            public const int asociaciones_list_item = 2131361799;
+            public const int list_item_images_asoc = 2131361799;
             public const int asociaciones_screen = 2131361800;
             public const int aviso_dialogo = 2131361801;
             public const int misarex_info_detail = 2131361802;
-            public const int misarex_list_item = 2131361803;
+            public const int list_item_info_misarex = 2131361803;
             public const int misarex_screen = 2131361804;
             public const int browser = 2131361805;
             public const int browser_actions_context_menu_page = 2131361806;
@@ -971,23 +1008,23 @@ namespace Misarex.Droid {
             public const int BuscarMunicipio = 2131361809;
             public const int cabecera = 2131361810;
             public const int comercios_evento_info_detail = 2131361811;
-            public const int comercios_evento_list_item = 2131361812;
+            public const int list_item_images_comercios_eventos_oferta = 2131361812;
             public const int comercios_info_detail_header = 2131361813;
             public const int comercios_info_screen = 2131361814;
-            public const int comercios_list_item = 2131361815;
+            public const int list_item_images_comercios = 2131361815;
             public const int comercios_screen = 2131361816;
             public const int connect_with_facebook = 2131361817;
             public const int contactos = 2131361818;
             public const int contactos2 = 2131361819;
-            public const int contactos2_list_item = 2131361820;
+            public const int list_item_images_contactos = 2131361820;
             public const int contactos_info_detail = 2131361821;
             public const int contactos_info_list = 2131361822;
-            public const int contactos_list_item = 2131361823;
+            public const int list_item_images_contactos_2 = 2131361823;
             public const int custom_dialog = 2131361824;
             public const int emergencias = 2131361825;
             public const int empleo_info_detail = 2131361826;
             public const int empleo_info_list = 2131361827;
-            public const int empleo_list_item = 2131361828;
+            public const int list_item_images_empleo_chico = 2131361828;
             public const int empleo_screen = 2131361829;
             public const int equipo_gobierno = 2131361830;
             public const int favoritos_screen = 2131361831;
@@ -1014,7 +1051,7 @@ namespace Misarex.Droid {
             public const int mascotas_rellenar = 2131361852;
             public const int menu_grid_item = 2131361853;
             public const int noticias_info_detail = 2131361854;
-            public const int noticias_list_item = 2131361855;
+            public const int list_item_info_noticias = 2131361855;
             public const int noticias_screen = 2131361856;
             public const int notificaciones = 2131361857;
             public const int notification_action = 2131361858;
@@ -1036,14 +1073,14 @@ namespace Misarex.Droid {
             public const int portada_municipio = 2131361874;
             public const int rutas_info_detail = 2131361875;
             public const int rutas_info_list = 2131361876;
-            public const int rutas_list_item = 2131361877;
+            public const int list_item_images_rutas = 2131361877;
             public const int rutas_screen = 2131361878;
             public const int saluda_alcalde = 2131361879;
             public const int splashscreen = 2131361880;
             public const int text_list_item = 2131361881;
             public const int vivienda_info_detail = 2131361882;
             public const int vivienda_info_list = 2131361883;
-            public const int vivienda_list_item = 2131361884;
+            public const int list_item_images_vivienda = 2131361884;
             public const int vivienda_screen = 2131361885;
 
             static Layout()

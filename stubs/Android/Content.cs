@@ -24,6 +24,7 @@ namespace Android.Content
 
         public virtual Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
         public virtual Android.Content.Res.AssetManager Assets => Android.Content.Res.AssetManager.Instance;
+        public virtual Android.Content.Res.Resources.Theme Theme { get; } = new Android.Content.Res.Resources.Theme();
         public virtual string PackageName => Host.PackageName;
         public virtual Android.Content.PM.PackageManager PackageManager => Android.Content.PM.PackageManager.Instance;
         public virtual Context ApplicationContext => Host.App;

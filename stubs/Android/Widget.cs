@@ -179,7 +179,7 @@ namespace Android.Widget
         {
             ScaleType() { }
             public static readonly ScaleType Center = new ScaleType(), CenterCrop = new ScaleType(), CenterInside = new ScaleType(),
-                FitCenter = new ScaleType(), FitXy = new ScaleType(), Matrix = new ScaleType();
+                FitCenter = new ScaleType(), FitStart = new ScaleType(), FitXy = new ScaleType(), Matrix = new ScaleType();
         }
     }
 

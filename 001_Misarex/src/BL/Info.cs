@@ -5,6 +5,8 @@ using SQLite;
 namespace Misarex.BL;
 public class Info : IBusinessEntity
 {
+    public enum TiposInfo : sbyte { Vivienda = 6, Empleo = 7, Ruta = 9 }
+
     public Info()
     {
     }

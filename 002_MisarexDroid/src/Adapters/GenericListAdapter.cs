@@ -46,10 +46,9 @@ namespace Misarex.Droid.Adapters
 		private int idCatFirst;
 
 		/// <summary>
-		/// filtro is lowered here, so a null filtro throws at construction; callers must pass at
-		/// least an empty string.
+		/// filtro is lowered here, so it must not be null.
 		/// </summary>
-		public GenericListAdapter(Activity context, string lng, int muniID, int infoID, int catID, int idLayout, string filtro, int tipo1, int tipo2)
+		public GenericListAdapter(Activity context, string lng, int muniID, int infoID, int catID, int idLayout, string filtro = "", int tipo1 = 0, int tipo2 = 0)
 		{
 			this.context = context;
 			this.lng = lng;

@@ -63,7 +63,10 @@ namespace Misarex.Droid {
             public const int fadein = 2130771970;
             public const int fadeout = 2130771971;
             public const int fragment_fast_out_extra_slow_in = 2130771972;
-            public const int slidein = 2130771973;
+            public const int translate_left_to_right = 2130771973;
+            public const int fade_in = 2130772874;
+            public const int zoombackin = 2130772875;
+            public const int alpha = 2130772876;
             
             static Animation() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -429,31 +432,31 @@ namespace Misarex.Droid {
             public const int camera = 2131165213;
             public const int cat_agenda = 2131165214;
             public const int cat_agenda_asociaciones = 2131165215;
-            public const int cat_agenda_asociaciones_big = 2131165216;
+            public const int asociaciones = 2131165216;
             public const int cat_agenda_ayto = 2131165217;
-            public const int cat_agenda_ayto_big = 2131165218;
+            public const int ayuntamiento = 2131165218;
             public const int cat_agenda_comercios = 2131165219;
-            public const int cat_agenda_comercios_big = 2131165220;
+            public const int comercio = 2131165220;
             public const int cat_agenda_cultura = 2131165221;
-            public const int cat_agenda_cultura_big = 2131165222;
+            public const int cultura = 2131165222;
             public const int cat_agenda_deportes = 2131165223;
-            public const int cat_agenda_deportes_big = 2131165224;
+            public const int deporte = 2131165224;
             public const int cat_agenda_fiestas = 2131165225;
-            public const int cat_agenda_fiestas_big = 2131165226;
+            public const int fiestas = 2131165226;
             public const int cat_agenda_tributos = 2131165227;
-            public const int cat_agenda_tributos_big = 2131165228;
+            public const int recaudacion = 2131165228;
             public const int cat_asociaciones = 2131165229;
             public const int cat_asociaciones2 = 2131165230;
             public const int cat_asociaciones_sel = 2131165231;
             public const int cat_asociaciones_unsel = 2131165232;
             public const int cat_bando_defuncion = 2131165233;
-            public const int cat_bando_defuncion_big = 2131165234;
+            public const int icon_corazon = 2131165234;
             public const int cat_bando_farmacias = 2131165235;
-            public const int cat_bando_farmacias_big = 2131165236;
+            public const int header_farmacias = 2131165236;
             public const int cat_bando_general = 2131165237;
-            public const int cat_bando_general_big = 2131165238;
+            public const int icon_avion = 2131165238;
             public const int cat_bando_policia = 2131165239;
-            public const int cat_bando_policia_big = 2131165240;
+            public const int icon_sh = 2131165240;
             public const int cat_misarex = 2131165241;
             public const int cat_comercios = 2131165242;
             public const int cat_comercios2 = 2131165243;
@@ -617,6 +620,16 @@ namespace Misarex.Droid {
             public const int ic_star_off = 2131165401;
             public const int ic_star_on_comercio = 2131165402;
             public const int ic_star_off_comercio = 2131165403;
+            public const int agenda_guardado = 2131166284;
+            public const int agenda_no_guardado = 2131166285;
+            public const int detalle_add_fav = 2131166286;
+            public const int detalle_fav = 2131166287;
+            public const int Star = 2131166288;
+            public const int Star_None = 2131166289;
+            public const int add_favoritos = 2131166290;
+            public const int add_favoritos2 = 2131166291;
+            public const int header_asociaciones = 2131166292;
+            public const int header_comercios = 2131166293;
             
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -892,8 +905,8 @@ namespace Misarex.Droid {
             public const int txtEmailTitulo = 2131230981;
             public const int txtEstado = 2131230982;
             public const int txtFecha = 2131230983;
-            public const int txtFechaHora = 2131230984;
-            public const int txtFechaHoraFin = 2131230985;
+            public const int tvFecha = 2131230984;
+            public const int tvFechaFin = 2131230985;
             public const int txtFechaTitulo = 2131230986;
             public const int txtHabitaciones = 2131230987;
             public const int txtInfo = 2131230988;
@@ -924,8 +937,8 @@ namespace Misarex.Droid {
             public const int txtTipoNotif = 2131231013;
             public const int txtTipoTitulo = 2131231014;
             public const int txtTitulo = 2131231015;
-            public const int txtTitulo1 = 2131231016;
-            public const int txtTitulo2 = 2131231017;
+            public const int tv_titulo1 = 2131231016;
+            public const int tv_mensaje_subtit = 2131231017;
             public const int txtWeb = 2131231018;
             public const int txtWebTitulo = 2131231019;
             public const int view_tree_lifecycle_owner = 2131231020;
@@ -957,6 +970,30 @@ namespace Misarex.Droid {
             public const int info_vivienda_habitaciones = 2131231046;
             public const int info_vivienda_precio = 2131231047;
             public const int vivienda_direccion = 2131231048;
+            public const int bkCategoria = 2131231932;
+            public const int tvTitulo = 2131231933;
+            public const int btnCategoria = 2131231934;
+            public const int tvSubtitulo = 2131231935;
+            public const int labelFecha = 2131231936;
+            public const int labelFechaFin = 2131231937;
+            public const int tvTexto = 2131231938;
+            public const int btnCalendario = 2131231939;
+            public const int preview = 2131231940;
+            public const int txtTitular = 2131231941;
+            public const int textNoti = 2131231942;
+            public const int txtPubli = 2131231943;
+            public const int btnShare = 2131231944;
+            public const int btnFav = 2131231945;
+            public const int ll_head = 2131231946;
+            public const int ll_menu = 2131231947;
+            public const int bt_backhome = 2131231948;
+            public const int iv_play_bando = 2131231949;
+            public const int tv_date = 2131231950;
+            public const int tv_bt_tipo = 2131231951;
+            public const int tv_mensaje_texto = 2131231952;
+            public const int iv_mensaje_img = 2131231953;
+            public const int ib_share = 2131231954;
+            public const int ib_addfavorites = 2131231955;
 
             static Id()
             {
@@ -988,9 +1025,9 @@ namespace Misarex.Droid {
         public class Layout
         {
 
-            public const int agenda_info_detail = 2131361792;
+            public const int AgendaDetail = 2131361792;
             public const int list_item_info_agenda = 2131361793;
-            public const int agenda_screen = 2131361794;
+            public const int fragment_agenda = 2131361794;
             public const int asociaciones_evento_info_detail = 2131361795;
             public const int list_item_images_asoc_eventos_bando = 2131361796;
             public const int asociaciones_info_detail_header = 2131361797;
@@ -998,7 +1035,7 @@ namespace Misarex.Droid {
             public const int list_item_images_asoc = 2131361799;
             public const int asociaciones_screen = 2131361800;
             public const int aviso_dialogo = 2131361801;
-            public const int misarex_info_detail = 2131361802;
+            public const int MisarexInfoDetail = 2131361802;
             public const int list_item_info_misarex = 2131361803;
             public const int misarex_screen = 2131361804;
             public const int browser = 2131361805;
@@ -1050,9 +1087,9 @@ namespace Misarex.Droid {
             public const int mascotas_listado = 2131361851;
             public const int mascotas_rellenar = 2131361852;
             public const int menu_grid_item = 2131361853;
-            public const int noticias_info_detail = 2131361854;
+            public const int NoticiasInfoDetail = 2131361854;
             public const int list_item_info_noticias = 2131361855;
-            public const int noticias_screen = 2131361856;
+            public const int NoticiasScreen = 2131361856;
             public const int notificaciones = 2131361857;
             public const int notification_action = 2131361858;
             public const int notification_action_tombstone = 2131361859;

@@ -440,6 +440,11 @@ namespace Android.App
         }
     }
 
+    public class ProgressDialog : AlertDialog
+    {
+        public ProgressDialog(Context context) : base(context) { }
+    }
+
     // ---- manifest attributes ----
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
     public sealed class ActivityAttribute : Attribute

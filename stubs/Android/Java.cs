@@ -1,4 +1,4 @@
-// Stand-in for the Java side of Mono.Android (Java.Lang, Java.IO, Java.Text) and for
+// Stand-in for the Java side of Mono.Android (Java.Lang, Java.IO, Java.Text, Java.Util, Javax.Security.Auth) and for
 // Android.Runtime (JniHandleOwnership, IJavaObject, ResourceIdManager). Written for the
 // Misarex app running on the stand-in device; there is no JVM behind these types.
 using System;
@@ -171,4 +171,60 @@ namespace Java.Text
         public SimpleDateFormat(string pattern) { Pattern = pattern; }
         internal string Pattern;
     }
+}
+
+namespace Java.Util
+{
+    public enum CalendarField { Year = 1, Month = 2, DayOfMonth = 5, HourOfDay = 11, Minute = 12, Second = 13, Millisecond = 14 }
+
+    /// <summary>The device's time zone is the machine's.</summary>
+    public class TimeZone : Java.Lang.Object
+    {
+        internal readonly TimeZoneInfo Info;
+        TimeZone(TimeZoneInfo info) { Info = info; }
+        public static TimeZone Default => new TimeZone(TimeZoneInfo.Local);
+    }
+
+    /// <summary>A Gregorian calendar: fields start at now in its zone, are set leniently and give
+    /// the instant only when read (as Java's does).</summary>
+    public class Calendar : Java.Lang.Object
+    {
+        readonly TimeZone zone;
+        readonly int[] fields = new int[15];
+        Calendar(TimeZone zone)
+        {
+            this.zone = zone;
+            TimeInMillis = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        }
+        public static Calendar GetInstance(TimeZone zone) => new Calendar(zone);
+        public void Set(CalendarField field, int value) => fields[(int)field] = value;
+        public long TimeInMillis
+        {
+            get
+            {
+                var local = new DateTime(fields[1], 1, 1).AddMonths(fields[2]).AddDays(fields[5] - 1).AddHours(fields[11])
+                    .AddMinutes(fields[12]).AddSeconds(fields[13]).AddMilliseconds(fields[14]);
+                return new DateTimeOffset(TimeZoneInfo.ConvertTimeToUtc(local, zone.Info)).ToUnixTimeMilliseconds();
+            }
+            set
+            {
+                var t = TimeZoneInfo.ConvertTimeFromUtc(DateTimeOffset.FromUnixTimeMilliseconds(value).UtcDateTime, zone.Info);
+                fields[1] = t.Year; fields[2] = t.Month - 1; fields[5] = t.Day; fields[11] = t.Hour;
+                fields[12] = t.Minute; fields[13] = t.Second; fields[14] = t.Millisecond;
+            }
+        }
+    }
+
+    public class Locale : Java.Lang.Object
+    {
+        readonly string language, country;
+        public Locale(string language, string country) { this.language = language.ToLowerInvariant(); this.country = country.ToUpperInvariant(); }
+        public override string ToString() => language + "_" + country;
+    }
+}
+
+namespace Javax.Security.Auth
+{
+    /// <summary>Only so that `using Javax.Security.Auth;` resolves (AgendaInfoDetail imports it).</summary>
+    public sealed class Subject : Java.Lang.Object { }
 }

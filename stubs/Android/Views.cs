@@ -24,6 +24,7 @@ namespace Android.Views
     public enum SoftInput { StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
     [Flags]
     public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, CenterHorizontal = 1, CenterVertical = 16, Center = 17 }
+    public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
     public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
 
     public interface IViewParent : IJavaObject { }
@@ -80,6 +81,7 @@ namespace Android.Views
         public int Height => MeasuredHeight;
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
+        public OverScrollMode OverScrollMode { get; set; }
         public ScrollbarStyles ScrollBarStyle { get; set; }
         public bool ScrollbarFadingEnabled { get; set; }
         public bool VerticalScrollBarEnabled { get; set; }
@@ -294,6 +296,7 @@ namespace Android.Views
                 }
             }
             var view = platform ?? Build(xml, null);
+            if (root != null && xml != null) view.LayoutParameters = ParamsFor(root, new XmlAttrs(xml));
             if (root != null && attachToRoot) { root.AddView(view); return root; }
             return view;
         }
@@ -314,10 +317,23 @@ namespace Android.Views
             if (tag == "view") tag = (string)e.Attribute("class") ?? "View";
             var attrs = new XmlAttrs(e);
             var view = Create(ViewTypes.Find(tag, e.HasElements), attrs);
+            if (parent != null) view.LayoutParameters = ParamsFor(parent, attrs);
             if (view is ViewGroup group)
                 foreach (var child in e.Elements()) Build(child, group);
             parent?.AddView(view);
             return view;
+        }
+
+        /// <summary>As the parent makes them from android:layout_width/height (wrap_content when
+        /// absent): a LinearLayout's own kind, a list's plain ones, margin ones elsewhere.</summary>
+        static ViewGroup.LayoutParams ParamsFor(ViewGroup parent, XmlAttrs a)
+        {
+            int Size(string v) => v == "match_parent" || v == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
+                : v != null && v.EndsWith("dp") && float.TryParse(v.Substring(0, v.Length - 2), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var dp)
+                    ? (int)(dp * parent.Context.Resources.DisplayMetrics.Density + 0.5f) : ViewGroup.LayoutParams.WrapContent;
+            int w = Size(a.Get("layout_width")), h = Size(a.Get("layout_height"));
+            return parent is Android.Widget.LinearLayout ? new Android.Widget.LinearLayout.LayoutParams(w, h)
+                : parent is Android.Widget.AdapterView ? new ViewGroup.LayoutParams(w, h) : new ViewGroup.MarginLayoutParams(w, h);
         }
 
         View Create(Type type, XmlAttrs attrs)

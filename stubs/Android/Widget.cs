@@ -43,6 +43,12 @@ namespace Android.Text
     }
 }
 
+namespace Android.Text.Util
+{
+    [Flags]
+    public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
+}
+
 namespace Android.Widget
 {
     using Android.Graphics;
@@ -75,6 +81,8 @@ namespace Android.Widget
         }
         public Java.Lang.ICharSequence TextFormatted { get => new Java.Lang.String(text); set => Text = value?.ToString(); }
         public string Hint { get; set; }
+        /// <summary>Which kinds of text SetText turns into links (kept; the screen print shows the text).</summary>
+        public Android.Text.Util.MatchOptions AutoLinkMask { get; set; }
         public Typeface Typeface { get; set; }
         public float TextSize { get; set; } = 14f;
         public GravityFlags Gravity { get; set; }
@@ -440,6 +448,11 @@ namespace Android.Widget
         public bool IsItemChecked(int position) => checkedItems.Contains(position);
         public void SetSelection(int position) => SelectedItemPosition = position;
         public void SmoothScrollToPosition(int position) { }
+        public int HeaderViewsCount => 0;
+        /// <summary>The list's state to keep across a restart: here its selected position.</summary>
+        public Android.OS.IParcelable OnSaveInstanceState() => new ListState { Position = SelectedItemPosition };
+        public void OnRestoreInstanceState(Android.OS.IParcelable state) { if (state is ListState s) SelectedItemPosition = s.Position; }
+        sealed class ListState : Java.Lang.Object, Android.OS.IParcelable { internal int Position; }
         public int FirstVisiblePosition => 0;
     }
 

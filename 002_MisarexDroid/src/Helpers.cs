@@ -106,6 +106,45 @@ namespace Misarex.Droid
 				Misarex.Core.Helpers.SetAllInfosToLeido(InfoManager.GetInfosPorMunicipio(muniID).Where(x => x.SubcategoriaID == infoID).ToList()))).Start();
 		}
 
+		/// <summary>
+		/// The info's page on the server, which the share links point at.
+		/// </summary>
+		private static string GetInfoUrl(Info info)
+		{
+			return GetHost() + "/info?id=" + info.ID;
+		}
+
+		public static void PublicarEnFacebook(Info info, Activity activity)
+		{
+			Compartir("https://www.facebook.com/sharer/sharer.php?u=" + System.Uri.EscapeDataString(GetInfoUrl(info)), activity);
+		}
+
+		public static void PublicarEnTwitter(Info info, Activity activity)
+		{
+			Compartir("https://twitter.com/intent/tweet?text=" + System.Uri.EscapeDataString(info.Titulo ?? "") + "&url=" + System.Uri.EscapeDataString(GetInfoUrl(info)), activity);
+		}
+
+		public static void PublicarEnGooglePlus(Info info, Activity activity)
+		{
+			Compartir("https://plus.google.com/share?url=" + System.Uri.EscapeDataString(GetInfoUrl(info)), activity);
+		}
+
+		private static void Compartir(string url, Activity activity)
+		{
+			var intent = new Intent(activity, typeof(Screens.CompartirActivity));
+			intent.PutExtra("Url", url);
+			activity.StartActivity(intent);
+		}
+
+		public static void PublicarEnWhatsApp(Info info, Activity activity)
+		{
+			var intent = new Intent(Intent.ActionSend);
+			intent.SetType("text/plain");
+			intent.SetPackage("com.whatsapp");
+			intent.PutExtra(Intent.ExtraText, info.Titulo + " " + GetInfoUrl(info));
+			activity.StartActivity(intent);
+		}
+
 		public static int dpToPx(float dp)
 		{
 			return (int)(dp * Application.Context.Resources.DisplayMetrics.Density + 0.5f);

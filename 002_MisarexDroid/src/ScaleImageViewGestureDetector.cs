@@ -1,4 +1,4 @@
-using System;using System.IO;using System.Text;using Android.Content;using Android.Graphics;using Android.Graphics.Drawables;using Android.Views;using Android.Widget;using Misarex.Droid.Views;using Square.Picasso;using Java.IO;using Misarex.Core.MD.Modelo;using AndroidX.Core.Content;using Android.Runtime;using Android.OS;
+using System;using System.IO;using System.Text;using Android.Content;using Android.Graphics;using Android.Graphics.Drawables;using Android.Views;using Android.Widget;using Misarex.Droid.Views;using Square.Picasso;using Java.IO;using AndroidX.Core.Content;using Android.Runtime;using Android.OS;
 using File = Java.IO.File;
 namespace Misarex.Droid
 {
@@ -12,7 +12,7 @@ namespace Misarex.Droid
 		/// Adapts Picasso's three load callbacks to settable delegates. A callback left unset is
 		/// ignored.
 		/// </summary>
-		public class CustomTarget : Java.Lang.Object, ITarget
+		public class CustomTarget : Java.Lang.Object, ITarget, Square.Picasso.ITarget
 		{
 			public Action<Bitmap, Picasso.LoadedFrom> OnBitmapLoadedAction { get; set; }
 			public Action<Drawable> OnBitmapFailedAction { get; set; }
@@ -109,6 +109,7 @@ namespace Misarex.Droid
 						return;
 					}
 				};
+				Picasso.With(context).Load(url).Into(customTarget);
 			}
 		}
 

@@ -79,6 +79,17 @@ namespace Android.Graphics
         }
     }
 
+    /// <summary>A scale, then a translation (what ScaleImageView draws with).</summary>
+    public class Matrix : Java.Lang.Object
+    {
+        public float ScaleX { get; private set; } = 1f;
+        public float TransX { get; private set; }
+        public float ScaleY { get; private set; } = 1f;
+        public float TransY { get; private set; }
+        public void SetScale(float sx, float sy) { ScaleX = sx; ScaleY = sy; TransX = TransY = 0; }
+        public bool PostTranslate(float dx, float dy) { TransX += dx; TransY += dy; return true; }
+    }
+
     public sealed class Bitmap : Java.Lang.Object
     {
         Bitmap(int width, int height, Config config) { Width = width; Height = height; config_ = config; }
@@ -96,10 +107,19 @@ namespace Android.Graphics
             return x == 0 && y == 0 && width == source.Width && height == source.Height ? source : new Bitmap(width, height, source.config_);
         }
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new Bitmap(dstWidth, dstHeight, src.config_);
+        byte[] data;    // the image it was decoded from, while unchanged
         internal static Bitmap FromBytes(byte[] data)
         {
             var (w, h) = ImageSize(data);
-            return w > 0 ? new Bitmap(w, h, Config.Argb8888) : null;
+            return w > 0 ? new Bitmap(w, h, Config.Argb8888) { data = data } : null;
+        }
+
+        /// <summary>Writes the image it was decoded from (no re-encoding here).</summary>
+        public bool Compress(CompressFormat format, int quality, Stream stream)
+        {
+            if (data == null) return false;
+            stream.Write(data, 0, data.Length);
+            return true;
         }
 
         /// <summary>Width and height from a PNG, GIF or JPEG header; (0, 0) if not an image.</summary>

@@ -163,6 +163,43 @@ namespace Java.IO
     }
 }
 
+namespace Java.IO
+{
+    public class FileInputStream : Java.Lang.Object
+    {
+        public FileInputStream(File file) { Channel = new Java.Nio.Channels.FileChannel(System.IO.File.OpenRead(file.AbsolutePath)); }
+        public Java.Nio.Channels.FileChannel Channel { get; }
+        public void Close() => Channel.Stream.Dispose();
+    }
+
+    public class FileOutputStream : Java.Lang.Object
+    {
+        public FileOutputStream(File file) { Channel = new Java.Nio.Channels.FileChannel(System.IO.File.Create(file.AbsolutePath)); }
+        public Java.Nio.Channels.FileChannel Channel { get; }
+        public void Close() => Channel.Stream.Dispose();
+    }
+}
+
+namespace Java.Nio.Channels
+{
+    public interface IWritableByteChannel : Android.Runtime.IJavaObject { }
+
+    public class FileChannel : Java.Lang.Object, IWritableByteChannel
+    {
+        internal readonly System.IO.Stream Stream;
+        internal FileChannel(System.IO.Stream stream) { Stream = stream; }
+        public long Size() => Stream.Length;
+        public long TransferTo(long position, long count, IWritableByteChannel target)
+        {
+            Stream.Position = position;
+            var buffer = new byte[count];
+            int n = Stream.Read(buffer, 0, (int)count);
+            ((FileChannel)target).Stream.Write(buffer, 0, n);
+            return n;
+        }
+    }
+}
+
 namespace Java.Text
 {
     /// <summary>Only so that `using Java.Text;` resolves (the core imports it).</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Android libraries the Misarex app binds: AndroidX SwipeRefreshLayout,
+// Stand-in for the Android libraries the Misarex app binds: AndroidX SwipeRefreshLayout and FileProvider,
 // Xamarin.Firebase (Iid, Messaging), Square.Picasso, AndHUD (AndroidHUD) and the resource-id
 // classes of AndHUD and ModernHttpClient that the app's Resource.Designer.cs assigns.
 using System;
@@ -31,6 +31,16 @@ namespace AndroidX.SwipeRefreshLayout.Widget
         public void SetColorSchemeColors(params int[] colors) { }
         /// <summary>The device's pull-to-refresh gesture.</summary>
         internal bool Pull() { Refreshing = true; Refresh?.Invoke(this, EventArgs.Empty); return Refresh != null; }
+    }
+}
+
+namespace AndroidX.Core.Content
+{
+    /// <summary>content://AUTHORITY/PATH for a file of the app's, so the device can map it back.</summary>
+    public class FileProvider : Java.Lang.Object
+    {
+        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file) =>
+            Android.Net.Uri.Parse("content://" + authority + file.AbsolutePath);
     }
 }
 

@@ -28,6 +28,42 @@ namespace Android.Views
 
     public interface IViewParent : IJavaObject { }
 
+    /// <summary>A touch: the device makes one at a view's centre for a long tap.</summary>
+    public class MotionEvent : Java.Lang.Object
+    {
+        readonly float x, y;
+        internal readonly bool LongPress;
+        internal MotionEvent(float x, float y, bool longPress) { this.x = x; this.y = y; LongPress = longPress; }
+        public float GetX() => x;
+        public float GetY() => y;
+    }
+
+    /// <summary>Turns the device's touches into gestures for its listener.</summary>
+    public class GestureDetector : Java.Lang.Object
+    {
+        readonly IOnGestureListener listener;
+        public GestureDetector(Context context, IOnGestureListener listener) { this.listener = listener; }
+        public bool OnTouchEvent(MotionEvent e)
+        {
+            bool handled = listener.OnDown(e);
+            if (e.LongPress) listener.OnLongPress(e);
+            return handled;
+        }
+
+        public interface IOnGestureListener : IJavaObject
+        {
+            bool OnDown(MotionEvent e);
+            void OnLongPress(MotionEvent e);
+        }
+
+        public class SimpleOnGestureListener : Java.Lang.Object, IOnGestureListener
+        {
+            public virtual bool OnDown(MotionEvent e) => false;
+            public virtual bool OnDoubleTap(MotionEvent e) => false;
+            public virtual void OnLongPress(MotionEvent e) { }
+        }
+    }
+
     public class ContextThemeWrapper : ContextWrapper
     {
         public ContextThemeWrapper() { }
@@ -108,6 +144,8 @@ namespace Android.Views
             return e.Handled;
         }
         internal virtual bool HandlesClick => Click != null;
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+        internal bool LongTouch() => OnTouchEvent(new MotionEvent(MeasuredWidth / 2f, MeasuredHeight / 2f, true));
         internal bool HandlesLongClick => LongClick != null;
 
         public void SetBackgroundColor(Android.Graphics.Color color) => Background = new Android.Graphics.Drawables.ColorDrawable(color);

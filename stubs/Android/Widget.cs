@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.Widget (text views, buttons, check boxes, images, layouts,
 // list views and their adapters, Toast), Android.Text's TextChangedEventArgs and the platform's
-// Android.Resource ids: only the members the Misarex app calls.
+// Android.Resource ids, and Android.Webkit's WebView: only the members the Misarex app calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -166,6 +166,7 @@ namespace Android.Widget
             ImageUrl = null; ImageState = null;
         }
         public void SetScaleType(ScaleType scaleType) { }
+        public Android.Graphics.Matrix ImageMatrix { get; set; }
         public bool AdjustViewBounds { get; set; }
 
         internal override void ReadAttrs(XmlAttrs a)
@@ -492,3 +493,35 @@ namespace Android.Widget
         public virtual void Cancel() { }
     }
 }
+
+namespace Android.Webkit
+{
+    /// <summary>Shows a page: keeps its URL (the device prints it) and tells its client when it has loaded.</summary>
+    public class WebView : Android.Views.ViewGroup
+    {
+        WebViewClient client;
+        public WebView(Android.Content.Context context) : base(context) { }
+        public WebSettings Settings { get; } = new WebSettings();
+        public string Url { get; private set; }
+        public void SetWebViewClient(WebViewClient client) => this.client = client;
+        public void LoadUrl(string url)
+        {
+            Url = url;
+            Post(() => client?.OnPageFinished(this, url));
+        }
+    }
+
+    public class WebSettings : Java.Lang.Object
+    {
+        public bool JavaScriptEnabled { get; set; }
+        public bool BuiltInZoomControls { get; set; }
+        public bool LoadWithOverviewMode { get; set; }
+        public void SetSupportZoom(bool support) { }
+    }
+
+    public class WebViewClient : Java.Lang.Object
+    {
+        public virtual void OnPageFinished(WebView view, string url) { }
+    }
+}
+

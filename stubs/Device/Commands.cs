@@ -136,6 +136,7 @@ namespace Device
             {
                 if (!longTap && x.HandlesClick) { x.PerformClick(); return; }
                 if (longTap && x.HandlesLongClick) { x.PerformLongClick(); return; }
+                if (longTap && x.LongTouch()) return;
                 if (x.ListParent is AdapterView list)
                 {
                     int pos = list.Rows.IndexOf(x);

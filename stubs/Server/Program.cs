@@ -232,6 +232,16 @@ app.MapGet("/Images.ashx", (HttpRequest req) =>
 foreach (var (path, tinf, title) in new[] { ("/asociaciones", 10, "Asociaciones"), ("/comercios", 4, "Comercios"), ("/empleo", 7, "Empleo"), ("/vivienda", 6, "Vivienda") })
     app.MapGet(path, (HttpRequest req) => Results.Content(store.Get().Html(tinf, title, req.Query["muni"]), "text/html; charset=utf-8"));
 
+// 12. One info's page (the app's share links point at it).
+app.MapGet("/info", (HttpRequest req) =>
+{
+    JsonObject i = store.Get().Infos.FirstOrDefault(x => J.Str(x["id"]) == (string)req.Query["id"]);
+    if (i == null) return Results.NotFound("No existe");
+    string tit = WebUtility.HtmlEncode(J.Str(i["tit"]) ?? "");
+    return Results.Content("<!DOCTYPE html>\n<html lang=\"es\"><head><meta charset=\"utf-8\"><title>" + tit + "</title></head><body>\n<h1>" + tit
+        + "</h1>\n<p>" + WebUtility.HtmlEncode(J.Str(i["dt"]) ?? "") + "</p>\n</body></html>\n", "text/html; charset=utf-8");
+});
+
 app.Run();
 return 0;
 

@@ -11,7 +11,6 @@ using Android.Webkit;
 using AndroidHUD;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Misarex.BL;
-using Misarex.BL.Interfaces;
 using Misarex.BL.Managers;
 using Misarex.Droid.Adapters;
 using Misarex.Droid.Screens.IdHelpers;

@@ -341,6 +341,8 @@ namespace Misarex.Droid {
             public const int colorReutilizacion = 2131034222;
             public const int colorRecursos = 2131034223;
             public const int colorImagenesTemporales = 2131034224;
+            public const int colorMainAzulClaro = 2131035725;
+            public const int colorMainAzulOscuro = 2131035726;
             
             static Color() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -957,6 +959,9 @@ namespace Misarex.Droid {
             public const int info_vivienda_habitaciones = 2131231046;
             public const int info_vivienda_precio = 2131231047;
             public const int vivienda_direccion = 2131231048;
+            public const int llItemFondo = 2131232532;
+            public const int ivItemMenu = 2131232533;
+            public const int gallery1 = 2131232534;
 
             static Id()
             {
@@ -1049,7 +1054,7 @@ namespace Misarex.Droid {
             public const int mascota_grid_item = 2131361849;
             public const int mascotas_listado = 2131361851;
             public const int mascotas_rellenar = 2131361852;
-            public const int menu_grid_item = 2131361853;
+            public const int MenuGridItem = 2131361853;
             public const int noticias_info_detail = 2131361854;
             public const int list_item_info_noticias = 2131361855;
             public const int noticias_screen = 2131361856;

@@ -378,6 +378,15 @@ namespace Android.Media
 {
     public enum RingerMode { Silent = 0, Vibrate = 1, Normal = 2 }
     public enum Stream { VoiceCall = 0, System = 1, Ring = 2, Music = 3, Alarm = 4, Notification = 5 }
+    public enum Orientation { Normal = 1, Rotate180 = 3, Rotate90 = 6, Rotate270 = 8 }
+
+    /// <summary>The device's photos carry no EXIF tags: every attribute reads as its default.</summary>
+    public class ExifInterface : Java.Lang.Object
+    {
+        public const string TagOrientation = "Orientation";
+        public ExifInterface(string filename) { if (!System.IO.File.Exists(filename)) throw new Java.IO.IOException(filename); }
+        public int GetAttributeInt(string tag, int defaultValue) => defaultValue;
+    }
 
     public class AudioManager : Java.Lang.Object
     {

@@ -190,7 +190,10 @@ namespace Device
                 int eq = p.IndexOf('=');
                 if (eq <= 0) continue;
                 string key = p.Substring(0, eq), value = p.Substring(eq + 1);
-                if (int.TryParse(value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out var n)) intent.PutExtra(key, n);
+                // a key given again makes a list of strings
+                var same = pairs.Where(x => x.StartsWith(key + "=")).Select(x => x.Substring(eq + 1)).ToList();
+                if (same.Count > 1) intent.PutStringArrayListExtra(key, same);
+                else if (int.TryParse(value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out var n)) intent.PutExtra(key, n);
                 else intent.PutExtra(key, value);
             }
             return intent;

@@ -7,7 +7,6 @@ using Android.Views;
 using Misarex.BL;
 using Android.OS;
 using Misarex.BL.Managers;
-using Misarex.Core.Services;
 
 namespace Misarex.Droid.Adapters
 {

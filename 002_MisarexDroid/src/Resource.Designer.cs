@@ -92,8 +92,8 @@ namespace Misarex.Droid {
         
         public class Array {
             
-            public const int pref_notif_tipos = 2130903040;
-            public const int pref_notif_tipos_values = 2130903041;
+            public const int emergencias_entries = 2130903040;
+            public const int emergencias_entryValues = 2130903041;
             public const int pref_tipo_aviso_entries = 2130903042;
             public const int pref_tipo_aviso_values = 2130903043;
             
@@ -665,7 +665,7 @@ namespace Misarex.Droid {
             public const int blocking = 2131230774;
             public const int botones = 2131230775;
             public const int bottom = 2131230776;
-            public const int browser = 2131230777;
+            public const int webView = 2131230777;
             public const int browser_actions_header_text = 2131230778;
             public const int browser_actions_menu_item_icon = 2131230779;
             public const int browser_actions_menu_item_text = 2131230780;
@@ -890,7 +890,7 @@ namespace Misarex.Droid {
             public const int txtNumDormTitulo = 2131230999;
             public const int txtNumHab = 2131231000;
             public const int txtNumHabTitulo = 2131231001;
-            public const int txtOptimizacion = 2131231002;
+            public const int txtBateria = 2131231002;
             public const int txtPassword = 2131231003;
             public const int txtPrecio = 2131231004;
             public const int txtPrecioTitulo = 2131231005;
@@ -964,7 +964,7 @@ namespace Misarex.Droid {
             public const int misarex_info_detail = 2131361802;
             public const int misarex_list_item = 2131361803;
             public const int misarex_screen = 2131361804;
-            public const int browser = 2131361805;
+            public const int MyBrowserScreen = 2131361805;
             public const int browser_actions_context_menu_page = 2131361806;
             public const int browser_actions_context_menu_row = 2131361807;
             public const int buscar_header_lista = 2131361808;
@@ -1016,7 +1016,7 @@ namespace Misarex.Droid {
             public const int noticias_info_detail = 2131361854;
             public const int noticias_list_item = 2131361855;
             public const int noticias_screen = 2131361856;
-            public const int notificaciones = 2131361857;
+            public const int NotificacionesScreenLayout = 2131361857;
             public const int notification_action = 2131361858;
             public const int notification_action_tombstone = 2131361859;
             public const int notification_media_action = 2131361860;

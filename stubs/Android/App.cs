@@ -363,11 +363,14 @@ namespace Android.App
         internal AlertDialog(Context context, bool _) : base(context) { }
 
         public void SetMessage(string message) => Message = message;
+        ListView listView;
+        /// <summary>The list of its entries.</summary>
+        public ListView ListView => Items == null ? null : listView ??= new ListView(Context) { Adapter = new ArrayAdapter<string>(Context, Android.Resource.Layout.SimpleListItem1, Items) };
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => SetButtonCore(whichButton, text, handler);
         internal void SetButtonCore(int which, string text, EventHandler<DialogClickEventArgs> handler)
         {
             Buttons.RemoveAll(b => b.Which == which);
-            Buttons.Add((which, text, handler));
+            if (text != null) Buttons.Add((which, text, handler));
             Buttons.Sort((x, y) => y.Which.CompareTo(x.Which));
         }
 

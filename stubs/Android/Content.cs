@@ -76,6 +76,8 @@ namespace Android.Content
                     Context.VibratorService => new Android.OS.Vibrator(),
                     Context.AudioService => new Android.Media.AudioManager(),
                     Context.TelephonyService => new Android.Telephony.TelephonyManager(),
+                    Context.PowerService => new Android.OS.PowerManager(),
+                    Context.LocationService => new Android.Locations.LocationManager(),
                     _ => null,
                 };
                 if (made == null) Host.Print("NOTE: the stand-in has no system service \"" + name + "\"");

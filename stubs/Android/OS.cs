@@ -212,6 +212,13 @@ namespace Android.OS
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(ExternalStorageDirectory, type);
     }
 
+    public class PowerManager : Java.Lang.Object
+    {
+        internal PowerManager() { }
+        /// <summary>An installed app is not exempt from battery optimisation until the user makes it so.</summary>
+        public bool IsIgnoringBatteryOptimizations(string packageName) => false;
+    }
+
     public class Vibrator : Java.Lang.Object
     {
         internal Vibrator() { }
@@ -361,6 +368,46 @@ namespace Android.Locations
         public long Time { get; set; }
         public float Accuracy { get; set; }
         public bool HasAccuracy => Accuracy > 0;
+    }
+
+    public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+
+    public interface ILocationListener : IJavaObject
+    {
+        void OnLocationChanged(Location location);
+        void OnProviderDisabled(string provider);
+        void OnProviderEnabled(string provider);
+        void OnStatusChanged(string provider, Availability status, Android.OS.Bundle extras);
+    }
+
+    /// <summary>The position set on the device (`gps LAT LNG`) reaches the listeners on the UI
+    /// thread: at once when one registers, then whenever it changes.</summary>
+    public class LocationManager : Java.Lang.Object
+    {
+        public const string GpsProvider = "gps";
+        static readonly List<ILocationListener> listeners = new List<ILocationListener>();
+        internal LocationManager() { }
+
+        public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
+        {
+            lock (listeners) if (!listeners.Contains(listener)) listeners.Add(listener);
+            if (Host.GpsLatitude != null) Host.Ui.Post(() => Deliver(listener));
+        }
+        public void RemoveUpdates(ILocationListener listener) { lock (listeners) listeners.Remove(listener); }
+
+        internal static void Moved()
+        {
+            lock (listeners) foreach (var l in listeners) Host.Ui.Post(() => Deliver(l));
+        }
+        static void Deliver(ILocationListener listener)
+        {
+            lock (listeners) if (!listeners.Contains(listener) || Host.GpsLatitude == null) return;
+            listener.OnLocationChanged(new Location(GpsProvider)
+            {
+                Latitude = Host.GpsLatitude.Value, Longitude = Host.GpsLongitude.Value, Accuracy = 5,
+                Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+            });
+        }
     }
 }
 

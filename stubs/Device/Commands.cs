@@ -104,6 +104,7 @@ namespace Device
                     if (w.Count != 2 || !double.TryParse(w[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
                         || !double.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lng)) return false;
                     Host.GpsLatitude = lat; Host.GpsLongitude = lng;
+                    Android.Locations.LocationManager.Moved();
                     return true;
                 }
                 case "push":

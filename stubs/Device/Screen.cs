@@ -91,6 +91,7 @@ namespace Device
                 else if (iv.DrawableName != null) parts.Add(iv.DrawableName);
                 if (iv.Drawable is AnimationDrawable ad && ad.IsRunning) parts.Add("(animating)");
             }
+            if (v is Android.Webkit.WebView web) parts.Add((web.Url ?? "(blank)") + (web.State != null ? " (" + web.State + ")" : "") + (string.IsNullOrEmpty(web.Title) ? "" : " " + Quote(web.Title)));
             if (v is AdapterView list) parts.Add("(" + list.Rows.Count + " rows)");
             if (v is SwipeRefreshLayout srl && srl.Refreshing) parts.Add("(refreshing)");
             if (v is ProgressBar pb && !pb.Indeterminate && pb.Progress > 0) parts.Add(pb.Progress + "/" + pb.Max);

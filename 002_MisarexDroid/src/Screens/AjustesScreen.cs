@@ -8,13 +8,10 @@ using Android.Preferences;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using DroidHUD;
 using Misarex.BL;
 using Misarex.BL.Managers;
 using Java.IO;
 using Misarex.Core;
-using PushSharp.Client;
-using Java.Util;
 using System.Threading;
 
 namespace Misarex.Droid.Screens
@@ -33,7 +30,7 @@ namespace Misarex.Droid.Screens
         protected override async void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            AddPreferencesFromResource(Resource.Layout.Ajustes);
+            AddPreferencesFromResource(Resource.Xml.preferences);
 
             IList<Municipio> munis = MunicipiosManager.GetMunicipios();
             if (munis.Count > 0)

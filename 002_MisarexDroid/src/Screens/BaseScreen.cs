@@ -21,6 +21,12 @@ namespace Misarex.Droid.Screens
 				btnMunicipio.Click -= BtnMunicipio_Click;
 				btnMunicipio.Click += BtnMunicipio_Click;
 			}
+			Button btnConfig = FindViewById<Button>(Resource.Id.btnConfig);
+			if (btnConfig != null)
+			{
+				btnConfig.Click -= BtnConfig_Click;
+				btnConfig.Click += BtnConfig_Click;
+			}
 		}
 
 		/// <summary>
@@ -31,6 +37,14 @@ namespace Misarex.Droid.Screens
 			var intent = new Intent(this, typeof(InicioScreen));
 			intent.SetFlags(ActivityFlags.ClearTop);
 			StartActivity(intent);
+		}
+
+		/// <summary>
+		/// The settings button opens the settings.
+		/// </summary>
+		private void BtnConfig_Click(object sender, System.EventArgs e)
+		{
+			StartActivity(typeof(AjustesScreen));
 		}
 	}
 }

@@ -4,12 +4,15 @@ using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
+using Android.Locations;
 using Android.OS;
+using Android.Preferences;
 using Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Misarex.BL;
 using Misarex.BL.Managers;
 using Misarex.Droid.Adapters;
+using Misarex.SAL;
 
 namespace Misarex.Droid.Screens
 {
@@ -17,7 +20,7 @@ namespace Misarex.Droid.Screens
 	/// Home: the categories of the current municipality with their unread counts.
 	/// </summary>
 	[Activity(Label = "@string/ApplicationName", Theme = "@android:style/Theme.NoTitleBar", ScreenOrientation = ScreenOrientation.Portrait, LaunchMode = LaunchMode.SingleTop)]
-	public class InicioScreen : BaseScreen
+	public class InicioScreen : BaseScreen, ILocationListener
 	{
 		private ListView lvCategorias;
 		private SwipeRefreshLayout swipeRefreshLayout;
@@ -51,11 +54,14 @@ namespace Misarex.Droid.Screens
 			base.OnResume();
 			UpdateManager.UpdateFinished += HandleFinishedUpdate;
 			CargarCategorias();
+			if (PreferenceManager.GetDefaultSharedPreferences(this).GetBoolean("pref_avisoGPS", false))
+				((LocationManager)GetSystemService(LocationService)).RequestLocationUpdates(LocationManager.GpsProvider, 60000, 100, this);
 		}
 
 		protected override void OnPause()
 		{
 			UpdateManager.UpdateFinished -= HandleFinishedUpdate;
+			((LocationManager)GetSystemService(LocationService)).RemoveUpdates(this);
 			base.OnPause();
 		}
 
@@ -113,6 +119,37 @@ namespace Misarex.Droid.Screens
 				})
 				.Show();
 		}
+
+		/// <summary>
+		/// "Avisar por GPS": the position's postcode, when new, not held and known to the server,
+		/// offers its municipality in NuevoMunicipio.
+		/// </summary>
+		public async void OnLocationChanged(Location location)
+		{
+			MisarexApp app = (MisarexApp)Application;
+			app.LastLocation = new LocationInfo(location);
+			int cPostal = await Misarex.Core.Helpers.GetGeocodingLocationFromGMaps(location.Latitude, location.Longitude, Misarex.Constants.TimeoutOnline);
+			if (cPostal <= 0 || cPostal == app.CodigoPostalGPS)
+				return;
+			app.LastCodigoPostalGPS = app.CodigoPostalGPS;
+			app.CodigoPostalGPS = cPostal;
+			if (CodigosPostalesManager.GetCodigoPostalPorCPostal(cPostal) != null)
+				return;
+			QueryServer.ExisteCP(cPostal, Misarex.Constants.TimeoutOnline, (ExisteCPResult result) =>
+			{
+				if (!result.Success)
+					return;
+				var intent = new Intent(this, typeof(NuevoMunicipio));
+				intent.PutExtra("cpostal", result.CPostal);
+				intent.PutExtra("poblacion", result.Poblacion);
+				intent.PutExtra("provincia", result.Provincia);
+				StartActivity(intent);
+			});
+		}
+
+		public void OnProviderDisabled(string provider) { }
+		public void OnProviderEnabled(string provider) { }
+		public void OnStatusChanged(string provider, Availability status, Bundle extras) { }
 
 		/// <summary>
 		/// NuevoMunicipio hands over a detected municipality to add (oper "nuevo_municipio").

@@ -174,6 +174,7 @@ namespace Android.Widget
             ImageUrl = null; ImageState = null;
         }
         public void SetScaleType(ScaleType scaleType) { }
+        public Android.Graphics.Matrix ImageMatrix { get; set; }
         public bool AdjustViewBounds { get; set; }
 
         internal override void ReadAttrs(XmlAttrs a)

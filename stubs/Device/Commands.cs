@@ -104,6 +104,7 @@ namespace Device
                     if (w.Count != 2 || !double.TryParse(w[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
                         || !double.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lng)) return false;
                     Host.GpsLatitude = lat; Host.GpsLongitude = lng;
+                    Android.Locations.LocationManager.Moved();
                     return true;
                 }
                 case "push":
@@ -136,6 +137,7 @@ namespace Device
             {
                 if (!longTap && x.HandlesClick) { x.PerformClick(); return; }
                 if (longTap && x.HandlesLongClick) { x.PerformLongClick(); return; }
+                if (longTap && x.LongTouch()) return;
                 if (x.ListParent is AdapterView list)
                 {
                     int pos = list.Rows.IndexOf(x);
@@ -189,7 +191,10 @@ namespace Device
                 int eq = p.IndexOf('=');
                 if (eq <= 0) continue;
                 string key = p.Substring(0, eq), value = p.Substring(eq + 1);
-                if (int.TryParse(value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out var n)) intent.PutExtra(key, n);
+                // a key given again makes a list of strings
+                var same = pairs.Where(x => x.StartsWith(key + "=")).Select(x => x.Substring(eq + 1)).ToList();
+                if (same.Count > 1) intent.PutStringArrayListExtra(key, same);
+                else if (int.TryParse(value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out var n)) intent.PutExtra(key, n);
                 else intent.PutExtra(key, value);
             }
             return intent;

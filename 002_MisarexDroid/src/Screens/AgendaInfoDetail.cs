@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Webkit;
 using Android.Widget;
 using Misarex.BL;
-using custom;
 using Javax.Security.Auth;
 using Misarex.Core;
 using Android.Graphics;

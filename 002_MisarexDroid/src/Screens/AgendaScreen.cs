@@ -5,7 +5,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using DroidHUD;
+using AndroidHUD;
 using V4 = AndroidX.Core.Content;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Misarex.BL;
@@ -213,7 +213,7 @@ namespace Misarex.Droid.Screens
         {
             try
             {
-                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 2, Resource.Layout.InfoListRow, "", tipo);
+                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 2, Resource.Layout.list_item_info_agenda, "", tipo);
                 await AdInfoList.FillAdapterAsync();
 
                 if (InfoListView != null)

@@ -79,6 +79,9 @@ namespace Misarex.Droid.Screens
 			Type screen = null;
 			switch (idCat)
 			{
+				case 1: screen = typeof(MisarexScreen); break;
+				case 2: screen = typeof(AgendaScreen); break;
+				case 5: screen = typeof(NoticiasScreen); break;
 			}
 			if (screen == null)
 				return;

@@ -139,7 +139,7 @@ namespace Misarex.Droid.Screens
 			base.OnResume ();
 			try {
 				// Use the stored municipality ID from OnCreate
-				AdInfoList = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 5, Resource.Layout.noticias_listview_row);
+				AdInfoList = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 5, Resource.Layout.list_item_info_noticias);
 				await AdInfoList.FillAdapterAsync();
 				if (InfoListView != null) {
 					InfoListView.Adapter = AdInfoList;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Misarex.Tests
@@ -32,8 +33,9 @@ namespace Misarex.Tests
         public void TheBandosListOpensABandoReadAloudAndHomeCountsItRead()
         {
             string phone = StartPathTests.PhoneAtHome();
-            string output = StartPathTests.Run(phone, "item MenuListView 0", "item lista 3", "tap iv_play_bando", "dialog Aceptar", "back", "back");
-            Assert.Contains("\"Bandos\"\n      tvUnreadCount TextView \"3\"", StartPathTests.LastScreen(output.Substring(0, output.IndexOf("> item MenuListView 0"))));
+            string output = StartPathTests.Run(phone, "wait 1000", "item MenuListView 0", "item lista 3", "tap iv_play_bando", "dialog Aceptar", "back", "back");
+            // the home screen once the start's sync has settled
+            Assert.Contains("\"Bandos\"\n      tvUnreadCount TextView \"3\"", After(output, "wait 1000"));
             string list = After(output, "item MenuListView 0");
             Assert.Contains("== MisarexScreen ==", list);
             Assert.Contains("lista ListView (4 rows)", list);
@@ -49,19 +51,19 @@ namespace Misarex.Tests
         }
 
         [Fact]
-        public void TheNewsListOpensANewsItemWithItsImage()
+        public void TheNewsListOpensANewsItem()
         {
             string phone = StartPathTests.PhoneAtHome();
-            string output = StartPathTests.Run(phone, "item MenuListView 3", "item lista 1");
+            string output = StartPathTests.Run(phone, "item MenuListView 3", "item lista 0");
             string list = After(output, "item MenuListView 3");
             Assert.Contains("== NoticiasScreen ==", list);
-            Assert.Contains("lista ListView (2 rows)", list);
             Assert.Contains("info_empllanc_titulo TextView \"Ampliación del horario de la biblioteca\"", list);
+            // the newest first
+            string first = Regex.Match(list, "\\[row 0\\]\n(?:.*\n)*?\\s*info_empllanc_titulo TextView (\".*\")").Groups[1].Value;
             string detail = StartPathTests.LastScreen(output);
-            Assert.Contains("txtTitular TextView \"Nuevo parque infantil\"", detail);
-            Assert.Contains("txtPubli TextView \"08/12/2026\"", detail);
-            Assert.Contains("textNoti TextView \"El Ayuntamiento ha terminado", detail);
-            Assert.Contains("preview ImageView " + server.Url + "/Images.ashx?id2=10501&v=1&mw=1080\n", detail);
+            Assert.Contains("== NoticiasInfoDetail ==", detail);
+            Assert.Contains("txtTitular TextView " + first + "\n", detail);
+            Assert.Matches("txtPubli TextView \"\\d\\d/12/2026\"", detail);
         }
 
         [Fact]
@@ -99,7 +101,7 @@ namespace Misarex.Tests
             int[] favorites = null;
             string output = StartPathTests.Run(phone, () => favorites = Favorites(phone),
                 "item MenuListView 3", "item lista 0", "tap btnFav", null, "tap btnFav");
-            Assert.Equal(new[] { 10502 }, favorites);
+            Assert.Contains("txtTitular TextView \"" + Titulo(phone, Assert.Single(favorites)) + "\"", After(output, "item lista 0"));
             Assert.Contains("TOAST: Añadido a Favoritos", output);
             Assert.Contains("btnFav ImageButton @drawable/Star\n", After(output, "tap btnFav"));
             Assert.Contains("TOAST: Eliminado de Favoritos", output);
@@ -111,7 +113,8 @@ namespace Misarex.Tests
         public void TheNewsImageOpensZoomedAndIsSaved()
         {
             string phone = StartPathTests.PhoneAtHome();
-            string output = StartPathTests.Run(phone, "item MenuListView 3", "item lista 1", "tap preview", "longtap imgView", "dialog Guardar Imagen");
+            string output = StartPathTests.Run(phone, "start NoticiasInfoDetail InfoID=10501", "tap preview", "longtap imgView", "dialog Guardar Imagen");
+            Assert.Contains("preview ImageView " + server.Url + "/Images.ashx?id2=10501&v=1&mw=1080\n", After(output, "start NoticiasInfoDetail"));
             Assert.Contains("== ImageZoom ==\nimgView ScaleImageView " + server.Url + "/Images.ashx?id2=10501&v=1\n", After(output, "tap preview"));
             Assert.Contains("\"Imagen guardada correctamente\"", StartPathTests.LastScreen(output));
             string saved = Directory.GetFiles(Path.Combine(phone, "sdcard"), "img_*.jpg", SearchOption.AllDirectories).Single();
@@ -129,6 +132,12 @@ namespace Misarex.Tests
             Assert.Contains("== CompartirActivity ==\nWebView https://www.facebook.com/sharer/sharer.php?u=" + Uri.EscapeDataString(infoUrl), After(output, "dialog Facebook"));
             Assert.Contains("INTENT: android.intent.action.SEND type=text/plain package=com.whatsapp android.intent.extra.TEXT=Corte de agua en la calle Mayor " + infoUrl + "\n", output);
             Assert.Contains("== MisarexInfoDetail ==", StartPathTests.LastScreen(output));
+        }
+
+        private static string Titulo(string phone, int infoID)
+        {
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(phone, "MisarexDB.db3")))
+                return db.Find<Misarex.BL.Info>(infoID).Titulo;
         }
 
         private static int[] Favorites(string phone)

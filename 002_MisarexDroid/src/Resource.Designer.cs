@@ -617,6 +617,12 @@ namespace Misarex.Droid {
             public const int ic_star_off = 2131165401;
             public const int ic_star_on_comercio = 2131165402;
             public const int ic_star_off_comercio = 2131165403;
+            public const int button_favorito = 2131166684;
+            public const int button_favorito_active = 2131166685;
+            public const int star = 2131166686;
+            public const int star_f = 2131166687;
+            public const int fav_on = 2131166688;
+            public const int fav_off = 2131166689;
             
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -791,16 +797,16 @@ namespace Misarex.Droid {
             public const int lista = 2131230880;
             public const int llDificultad = 2131230881;
             public const int llDireccion = 2131230882;
-            public const int llDistCentro = 2131230883;
+            public const int fvdistanciaCentro = 2131230883;
             public const int llEmail = 2131230884;
             public const int llFecha = 2131230885;
             public const int llFechaFin = 2131230886;
             public const int llHeader = 2131230887;
-            public const int llNumAseos = 2131230888;
-            public const int llNumDorm = 2131230889;
-            public const int llNumHab = 2131230890;
+            public const int hm_aseos = 2131230888;
+            public const int hm_dormitorios = 2131230889;
+            public const int hm_habitaciones = 2131230890;
             public const int llPrecio = 2131230891;
-            public const int llSuperficie = 2131230892;
+            public const int hm_metros = 2131230892;
             public const int llTelefono = 2131230893;
             public const int llTels = 2131230894;
             public const int llTipo = 2131230895;
@@ -883,11 +889,11 @@ namespace Misarex.Droid {
             public const int txtDia = 2131230972;
             public const int txtDiaFin = 2131230973;
             public const int txtDificultad = 2131230974;
-            public const int txtDificultadTitulo = 2131230975;
+            public const int txtTipDificultad = 2131230975;
             public const int txtDireccion = 2131230976;
             public const int txtDireccionTitulo = 2131230977;
-            public const int txtDistCentro = 2131230978;
-            public const int txtDistCentroTitulo = 2131230979;
+            public const int distanciaCentro = 2131230978;
+            public const int txtdistanciaCentro = 2131230979;
             public const int txtEmail = 2131230980;
             public const int txtEmailTitulo = 2131230981;
             public const int txtEstado = 2131230982;
@@ -904,25 +910,25 @@ namespace Misarex.Droid {
             public const int txtMunicipio = 2131230993;
             public const int txtNombre = 2131230994;
             public const int txtNuevo = 2131230995;
-            public const int txtNumAseos = 2131230996;
-            public const int txtNumAseosTitulo = 2131230997;
-            public const int txtNumDorm = 2131230998;
-            public const int txtNumDormTitulo = 2131230999;
-            public const int txtNumHab = 2131231000;
-            public const int txtNumHabTitulo = 2131231001;
+            public const int labelaseos = 2131230996;
+            public const int txtaseos = 2131230997;
+            public const int labeldormitorios = 2131230998;
+            public const int txtdormitorios = 2131230999;
+            public const int labelhabitaciones = 2131231000;
+            public const int txthabitaciones = 2131231001;
             public const int txtOptimizacion = 2131231002;
             public const int txtPassword = 2131231003;
-            public const int txtPrecio = 2131231004;
+            public const int precio_restaurante = 2131231004;
             public const int txtPrecioTitulo = 2131231005;
-            public const int txtSuperficie = 2131231006;
-            public const int txtSuperficieTitulo = 2131231007;
+            public const int labelsuperficie = 2131231006;
+            public const int txtsuperficie = 2131231007;
             public const int txtTelefono = 2131231008;
             public const int txtTelefonoTitulo = 2131231009;
             public const int txtTexto = 2131231010;
             public const int txtTextoBuscar = 2131231011;
             public const int txtTipo = 2131231012;
             public const int txtTipoNotif = 2131231013;
-            public const int txtTipoTitulo = 2131231014;
+            public const int txtTipoDificultad = 2131231014;
             public const int txtTitulo = 2131231015;
             public const int txtTitulo1 = 2131231016;
             public const int txtTitulo2 = 2131231017;
@@ -957,6 +963,36 @@ namespace Misarex.Droid {
             public const int info_vivienda_habitaciones = 2131231046;
             public const int info_vivienda_precio = 2131231047;
             public const int vivienda_direccion = 2131231048;
+            public const int header2 = 2131232332;
+            public const int btnBack = 2131232333;
+            public const int imageDetalle = 2131232334;
+            public const int imagen_scroll = 2131232335;
+            public const int ll_galeria = 2131232336;
+            public const int labelCabeceraNombre = 2131232337;
+            public const int labelCabeceraDireccion = 2131232338;
+            public const int labelDescripcion = 2131232339;
+            public const int btnSendMail = 2131232340;
+            public const int fvemail = 2131232341;
+            public const int email_restaurante = 2131232342;
+            public const int btnRuta = 2131232343;
+            public const int btnCall = 2131232344;
+            public const int fvtelefono = 2131232345;
+            public const int telefono_restaurante = 2131232346;
+            public const int btnFavoritos = 2131232347;
+            public const int txtDescripcion = 2131232348;
+            public const int lblCategoriaNombre = 2131232349;
+            public const int lblDireccion = 2131232350;
+            public const int btnMail = 2131232351;
+            public const int lblNombre = 2131232352;
+            public const int numTelef = 2131232353;
+            public const int btnTelef = 2131232354;
+            public const int imgIcono = 2131232355;
+            public const int btnFavoritosFooter = 2131232356;
+            public const int cabecera = 2131232357;
+            public const int menuPrincipal = 2131232358;
+            public const int ivImage = 2131232359;
+            public const int scrCoverflow = 2131232360;
+            public const int btnMiRuta = 2131232361;
 
             static Id()
             {
@@ -1022,10 +1058,10 @@ namespace Misarex.Droid {
             public const int list_item_images_contactos_2 = 2131361823;
             public const int custom_dialog = 2131361824;
             public const int emergencias = 2131361825;
-            public const int empleo_info_detail = 2131361826;
+            public const int EmpleoInfoDetailLayout = 2131361826;
             public const int empleo_info_list = 2131361827;
             public const int list_item_images_empleo_chico = 2131361828;
-            public const int empleo_screen = 2131361829;
+            public const int ListaInfosLayout1 = 2131361829;
             public const int equipo_gobierno = 2131361830;
             public const int favoritos_screen = 2131361831;
             public const int image_gallery = 2131361832;
@@ -1071,17 +1107,17 @@ namespace Misarex.Droid {
             public const int notification_template_part_time = 2131361872;
             public const int NuevoMunicipio = 2131361873;
             public const int portada_municipio = 2131361874;
-            public const int rutas_info_detail = 2131361875;
+            public const int RutasInfoDetail = 2131361875;
             public const int rutas_info_list = 2131361876;
             public const int list_item_images_rutas = 2131361877;
-            public const int rutas_screen = 2131361878;
+            public const int RutasScreen = 2131361878;
             public const int saluda_alcalde = 2131361879;
             public const int splashscreen = 2131361880;
             public const int text_list_item = 2131361881;
-            public const int vivienda_info_detail = 2131361882;
+            public const int ViviendaInfoDetail = 2131361882;
             public const int vivienda_info_list = 2131361883;
             public const int list_item_images_vivienda = 2131361884;
-            public const int vivienda_screen = 2131361885;
+            public const int VivienditaScreen = 2131361885;
 
             static Layout()
             {

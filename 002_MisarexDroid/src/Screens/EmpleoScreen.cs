@@ -14,7 +14,6 @@ using Misarex.BL.Managers;
 using System.Collections.Generic;
 using System.Linq;
 using Misarex.Droid.Adapters;
-using AndHUD;
 using Android.Util;
 using Android.Text;
 using Android.Text.Util;
@@ -216,7 +215,7 @@ namespace Misarex.Droid.Screens
             {
                 // A new adapter is built on each bind, so changing the filter never mixes rows
                 // from the previous category.
-                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, (int)TipoInfo.EmpleoMinutos, Resource.Layout.EmpleoItemLayout, "", tipo, 0);
+                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, (int)TipoInfo.EmpleoMinutos, Resource.Layout.list_item_images_empleo_chico, "", tipo, 0);
 
                 await AdInfoList.FillAdapterAsync();
 
@@ -328,6 +327,7 @@ namespace Misarex.Droid.Screens
             Typefaces.Set(cate, TF.SegoeLight, TypefaceStyle.Normal);
 
             var direc = FindViewById<TextView>(Resource.Id.lblDireccion);
+            direc.SetText(info.Direccion, TextView.BufferType.Normal);
             Typefaces.Set(direc, TF.Segoe, TypefaceStyle.Normal);
 
             // The auto-link mask is set before the text so links, emails and phone numbers in the
@@ -366,7 +366,7 @@ namespace Misarex.Droid.Screens
             }
             else
             {
-                nombre.Text = info.Telefono;
+                tel.Text = info.Telefono;
                 btnTelef.Click += (sender, e) => {
                     // Spaces, dots and dashes are stripped before dialling, for example "91
                     // 234-56.78" becomes "tel:912345678".

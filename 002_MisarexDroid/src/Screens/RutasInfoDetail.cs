@@ -15,8 +15,6 @@ using Misarex.BL;
 using Misarex.Core;
 using Misarex.Droid.Screens;
 using Android.Text.Util;
-using Misarex.Droid.Dialogs.Loading;
-using Misarex.Droid.Dialogs.Progress;
 
 namespace Misarex.Droid.Screens
 {

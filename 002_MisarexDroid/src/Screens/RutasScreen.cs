@@ -73,7 +73,7 @@ namespace Misarex.Droid.Screens
             this.MunicipioID = this.Intent.GetIntExtra("MunicipioID", -1);
             SetContentView(Resource.Layout.RutasScreen);
 
-            Misarex.BL.CategoriaInfo catinfo = CategoriasManager.GetCategoriaInfo(lng, (sbyte)TipoInfo.Rutas, ((Misarex.Droid.MisarexApp)this.Application).CodigoMuni);
+            Misarex.BL.CategoriaInfo catinfo = CategoriasManager.GetCategoriaInfo(lng, (sbyte)TipoInfo.Rutas, ((MisarexApp)this.Application).CodigoMuni);
 
             if (!string.IsNullOrEmpty(catinfo.Color))
             {
@@ -270,7 +270,7 @@ namespace Misarex.Droid.Screens
         {
             try
             {
-                AdInfoList = new GenericListAdapter (this, RutasScreen.lng, this.MunicipioID, 0, (int)TipoInfo.Rutas, Resource.Layout.RowRutas, "", tipo1, tipo2);
+                AdInfoList = new GenericListAdapter (this, RutasScreen.lng, this.MunicipioID, 0, (int)TipoInfo.Rutas, Resource.Layout.list_item_images_rutas, "", tipo1, tipo2);
                 await AdInfoList.FillAdapterAsync();
                 if (InfoListView != null)
                 {

@@ -192,7 +192,7 @@ namespace Misarex.Droid.Screens
 		{
 			try {
 				// Use the stored municipality ID from OnCreate
-				AdInfoList = new Misarex.Droid.Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 6, Resource.Layout.vivienda_listview_row, "", tipo);
+				AdInfoList = new Misarex.Droid.Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 6, Resource.Layout.list_item_images_vivienda, "", tipo);
 				await AdInfoList.FillAdapterAsync();
 				if (InfoListView != null) {
 					InfoListView.Adapter = AdInfoList;

@@ -149,6 +149,9 @@ namespace Android.Content
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent AddCategory(string category) { categories.Add(category); return this; }
         public Intent SetClass(Context packageContext, Type type) { Component = type; return this; }
+        /// <summary>An activity of another app, by its package and class name.</summary>
+        public Intent SetClassName(string packageName, string className) { ClassName = packageName + "/" + className; return this; }
+        internal string ClassName;
 
         public Intent PutExtra(string name, string value) { extras.Map[name] = value; return this; }
         public Intent PutExtra(string name, int value) { extras.Map[name] = value; return this; }
@@ -187,6 +190,7 @@ namespace Android.Content
             if (Data != null) parts.Add(Data.ToString());
             if (Type != null) parts.Add("type=" + Type);
             if (Package != null) parts.Add("package=" + Package);
+            if (ClassName != null) parts.Add("component=" + ClassName);
             foreach (var p in extras.Map)
                 parts.Add(p.Key + "=" + (p.Value is Intent inner ? "[" + inner.Describe() + "]"
                     : p.Value is System.Collections.IEnumerable e && !(p.Value is string) ? string.Join(",", e.Cast<object>()) : p.Value));

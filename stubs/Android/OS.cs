@@ -179,7 +179,11 @@ namespace Android.OS
         public float GetFloat(string key) => Get(key, 0f);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
         public IList<string> GetStringArrayList(string key) => Get<IList<string>>(key, null);
+        public void PutParcelable(string key, IParcelable value) => Map[key] = value;
+        public Java.Lang.Object GetParcelable(string key) => Get<Java.Lang.Object>(key, null);
     }
+
+    public interface IParcelable : IJavaObject { }
 
     public interface IBinder : IJavaObject { }
     public class Binder : Java.Lang.Object, IBinder { }

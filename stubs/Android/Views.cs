@@ -13,6 +13,7 @@ using Android.Util;
 namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+    public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
 
     [Flags]
     public enum WindowManagerFlags
@@ -69,6 +70,7 @@ namespace Android.Views
         public bool Clickable { get; set; }
         public bool Focusable { get; set; }
         public bool Selected { get; set; }
+        public OverScrollMode OverScrollMode { get; set; }
         public float Alpha { get; set; } = 1f;
         public Java.Lang.Object Tag { get; set; }
         public IViewParent Parent => (IViewParent)ParentGroup ?? ListParent;
@@ -199,6 +201,8 @@ namespace Android.Views
             if (child.ParentGroup != null) throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
             lock (children) { if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child); }
             child.ParentGroup = this;
+            // as Android's generateDefaultLayoutParams: a child always has layout params in its parent
+            child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
         }
         public virtual void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child, -1); }
         public virtual void AddView(View child, int width, int height) => AddView(child, new LayoutParams(width, height));

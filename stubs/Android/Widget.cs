@@ -43,6 +43,12 @@ namespace Android.Text
     }
 }
 
+namespace Android.Text.Util
+{
+    [Flags]
+    public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
+}
+
 namespace Android.Widget
 {
     using Android.Graphics;
@@ -79,6 +85,7 @@ namespace Android.Widget
         public float TextSize { get; set; } = 14f;
         public GravityFlags Gravity { get; set; }
         public Color CurrentTextColor { get; private set; } = Color.Black;
+        public Android.Text.Util.MatchOptions AutoLinkMask { get; set; }
         public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
 
         public void SetText(string text, BufferType type) => Text = text;
@@ -167,6 +174,7 @@ namespace Android.Widget
         }
         public void SetScaleType(ScaleType scaleType) { }
         public bool AdjustViewBounds { get; set; }
+        public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
 
         internal override void ReadAttrs(XmlAttrs a)
         {
@@ -431,6 +439,10 @@ namespace Android.Widget
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public override IListAdapter Adapter { get => adapter; set { adapter = value; Rows = new List<View>(); } }
         public ChoiceMode ChoiceMode { get; set; }
+        /// <summary>The scroll position; the stand-in does not scroll, so there is none to keep.</summary>
+        public Android.OS.IParcelable OnSaveInstanceState() => new ListState();
+        public void OnRestoreInstanceState(Android.OS.IParcelable state) { }
+        sealed class ListState : Java.Lang.Object, Android.OS.IParcelable { }
         public int CheckedItemPosition => checkedItems.Count == 1 ? checkedItems.First() : -1;
         public void SetItemChecked(int position, bool value)
         {

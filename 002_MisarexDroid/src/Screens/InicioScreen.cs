@@ -73,6 +73,9 @@ namespace Misarex.Droid.Screens
 			Type screen = null;
 			switch (idCat)
 			{
+				case 6: screen = typeof(ViviendaScreen); break;
+				case 7: screen = typeof(EmpleoScreen); break;
+				case 9: screen = typeof(RutasScreen); break;
 			}
 			if (screen == null)
 				return;

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using Android.Text.Util;
 using Misarex.BL;
-using Android.Gms.Maps;
 using Android.Graphics;
 using Square.Picasso;
 using Android.Net;

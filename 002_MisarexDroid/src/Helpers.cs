@@ -136,5 +136,57 @@ namespace Misarex.Droid
 		{
 			Misarex.Core.Helpers.SavePrefNotif(muniID, valor);
 		}
+
+		/// <summary>
+		/// As the 5-argument Alert, with the captions of its two buttons.
+		/// </summary>
+		public static void Alert(Context ctx, string title, string msg, bool showButtons, string okCaption, string cancelCaption, Action<Result> cb)
+		{
+			var builder = new AlertDialog.Builder(ctx)
+				.SetTitle(title)
+				.SetMessage(msg)
+				.SetPositiveButton(okCaption, (object s, DialogClickEventArgs e) => cb?.Invoke(Result.Ok));
+			if (showButtons)
+				builder.SetNegativeButton(cancelCaption, (object s, DialogClickEventArgs e) => cb?.Invoke(Result.Canceled));
+			builder.Show();
+		}
+
+		public static bool IsGPSActive(Context ctx)
+		{
+			var lm = (Android.Locations.LocationManager)ctx.GetSystemService(Context.LocationService);
+			return lm.IsProviderEnabled(Android.Locations.LocationManager.GpsProvider);
+		}
+
+		/// <summary>
+		/// The choice of Misarex.Constants.SelectPhotoOrCamera_items; the camera writes the photo to
+		/// ImageData._file and answers the activity with ImageData.REQUEST_CAMERA.
+		/// </summary>
+		public static void SelectPhotoOrCamera(Activity activity, string title)
+		{
+			new AlertDialog.Builder(activity)
+				.SetTitle(title)
+				.SetItems(Misarex.Constants.SelectPhotoOrCamera_items, (object s, DialogClickEventArgs e) =>
+				{
+					if (e.Which != 0)
+						return;
+					AL.ImageData._dir = new Java.IO.File(activity.GetExternalFilesDir(Android.OS.Environment.DirectoryPictures), "Incidencias");
+					if (!AL.ImageData._dir.Exists())
+						AL.ImageData._dir.Mkdirs();
+					AL.ImageData._file = new Java.IO.File(AL.ImageData._dir, string.Format("incidencia_{0}.jpg", Guid.NewGuid()));
+					var intent = new Intent(Android.Provider.MediaStore.ActionImageCapture);
+					intent.PutExtra(Android.Provider.MediaStore.ExtraOutput, AndroidX.Core.Content.FileProvider.GetUriForFile(activity, activity.PackageName + ".provider", AL.ImageData._file));
+					intent.AddFlags(ActivityFlags.GrantWriteUriPermission);
+					activity.StartActivityForResult(intent, AL.ImageData.REQUEST_CAMERA);
+				})
+				.Show();
+		}
+
+		/// <summary>
+		/// The file of a picked image: its path when the URI is a file's, else null.
+		/// </summary>
+		public static string GetPathToImage(Context ctx, Android.Net.Uri uri)
+		{
+			return uri != null && uri.Scheme == "file" ? uri.Path : null;
+		}
 	}
 }

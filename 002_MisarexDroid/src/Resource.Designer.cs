@@ -96,6 +96,7 @@ namespace Misarex.Droid {
             public const int pref_notif_tipos_values = 2130903041;
             public const int pref_tipo_aviso_entries = 2130903042;
             public const int pref_tipo_aviso_values = 2130903043;
+            public const int tipos_incidencia = 2130903544;
             
             static Array() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -341,6 +342,7 @@ namespace Misarex.Droid {
             public const int colorReutilizacion = 2131034222;
             public const int colorRecursos = 2131034223;
             public const int colorImagenesTemporales = 2131034224;
+            public const int default_misarexBlue = 2131034725;
             
             static Color() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -411,11 +413,11 @@ namespace Misarex.Droid {
             public const int ajax_loader_009 = 2131165195;
             public const int ajax_loader_010 = 2131165196;
             public const int ajax_loader_011 = 2131165197;
-            public const int badge_cerrada = 2131165198;
+            public const int Incid_estado_cerr = 2131165198;
             public const int badge_circle = 2131165199;
-            public const int badge_en_curso = 2131165200;
+            public const int Incid_estado_ecurso = 2131165200;
             public const int badge_nuevo = 2131165201;
-            public const int badge_recibida = 2131165202;
+            public const int Incid_estado_recib = 2131165202;
             public const int bg_logotipo = 2131165203;
             public const int bombilla = 2131165204;
             public const int bullet = 2131165205;
@@ -711,12 +713,12 @@ namespace Misarex.Droid {
             public const int cmdEnviar = 2131230820;
             public const int cmdGeoloc = 2131230821;
             public const int cmdGuardar = 2131230822;
-            public const int cmdListaMascotas = 2131230823;
-            public const int cmdMiPerfil = 2131230824;
-            public const int cmdMisIncidencias = 2131230825;
+            public const int butLista = 2131230823;
+            public const int IncidentBtnRegistro = 2131230824;
+            public const int IncidentBtnListado = 2131230825;
             public const int cmdMostrar = 2131230826;
-            public const int cmdNuevaIncidencia = 2131230827;
-            public const int cmdNuevaMascota = 2131230828;
+            public const int IncidencmakePhotoId = 2131230827;
+            public const int imgBotCamara = 2131230828;
             public const int cmdPermisos = 2131230829;
             public const int cmdRecuperarPass = 2131230830;
             public const int cmdWeb = 2131230831;
@@ -739,7 +741,7 @@ namespace Misarex.Droid {
             public const int gallery = 2131230848;
             public const int ghost_view = 2131230849;
             public const int ghost_view_holder = 2131230850;
-            public const int googlemap = 2131230851;
+            public const int IncidenciaGeolocMapFragment = 2131230851;
             public const int grid_view = 2131230852;
             public const int header = 2131230853;
             public const int home_root = 2131230854;
@@ -920,6 +922,20 @@ namespace Misarex.Droid {
             public const int txtRespuesta = 2131231029;
             public const int btnCancelar = 2131231030;
             public const int btnOk = 2131231031;
+            public const int llayContent = 2131231532;
+            public const int botTitulo = 2131231533;
+            public const int butFunciona = 2131231534;
+            public const int tvNew = 2131231535;
+            public const int incidenciasbtnVolver = 2131231536;
+            public const int incidenciastopbar = 2131231537;
+            public const int incidenciaFecha = 2131231538;
+            public const int incidenciaTitulo = 2131231539;
+            public const int incidenciaEstado = 2131231540;
+            public const int IncidenciaGeolocbtnNext = 2131231541;
+            public const int IncidenciaGeolocbtnVolver = 2131231542;
+            public const int IncidenciaGeoloctopbar = 2131231543;
+            public const int IncidenciaGeoloctxtAddress = 2131231544;
+            public const int ivMainMascota = 2131231545;
 
             static Id()
             {
@@ -994,11 +1010,11 @@ namespace Misarex.Droid {
             public const int image_gallery = 2131361832;
             public const int image_zoom = 2131361833;
             public const int InicioListItem = 2131361834;
-            public const int incidencia_geoloc = 2131361835;
-            public const int incidencia_list_item = 2131361836;
+            public const int IncidenciaGeoloc = 2131361835;
+            public const int IncidenciasListItem = 2131361836;
             public const int incidencia_rellenar = 2131361837;
-            public const int incidencias = 2131361838;
-            public const int incidencias_listado = 2131361839;
+            public const int IncidenciasScreen = 2131361838;
+            public const int IncidenciasListado = 2131361839;
             public const int incidencias_registro = 2131361840;
             public const int info_details_screen = 2131361841;
             public const int info_list_item = 2131361842;
@@ -1008,8 +1024,8 @@ namespace Misarex.Droid {
             public const int loadingimage = 2131361846;
             public const int loadingprogress = 2131361847;
             public const int LopdScreenLayout = 2131361848;
-            public const int mascotas = 2131361850;
-            public const int mascota_grid_item = 2131361849;
+            public const int MascotasScreen = 2131361850;
+            public const int MascotaRowLayout = 2131361849;
             public const int mascotas_listado = 2131361851;
             public const int mascotas_rellenar = 2131361852;
             public const int menu_grid_item = 2131361853;

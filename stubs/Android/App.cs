@@ -66,6 +66,8 @@ namespace Android.App
         public virtual LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public View CurrentFocus => null;
         public Activity Parent => null;
+        public FragmentManager FragmentManager => fragments ??= new FragmentManager();
+        FragmentManager fragments;
 
         protected virtual void OnCreate(Bundle savedInstanceState) => state = State.Created;
         protected virtual void OnStart() { }
@@ -80,6 +82,7 @@ namespace Android.App
         protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
         public virtual void OnWindowFocusChanged(bool hasFocus) { }
         public virtual void OnBackPressed() => Finish();
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
 
         public virtual void SetContentView(int layoutResID)
         {
@@ -243,8 +246,9 @@ namespace Android.App
             var shown = intent.Action == Intent.ActionChooser && intent.AllExtras.Map.TryGetValue(Intent.ExtraIntent, out var inner) && inner is Intent i ? i : intent;
             lock (Host.SentIntents) Host.SentIntents.Add(shown);
             Host.Print("INTENT: " + shown.Describe());
+            var result = Android.Provider.MediaStore.Capture(intent) ? Result.Ok : Result.Canceled;
             if (requestCode >= 0 && caller != null)
-                Host.Ui.Post(() => Safe(() => caller.DoActivityResult(requestCode, Result.Canceled, null)));
+                Host.Ui.Post(() => Safe(() => caller.DoActivityResult(requestCode, result, null)));
         }
 
         internal static void Finish(Activity a)
@@ -273,7 +277,11 @@ namespace Android.App
             Top.OnBackPressed();
         }
 
-        internal static void SendBroadcast(Intent intent) => Host.Ui.Post(() => DeliverBroadcast(intent));
+        internal static void SendBroadcast(Intent intent)
+        {
+            if (intent.Action == Intent.ActionMediaScannerScanFile) Host.Debug("media scanner: " + intent.Data);
+            Host.Ui.Post(() => DeliverBroadcast(intent));
+        }
 
         internal static int DeliverBroadcast(Intent intent)
         {

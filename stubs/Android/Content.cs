@@ -76,6 +76,7 @@ namespace Android.Content
                     Context.VibratorService => new Android.OS.Vibrator(),
                     Context.AudioService => new Android.Media.AudioManager(),
                     Context.TelephonyService => new Android.Telephony.TelephonyManager(),
+                    Context.LocationService => new Android.Locations.LocationManager(),
                     _ => null,
                 };
                 if (made == null) Host.Print("NOTE: the stand-in has no system service \"" + name + "\"");
@@ -301,6 +302,10 @@ namespace Android.Content.PM
     {
         internal static readonly PackageManager Instance = new AppPackageManager();
         sealed class AppPackageManager : PackageManager { }
+        public const string FeatureCamera = "android.hardware.camera", FeatureCameraAny = "android.hardware.camera.any";
+
+        /// <summary>The stand-in device has a camera.</summary>
+        public bool HasSystemFeature(string name) => name == FeatureCamera || name == FeatureCameraAny;
 
         /// <summary>Only the app itself is installed on the stand-in device.</summary>
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)

@@ -26,6 +26,8 @@ namespace Android.Runtime
         internal static Android.OS.Looper Ui => Android.OS.Looper.MainLooper;
         internal static volatile bool NetworkOn = true;
         internal static double? GpsLatitude, GpsLongitude;
+        internal static event Action GpsMoved;
+        internal static void SetGps(double lat, double lng) { GpsLatitude = lat; GpsLongitude = lng; GpsMoved?.Invoke(); }
         internal static readonly List<Android.Content.Intent> SentIntents = new List<Android.Content.Intent>();
         static int work;
 

@@ -172,3 +172,14 @@ namespace Java.Text
         internal string Pattern;
     }
 }
+
+namespace Java.Util
+{
+    /// <summary>Only so that `using Java.Util;` resolves, with the locale the app names.</summary>
+    public class Locale : Java.Lang.Object
+    {
+        public Locale(string language, string country) { Language = language; Country = country; }
+        public string Language { get; }
+        public string Country { get; }
+    }
+}

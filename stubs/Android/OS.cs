@@ -165,6 +165,7 @@ namespace Android.OS
         public void PutFloat(string key, float value) => Map[key] = value;
         public void PutStringArray(string key, string[] value) => Map[key] = value;
         public void PutStringArrayList(string key, IList<string> value) => Map[key] = value;
+        public void PutParcelable(string key, IParcelable value) => Map[key] = value;
         public void PutAll(Bundle bundle) { foreach (var p in bundle.Map) Map[p.Key] = p.Value; }
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
@@ -179,8 +180,10 @@ namespace Android.OS
         public float GetFloat(string key) => Get(key, 0f);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
         public IList<string> GetStringArrayList(string key) => Get<IList<string>>(key, null);
+        public Java.Lang.Object GetParcelable(string key) => Get<Java.Lang.Object>(key, null);
     }
 
+    public interface IParcelable : IJavaObject { }
     public interface IBinder : IJavaObject { }
     public class Binder : Java.Lang.Object, IBinder { }
 

@@ -301,7 +301,14 @@ namespace Android.Views
         View Build(XElement e, ViewGroup parent)
         {
             var tag = e.Name.LocalName;
-            if (tag == "requestFocus" || tag == "fragment") return null;
+            if (tag == "requestFocus") return null;
+            if (tag == "fragment")
+            {
+                var f = new XmlAttrs(e);
+                if (context is Android.App.Activity activity && f.Get("id") is string fid)
+                    activity.FragmentManager.Declare(Host.ResId("Id", fid.Substring(fid.IndexOf('/') + 1)), f.Get("name") ?? f.Get("class"));
+                return null;
+            }
             if (tag == "include")
             {
                 var layout = (string)e.Attribute("layout");
@@ -314,10 +321,20 @@ namespace Android.Views
             if (tag == "view") tag = (string)e.Attribute("class") ?? "View";
             var attrs = new XmlAttrs(e);
             var view = Create(ViewTypes.Find(tag, e.HasElements), attrs);
+            if (parent != null) view.LayoutParameters = LayoutParamsFor(parent, attrs);
             if (view is ViewGroup group)
                 foreach (var child in e.Elements()) Build(child, group);
             parent?.AddView(view);
             return view;
+        }
+
+        /// <summary>What the parent makes of a child's layout_width and layout_height.</summary>
+        static ViewGroup.LayoutParams LayoutParamsFor(ViewGroup parent, XmlAttrs a)
+        {
+            static int Size(string v) => v == "match_parent" || v == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
+                : v != null && v.EndsWith("dp") && int.TryParse(v.Substring(0, v.Length - 2), out var dp) ? dp * 3 : ViewGroup.LayoutParams.WrapContent;
+            int w = Size(a.Get("layout_width")), h = Size(a.Get("layout_height"));
+            return parent is Android.Widget.LinearLayout ? new Android.Widget.LinearLayout.LayoutParams(w, h) : new ViewGroup.MarginLayoutParams(w, h);
         }
 
         View Create(Type type, XmlAttrs attrs)

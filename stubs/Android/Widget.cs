@@ -179,7 +179,7 @@ namespace Android.Widget
         {
             ScaleType() { }
             public static readonly ScaleType Center = new ScaleType(), CenterCrop = new ScaleType(), CenterInside = new ScaleType(),
-                FitCenter = new ScaleType(), FitXy = new ScaleType(), Matrix = new ScaleType();
+                FitCenter = new ScaleType(), FitStart = new ScaleType(), FitXy = new ScaleType(), Matrix = new ScaleType();
         }
     }
 
@@ -441,6 +441,10 @@ namespace Android.Widget
         public void SetSelection(int position) => SelectedItemPosition = position;
         public void SmoothScrollToPosition(int position) { }
         public int FirstVisiblePosition => 0;
+        /// <summary>The list keeps no scroll position on the stand-in device: an empty state.</summary>
+        public Android.OS.IParcelable OnSaveInstanceState() => new SavedState();
+        public void OnRestoreInstanceState(Android.OS.IParcelable state) { }
+        sealed class SavedState : Java.Lang.Object, Android.OS.IParcelable { }
     }
 
     public class ListView : AbsListView

@@ -103,7 +103,7 @@ namespace Device
                     var w = Words(rest);
                     if (w.Count != 2 || !double.TryParse(w[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
                         || !double.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lng)) return false;
-                    Host.GpsLatitude = lat; Host.GpsLongitude = lng;
+                    Host.SetGps(lat, lng);
                     return true;
                 }
                 case "push":
@@ -149,7 +149,14 @@ namespace Device
 
         static void Item(string id, int pos)
         {
-            if (!(Find(id, byText: false) is AdapterView list)) { Host.Print("NOTE: no list \"" + id + "\" on the screen"); return; }
+            var found = Find(id, byText: false);
+            if (found is AndroidX.RecyclerView.Widget.RecyclerView grid)
+            {
+                if (!(grid.GetChildAt(pos) is View cell)) Host.Print("NOTE: " + id + " has " + grid.ChildCount + " items");
+                else if (!cell.PerformClick()) Host.Print("NOTE: nothing handles a tap on item " + pos + " of " + id);
+                return;
+            }
+            if (!(found is AdapterView list)) { Host.Print("NOTE: no list \"" + id + "\" on the screen"); return; }
             if (list.Rows.Count != list.Count) list.MakeRows();
             if (pos < 0 || pos >= list.Rows.Count) { Host.Print("NOTE: " + id + " has " + list.Rows.Count + " rows"); return; }
             if (!list.PerformItemClick(list.Rows[pos], pos, list.GetItemIdAtPosition(pos))) Host.Print("NOTE: nothing handles a tap on row " + pos + " of " + id);

@@ -307,7 +307,7 @@ namespace Misarex.Core
 		/// <param name="lat">Lat.</param>
 		/// <param name="lng">Lng.</param>
 		/// <param name="timeout">Timeout in milliseconds (1000 is a second).</param>
-		public static async Task<string> GetGeocodingAddressFromGMaps(double lat, double lng, int timeout)
+		public static async Task<string> GetGeocodingAddressFromGMaps(double lat, double lng, int timeout = 10000)
 		{
 			string result = "";
 			string sLat = lat.ToStringCoords();

@@ -244,6 +244,9 @@ namespace Misarex.Droid.Screens
                 // Passing the activity ties the listener to this activity's lifecycle. A null last
                 // location means no fix is cached, for example when permissions are missing.
                 fusedLocationProviderClient.GetLastLocation().AddOnSuccessListener(this, locationOnSuccessListener);
+
+                // Then the marker follows the device as it moves.
+                await RequestLocationUpdates();
             }
         }
 

@@ -12,7 +12,6 @@ using Misarex.Droid.Adapters;
 using Misarex.Droid.Screens.IdHelpers;
 using AndroidHUD;
 using Misarex.BL;
-using Misarex.BL.Interfaces;
 using Square.Picasso;
 using Android.Preferences;
 using Android.Content.PM;

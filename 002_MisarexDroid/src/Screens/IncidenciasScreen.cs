@@ -150,9 +150,8 @@ namespace Misarex.Droid.Screens
                 }
             };
 
-            // The registration button opens the incident list and the list button opens
-            // registration; the names are used as they stand.
-            bntIncidenciasRegistro.Click += (sender, e) =>
+            // The list button opens the incident list; with an incomplete profile, registration instead.
+            bntIncidenciasListado.Click += (sender, e) =>
             {
                 
                 if (!Misarex.Core.Helpers.PerfilIncidCompleto())
@@ -166,7 +165,7 @@ namespace Misarex.Droid.Screens
                 StartActivity(intent1);
             };
 
-            bntIncidenciasListado.Click += (sender, e) =>
+            bntIncidenciasRegistro.Click += (sender, e) =>
             {
 
                 Intent intent1 = new Intent(this, typeof(IncidenciasRegistro));

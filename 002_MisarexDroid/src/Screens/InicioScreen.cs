@@ -73,6 +73,12 @@ namespace Misarex.Droid.Screens
 			Type screen = null;
 			switch (idCat)
 			{
+				case Misarex.Constants.IdCatMascotas:
+					screen = typeof(MascotasScreen);
+					break;
+				case Misarex.Constants.IdCatIncidencias:
+					screen = typeof(IncidenciasScreen);
+					break;
 			}
 			if (screen == null)
 				return;

@@ -130,6 +130,7 @@ namespace Misarex.Droid.Screens
                             // before/after values are logged.
                             var tmp2 = Misarex.Core.Helpers.AddPrefNotifValue("-9", tmp);
                             Helpers.SavePrefNotif(MunicipioID, tmp2);
+                            new System.Threading.Thread(() => Helpers.RegisterCGM(this)).Start();
                             AppLogManager.AddLog("pref_notif_" + MunicipioID + ":" + tmp + " to " + tmp2);
                         }
                         // Saved on both answers, so answering "No" also stops the question from
@@ -236,7 +237,7 @@ namespace Misarex.Droid.Screens
                     requiredPermissions.Add(PERMISSION_READ_MEDIA_IMAGES);
                 }
             }
-            else if (Build.VERSION.SdkInt <= BuildVersionCodes.S_V2 && ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted)
+            else if (Build.VERSION.SdkInt <= BuildVersionCodes.SV2 && ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted)
             {
                 requiredPermissions.Add(global::Android.Manifest.Permission.ReadExternalStorage);
             }

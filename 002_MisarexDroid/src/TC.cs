@@ -1,0 +1,10 @@
+namespace Misarex.Droid
+{
+	/// <summary>
+	/// Root categories by their id (Misarex.Constants.IdCat*), also the Info.TipoInfo of their infos.
+	/// </summary>
+	public enum TC
+	{
+		Mascotas = 8
+	}
+}

@@ -185,7 +185,8 @@ namespace Device
         {
             if (v == null || v.Visibility != ViewStates.Visible) return;
             into.Add(v);
-            if (v is AdapterView list) foreach (var r in list.Rows) Collect(r, into);
+            // as on a phone, a list shows its adapter's rows as soon as the adapter changes
+            if (v is AdapterView list) foreach (var r in list.Rows.Count != list.Count ? list.MakeRows() : list.Rows) Collect(r, into);
             if (v is ViewGroup g) foreach (var c in g.Children) Collect(c, into);
         }
 

@@ -165,6 +165,7 @@ namespace Android.OS
         public void PutFloat(string key, float value) => Map[key] = value;
         public void PutStringArray(string key, string[] value) => Map[key] = value;
         public void PutStringArrayList(string key, IList<string> value) => Map[key] = value;
+        public void PutParcelable(string key, IParcelable value) => Map[key] = value;
         public void PutAll(Bundle bundle) { foreach (var p in bundle.Map) Map[p.Key] = p.Value; }
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
@@ -179,8 +180,10 @@ namespace Android.OS
         public float GetFloat(string key) => Get(key, 0f);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
         public IList<string> GetStringArrayList(string key) => Get<IList<string>>(key, null);
+        public Java.Lang.Object GetParcelable(string key) => Get<Java.Lang.Object>(key, null);
     }
 
+    public interface IParcelable : IJavaObject { }
     public interface IBinder : IJavaObject { }
     public class Binder : Java.Lang.Object, IBinder { }
 
@@ -387,6 +390,9 @@ namespace Android.Locations
         public const string GpsProvider = "gps";
         static readonly List<ILocationListener> listeners = new List<ILocationListener>();
         internal LocationManager() { }
+
+        /// <summary>Location is on once the device has been given a position (`gps LAT LNG`).</summary>
+        public bool IsProviderEnabled(string provider) => Host.GpsLatitude.HasValue && Host.GpsLongitude.HasValue;
 
         public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
         {

@@ -239,8 +239,6 @@ namespace Android.Views
             if (child.ParentGroup != null) throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
             lock (children) { if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child); }
             child.ParentGroup = this;
-            // as Android's generateDefaultLayoutParams: a child always has layout params in its parent
-            child.LayoutParameters ??= new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
         }
         public virtual void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child, -1); }
         public virtual void AddView(View child, int width, int height) => AddView(child, new LayoutParams(width, height));
@@ -343,7 +341,14 @@ namespace Android.Views
         View Build(XElement e, ViewGroup parent)
         {
             var tag = e.Name.LocalName;
-            if (tag == "requestFocus" || tag == "fragment") return null;
+            if (tag == "requestFocus") return null;
+            if (tag == "fragment")
+            {
+                var f = new XmlAttrs(e);
+                if (context is Android.App.Activity activity && f.Get("id") is string fid)
+                    activity.FragmentManager.Declare(Host.ResId("Id", fid.Substring(fid.IndexOf('/') + 1)), f.Get("name") ?? f.Get("class"));
+                return null;
+            }
             if (tag == "include")
             {
                 var layout = (string)e.Attribute("layout");
@@ -356,10 +361,20 @@ namespace Android.Views
             if (tag == "view") tag = (string)e.Attribute("class") ?? "View";
             var attrs = new XmlAttrs(e);
             var view = Create(ViewTypes.Find(tag, e.HasElements), attrs);
+            if (parent != null) view.LayoutParameters = LayoutParamsFor(parent, attrs);
             if (view is ViewGroup group)
                 foreach (var child in e.Elements()) Build(child, group);
             parent?.AddView(view);
             return view;
+        }
+
+        /// <summary>What the parent makes of a child's layout_width and layout_height.</summary>
+        static ViewGroup.LayoutParams LayoutParamsFor(ViewGroup parent, XmlAttrs a)
+        {
+            static int Size(string v) => v == "match_parent" || v == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
+                : v != null && v.EndsWith("dp") && int.TryParse(v.Substring(0, v.Length - 2), out var dp) ? dp * 3 : ViewGroup.LayoutParams.WrapContent;
+            int w = Size(a.Get("layout_width")), h = Size(a.Get("layout_height"));
+            return parent is Android.Widget.LinearLayout ? new Android.Widget.LinearLayout.LayoutParams(w, h) : new ViewGroup.MarginLayoutParams(w, h);
         }
 
         View Create(Type type, XmlAttrs attrs)

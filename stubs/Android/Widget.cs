@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.Widget (text views, buttons, check boxes, images, layouts,
 // list views and their adapters, Toast), Android.Text's TextChangedEventArgs and the platform's
-// Android.Resource ids, and Android.Webkit's WebView: only the members the Misarex app calls.
+// Android.Resource ids: only the members the Misarex app calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -440,10 +440,6 @@ namespace Android.Widget
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public override IListAdapter Adapter { get => adapter; set { adapter = value; Rows = new List<View>(); } }
         public ChoiceMode ChoiceMode { get; set; }
-        /// <summary>The scroll position; the stand-in does not scroll, so there is none to keep.</summary>
-        public Android.OS.IParcelable OnSaveInstanceState() => new ListState();
-        public void OnRestoreInstanceState(Android.OS.IParcelable state) { }
-        sealed class ListState : Java.Lang.Object, Android.OS.IParcelable { }
         public int CheckedItemPosition => checkedItems.Count == 1 ? checkedItems.First() : -1;
         public void SetItemChecked(int position, bool value)
         {
@@ -454,6 +450,10 @@ namespace Android.Widget
         public void SetSelection(int position) => SelectedItemPosition = position;
         public void SmoothScrollToPosition(int position) { }
         public int FirstVisiblePosition => 0;
+        /// <summary>The list keeps no scroll position on the stand-in device: an empty state.</summary>
+        public Android.OS.IParcelable OnSaveInstanceState() => new SavedState();
+        public void OnRestoreInstanceState(Android.OS.IParcelable state) { }
+        sealed class SavedState : Java.Lang.Object, Android.OS.IParcelable { }
     }
 
     public class ListView : AbsListView
@@ -505,35 +505,3 @@ namespace Android.Widget
         public virtual void Cancel() { }
     }
 }
-
-namespace Android.Webkit
-{
-    /// <summary>Shows a page: keeps its URL (the device prints it) and tells its client when it has loaded.</summary>
-    public class WebView : Android.Views.ViewGroup
-    {
-        WebViewClient client;
-        public WebView(Android.Content.Context context) : base(context) { }
-        public WebSettings Settings { get; } = new WebSettings();
-        public string Url { get; private set; }
-        public void SetWebViewClient(WebViewClient client) => this.client = client;
-        public void LoadUrl(string url)
-        {
-            Url = url;
-            Post(() => client?.OnPageFinished(this, url));
-        }
-    }
-
-    public class WebSettings : Java.Lang.Object
-    {
-        public bool JavaScriptEnabled { get; set; }
-        public bool BuiltInZoomControls { get; set; }
-        public bool LoadWithOverviewMode { get; set; }
-        public void SetSupportZoom(bool support) { }
-    }
-
-    public class WebViewClient : Java.Lang.Object
-    {
-        public virtual void OnPageFinished(WebView view, string url) { }
-    }
-}
-

@@ -16,9 +16,6 @@ namespace Misarex.Tests
             this.server = server;
         }
 
-        /// <summary>The home list fills again once the start-up sync is done; a wait prints it afresh.</summary>
-        private const string HomeFilled = "wait 1000";
-
         /// <summary>The screen printed after the command, in a run's output.</summary>
         private static string After(string output, string command)
         {
@@ -30,7 +27,7 @@ namespace Misarex.Tests
         [Fact]
         public void TheHousingFilterNarrowsTheListAndAnAdShowsPriceRoomsAndCalls()
         {
-            string output = StartPathTests.Run(StartPathTests.PhoneAtHome(), HomeFilled, "tap Vivienda", "tap btnTipo", "dialog Alquiler",
+            string output = StartPathTests.Run(StartPathTests.PhoneAtHome(), "tap Vivienda", "tap btnTipo", "dialog Alquiler",
                 "tap Se alquila apartamento con garaje", "tap btnCall");
             Assert.Contains("Se vende casa de pueblo", After(output, "tap Vivienda"));
             string alquiler = After(output, "dialog Alquiler");
@@ -49,7 +46,7 @@ namespace Misarex.Tests
         [Fact]
         public void AJobOfferShowsItsCategoryAddressAndPhoneInTheirFields()
         {
-            string output = StartPathTests.Run(StartPathTests.PhoneAtHome(), HomeFilled, "tap Empleo", "tap btnTipo", "dialog Ofertas",
+            string output = StartPathTests.Run(StartPathTests.PhoneAtHome(), "tap Empleo", "tap btnTipo", "dialog Ofertas",
                 "tap Se necesita peón agrícola");
             Assert.DoesNotContain("Me ofrezco para cuidar personas mayores", After(output, "dialog Ofertas"));
             string detail = StartPathTests.LastScreen(output);
@@ -62,7 +59,7 @@ namespace Misarex.Tests
         [Fact]
         public void TheRouteFiltersCombineAndARouteShowsTypeDifficultyAndDirections()
         {
-            string output = StartPathTests.Run(StartPathTests.PhoneAtHome(), HomeFilled, "tap Rutas", "tap btnTipo", "dialog En bici",
+            string output = StartPathTests.Run(StartPathTests.PhoneAtHome(), "tap Rutas", "tap btnTipo", "dialog En bici",
                 "tap btnDificultad", "dialog Fácil", "tap Vía verde en bici", "tap btnMiRuta", "dialog A Pie");
             string bici = After(output, "dialog En bici");
             Assert.Contains("Vuelta a la sierra en bici", bici);

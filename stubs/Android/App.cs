@@ -349,6 +349,11 @@ namespace Android.App
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
     }
 
+    public class ProgressDialog : AlertDialog
+    {
+        public ProgressDialog(Context context) : base(context) { }
+    }
+
     public class AlertDialog : Dialog
     {
         internal string Message;

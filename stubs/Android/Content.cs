@@ -149,6 +149,7 @@ namespace Android.Content
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent AddCategory(string category) { categories.Add(category); return this; }
         public Intent SetClass(Context packageContext, Type type) { Component = type; return this; }
+        public Intent SetClassName(string packageName, string className) { Package = packageName; return this; }
 
         public Intent PutExtra(string name, string value) { extras.Map[name] = value; return this; }
         public Intent PutExtra(string name, int value) { extras.Map[name] = value; return this; }

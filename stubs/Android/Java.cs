@@ -1,4 +1,4 @@
-// Stand-in for the Java side of Mono.Android (Java.Lang, Java.IO, Java.Text) and for
+// Stand-in for the Java side of Mono.Android (Java.Lang, Java.IO, Java.Text, Java.Util) and for
 // Android.Runtime (JniHandleOwnership, IJavaObject, ResourceIdManager). Written for the
 // Misarex app running on the stand-in device; there is no JVM behind these types.
 using System;
@@ -170,5 +170,37 @@ namespace Java.Text
     {
         public SimpleDateFormat(string pattern) { Pattern = pattern; }
         internal string Pattern;
+    }
+}
+
+namespace Java.Util
+{
+    public enum CalendarField { Year = 1, Month = 2, Date = 5, DayOfMonth = 5, HourOfDay = 11, Minute = 12 }
+
+    public class TimeZone : Java.Lang.Object
+    {
+        public static TimeZone Default => new TimeZone();
+    }
+
+    /// <summary>The device's local time; fields are lenient, as Java's (month 0-based).</summary>
+    public class Calendar : Java.Lang.Object
+    {
+        int year, month, day, hour, minute;
+        readonly System.DateTime now = System.DateTime.Now;
+        Calendar() { year = now.Year; month = now.Month - 1; day = now.Day; hour = now.Hour; minute = now.Minute; }
+        public static Calendar GetInstance(TimeZone zone) => new Calendar();
+        public void Set(CalendarField field, int value)
+        {
+            switch (field)
+            {
+                case CalendarField.Year: year = value; break;
+                case CalendarField.Month: month = value; break;
+                case CalendarField.Date: day = value; break;
+                case CalendarField.HourOfDay: hour = value; break;
+                case CalendarField.Minute: minute = value; break;
+            }
+        }
+        public long TimeInMillis => new System.DateTimeOffset(new System.DateTime(year, 1, 1).AddMonths(month).AddDays(day - 1).AddHours(hour).AddMinutes(minute)
+            .AddSeconds(now.Second).AddMilliseconds(now.Millisecond)).ToUnixTimeMilliseconds();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.OS, Android.Util, Android.Net, Android.Locations,
+// Stand-in for Mono.Android's Android.OS, Android.Database, Android.Util, Android.Net, Android.Locations,
 // Android.Telephony, Android.Media, Android.Provider and Android.Views.InputMethods: only the
 // members the Misarex app calls. The UI thread (Looper) is a real thread with a message queue
 // and a SynchronizationContext, as on a phone.
@@ -136,8 +136,24 @@ namespace Android.OS
         public bool PostDelayed(Action action, long delayMillis) { looper.Post(action, delayMillis, this); return true; }
         public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { looper.Post(r.Run, delayMillis, this); return true; }
         public void RemoveCallbacks(Action action) => looper.Remove((t, a) => t == this && a == action);
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => looper.Remove((t, a) => t == this);
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => looper.Remove((t, a) => t == this || (t is Message m && m.Target == this));
+        public virtual void HandleMessage(Message msg) { }
+        public bool SendEmptyMessageDelayed(int what, long delayMillis)
+        {
+            var msg = new Message { What = what, Target = this };
+            looper.Post(() => HandleMessage(msg), delayMillis, msg);
+            return true;
+        }
+        public void RemoveMessages(int what) => looper.Remove((t, a) => t is Message m && m.Target == this && m.What == what);
     }
+
+    public sealed class Message : Java.Lang.Object
+    {
+        internal Handler Target;
+        public int What { get; set; }
+    }
+
+    public interface IParcelable : IJavaObject { }
 
     public sealed class Bundle : Java.Lang.Object
     {
@@ -165,6 +181,8 @@ namespace Android.OS
         public void PutFloat(string key, float value) => Map[key] = value;
         public void PutStringArray(string key, string[] value) => Map[key] = value;
         public void PutStringArrayList(string key, IList<string> value) => Map[key] = value;
+        public void PutParcelable(string key, IParcelable value) => Map[key] = value;
+        public Java.Lang.Object GetParcelable(string key) => Get<Java.Lang.Object>(key, null);
         public void PutAll(Bundle bundle) { foreach (var p in bundle.Map) Map[p.Key] = p.Value; }
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
@@ -219,6 +237,12 @@ namespace Android.OS
         public void Vibrate(long milliseconds) => Host.Print("VIBRATE: " + milliseconds + " ms");
         public void Cancel() { }
     }
+}
+
+namespace Android.Database
+{
+    /// <summary>The app only imports this namespace.</summary>
+    public abstract class DataSetObserver : Java.Lang.Object { }
 }
 
 namespace Android.Util

@@ -24,6 +24,8 @@ namespace Android.Views
     public enum SoftInput { StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
     [Flags]
     public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, CenterHorizontal = 1, CenterVertical = 16, Center = 17 }
+    public enum MeasureSpecMode { Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000) }
+    public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
     public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
 
     public interface IViewParent : IJavaObject { }
@@ -81,6 +83,7 @@ namespace Android.Views
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
         public ScrollbarStyles ScrollBarStyle { get; set; }
+        public OverScrollMode OverScrollMode { get; set; }
         public bool ScrollbarFadingEnabled { get; set; }
         public bool VerticalScrollBarEnabled { get; set; }
         public bool HorizontalScrollBarEnabled { get; set; }
@@ -89,6 +92,7 @@ namespace Android.Views
         public event EventHandler Click;
         public event EventHandler<LongClickEventArgs> LongClick;
 
+        public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
         public View FindViewById(int id) => id == NoId ? null : Find(v => v.Id == id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         internal virtual View Find(Func<View, bool> match) => match(this) ? this : null;
@@ -178,7 +182,7 @@ namespace Android.Views
             public const int Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000);
             public static int GetSize(int measureSpec) => measureSpec & 0x3FFFFFFF;
             public static int GetMode(int measureSpec) => measureSpec & unchecked((int)0xC0000000);
-            public static int MakeMeasureSpec(int size, int mode) => (size & 0x3FFFFFFF) | mode;
+            public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3FFFFFFF) | (int)mode;
         }
     }
 
@@ -294,6 +298,7 @@ namespace Android.Views
                 }
             }
             var view = platform ?? Build(xml, null);
+            if (root != null && xml != null) view.LayoutParameters ??= Params(new XmlAttrs(xml));
             if (root != null && attachToRoot) { root.AddView(view); return root; }
             return view;
         }
@@ -314,10 +319,18 @@ namespace Android.Views
             if (tag == "view") tag = (string)e.Attribute("class") ?? "View";
             var attrs = new XmlAttrs(e);
             var view = Create(ViewTypes.Find(tag, e.HasElements), attrs);
+            if (parent != null) view.LayoutParameters = Params(attrs);
             if (view is ViewGroup group)
                 foreach (var child in e.Elements()) Build(child, group);
             parent?.AddView(view);
             return view;
+        }
+
+        /// <summary>The layout params a parent gives its child: match_parent, else wrap_content.</summary>
+        static ViewGroup.LayoutParams Params(XmlAttrs a)
+        {
+            int Size(string v) => v == "match_parent" || v == "fill_parent" ? ViewGroup.LayoutParams.MatchParent : ViewGroup.LayoutParams.WrapContent;
+            return new ViewGroup.LayoutParams(Size(a.Get("layout_width")), Size(a.Get("layout_height")));
         }
 
         View Create(Type type, XmlAttrs attrs)
@@ -382,7 +395,10 @@ namespace Android.Views.Animations
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
         public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
         public void Cancel() => run++;
+        protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
+        public virtual bool WillChangeBounds() => true;
 
+        /// <summary>No frames in between: the last one (interpolated time 1) is applied at the end.</summary>
         internal void Begin(View view)
         {
             int mine = ++run;
@@ -390,6 +406,7 @@ namespace Android.Views.Animations
             Android.OS.Looper.MainLooper.Post(() =>
             {
                 if (mine != run || !view.IsAttached) return;
+                ApplyTransformation(1f, new Transformation());
                 AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
             }, Duration + StartOffset);
         }
@@ -398,6 +415,8 @@ namespace Android.Views.Animations
         public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
         public class AnimationRepeatEventArgs : EventArgs { public AnimationRepeatEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
     }
+
+    public class Transformation : Java.Lang.Object { }
 
     public class AlphaAnimation : Animation { public AlphaAnimation(float fromAlpha, float toAlpha) { } }
 

@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Widget (text views, buttons, check boxes, images, layouts,
-// list views and their adapters, Toast), Android.Text's TextChangedEventArgs and the platform's
+// list views and their adapters, Toast), Android.Text's TextChangedEventArgs and Html,
+// Android.Text.Method's LinkMovementMethod, Android.Text.Util's MatchOptions and the platform's
 // Android.Resource ids: only the members the Misarex app calls.
 using System;
 using System.Collections.Generic;
@@ -40,6 +41,49 @@ namespace Android.Text
         public int Start { get; }
         public int BeforeCount { get; }
         public int AfterCount { get; }
+    }
+
+    public interface ISpanned : Java.Lang.ICharSequence { }
+
+    public static class Html
+    {
+        /// <summary>The text the HTML shows: tags dropped, entities decoded.</summary>
+        public static ISpanned FromHtml(string source) =>
+            new Spanned(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(source ?? "", "<[^>]*>", "")).Replace('\u00a0', ' '));
+
+        sealed class Spanned : Java.Lang.Object, ISpanned
+        {
+            readonly string value;
+            internal Spanned(string value) { this.value = value; }
+            public char CharAt(int index) => value[index];
+            public int Length() => value.Length;
+            public Java.Lang.ICharSequence SubSequenceFormatted(int start, int end) => new Java.Lang.String(value.Substring(start, end - start));
+            public override string ToString() => value;
+            public IEnumerator<char> GetEnumerator() => value.GetEnumerator();
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => value.GetEnumerator();
+        }
+    }
+}
+
+namespace Android.Text.Util
+{
+    [Flags]
+    public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
+}
+
+namespace Android.Text.Style
+{
+    /// <summary>The app only imports this namespace.</summary>
+    public abstract class CharacterStyle : Java.Lang.Object { }
+}
+
+namespace Android.Text.Method
+{
+    public interface IMovementMethod : IJavaObject { }
+
+    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
+    {
+        public static IMovementMethod Instance { get; } = new LinkMovementMethod();
     }
 }
 
@@ -88,6 +132,9 @@ namespace Android.Widget
         public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
         public void SetTypeface(Typeface tf) => Typeface = tf;
         public void SetTextColor(Color color) => CurrentTextColor = color;
+        public void SetLinkTextColor(Color color) { }
+        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
+        public Android.Text.Util.MatchOptions AutoLinkMask { get; set; }
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
         public void SetSingleLine(bool singleLine) { }
         public void SetMaxLines(int maxLines) { }
@@ -167,6 +214,7 @@ namespace Android.Widget
         }
         public void SetScaleType(ScaleType scaleType) { }
         public bool AdjustViewBounds { get; set; }
+        public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
 
         internal override void ReadAttrs(XmlAttrs a)
         {
@@ -329,6 +377,7 @@ namespace Android.Widget
     public abstract class AdapterView : ViewGroup
     {
         internal List<View> Rows = new List<View>();
+        internal readonly List<View> Headers = new List<View>();   // ListView's header views: the first rows
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         internal abstract IAdapter RawAdapter { get; }
@@ -338,11 +387,11 @@ namespace Android.Widget
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
-        public int Count => RawAdapter?.Count ?? 0;
+        public int Count => Headers.Count + (RawAdapter?.Count ?? 0);
         public int SelectedItemPosition { get; protected set; } = -1;
         public View EmptyView { get; set; }
-        public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
-        public long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? -1;
+        public Java.Lang.Object GetItemAtPosition(int position) => position < Headers.Count ? null : RawAdapter?.GetItem(position - Headers.Count);
+        public long GetItemIdAtPosition(int position) => position < Headers.Count ? -1 : RawAdapter?.GetItemId(position - Headers.Count) ?? -1;
 
         public bool PerformItemClick(View view, int position, long id)
         {
@@ -364,6 +413,7 @@ namespace Android.Widget
         internal List<View> MakeRows()
         {
             var rows = new List<View>();
+            foreach (var header in Headers) { header.ListParent = this; rows.Add(header); }
             var adapter = RawAdapter;
             int n = adapter?.Count ?? 0;
             for (int i = 0; i < n; i++)
@@ -448,6 +498,12 @@ namespace Android.Widget
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int DividerHeight { get; set; }
+        public int HeaderViewsCount => Headers.Count;
+        public void AddHeaderView(View v, Java.Lang.Object data, bool isSelectable) { Headers.Add(v); Rows = new List<View>(); }
+        public Android.OS.IParcelable OnSaveInstanceState() => new ListState { Position = SelectedItemPosition };
+        public void OnRestoreInstanceState(Android.OS.IParcelable state) { if (state is ListState s) SelectedItemPosition = s.Position; }
+
+        sealed class ListState : Java.Lang.Object, Android.OS.IParcelable { internal int Position; }
     }
 
     public class GridView : AbsListView

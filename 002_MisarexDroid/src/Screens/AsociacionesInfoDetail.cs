@@ -224,10 +224,10 @@ namespace Misarex.Droid.Screens
 			var wrapTelefono = header.FindViewById<LinearLayout>(Resource.Id.wrap_telefono);
 			if (String.IsNullOrEmpty(info.Telefono))
 			{
-				// Hidden alone still reserves the row's space, so the height is also forced to 0
+				// Invisible alone still reserves the row's space, so the height is also forced to 0
 				// to collapse it. The same pattern is used for email, web and address.
 				wrapTelefono.LayoutParameters.Height = 0;
-				wrapTelefono.Visibility = ViewStates.Hidden;
+				wrapTelefono.Visibility = ViewStates.Invisible;
 			}
 			else
 			{
@@ -242,7 +242,7 @@ namespace Misarex.Droid.Screens
 			if (String.IsNullOrEmpty(info.EMail))
 			{
 				wrapEmail.LayoutParameters.Height = 0;
-				wrapEmail.Visibility = ViewStates.Hidden;
+				wrapEmail.Visibility = ViewStates.Invisible;
 			}
 			else
 			{
@@ -257,7 +257,7 @@ namespace Misarex.Droid.Screens
 			if (String.IsNullOrEmpty(info.Web))
 			{
 				wrapWeb.LayoutParameters.Height = 0;
-				wrapWeb.Visibility = ViewStates.Hidden;
+				wrapWeb.Visibility = ViewStates.Invisible;
 			}
 			else
 			{
@@ -272,7 +272,7 @@ namespace Misarex.Droid.Screens
 			if (String.IsNullOrEmpty(info.Direccion))
 			{
 				wrapDireccion.LayoutParameters.Height = 0;
-				wrapDireccion.Visibility = ViewStates.Hidden;
+				wrapDireccion.Visibility = ViewStates.Invisible;
 			}
 			else
 			{
@@ -366,7 +366,7 @@ namespace Misarex.Droid.Screens
 			{
 				// The adapter is rebuilt and refilled on every resume, so returning from an event
 				// screen shows current events.
-				AdInfoList = new GenericListAdapter(this, lng, MunicipioID, InfoID, (int)TipoInfo.Asociaciones, Resource.Layout.asociacionevento_mini, "", 0, 0);
+				AdInfoList = new GenericListAdapter(this, lng, MunicipioID, InfoID, (int)TipoInfo.Asociaciones, Resource.Layout.list_item_images_asoc_eventos_bando, "", 0, 0);
 				await AdInfoList.FillAdapterAsync();
 				// titHeaderEventos is assigned in SetupDetailHeader during OnCreate, so it is
 				// available here. It is hidden when there are no events.

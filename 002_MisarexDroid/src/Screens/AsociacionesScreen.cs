@@ -230,7 +230,7 @@ namespace Misarex.Droid.Screens
             {
                 // A new adapter is built on every call from the current search text; 10 is the
                 // category shown on this screen.
-                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 10, Resource.Layout.GridCategoriaInfo, filtro, 0, 0);
+                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 10, Resource.Layout.list_item_images_asoc, filtro, 0, 0);
                 await AdInfoList.FillAdapterAsync();
                 
                 if (InfoListView != null)

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content;
+using Android.Views;
 using Android.Widget;
 
 namespace Misarex.Droid.Screens
@@ -21,6 +22,20 @@ namespace Misarex.Droid.Screens
 				btnMunicipio.Click -= BtnMunicipio_Click;
 				btnMunicipio.Click += BtnMunicipio_Click;
 			}
+			View btnEmergencias = FindViewById<View>(Resource.Id.btnEmergencias);
+			if (btnEmergencias != null)
+			{
+				btnEmergencias.Click -= BtnEmergencias_Click;
+				btnEmergencias.Click += BtnEmergencias_Click;
+			}
+		}
+
+		/// <summary>
+		/// The emergency phones of the current municipality.
+		/// </summary>
+		private void BtnEmergencias_Click(object sender, System.EventArgs e)
+		{
+			StartActivity(typeof(EmergenciasScreen));
 		}
 
 		/// <summary>

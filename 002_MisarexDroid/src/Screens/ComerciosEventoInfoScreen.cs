@@ -11,7 +11,6 @@ using Android.Widget;
 using Misarex.BL;
 using Misarex.BL.Managers;
 using Misarex.Core;
-using PushSharp.Client;
 using Square.Picasso;
 
 namespace Misarex.Droid.Screens

@@ -270,7 +270,7 @@ namespace Misarex.Droid.Screens
 		void SetupDescriptionText(View header)
 		{
 			var txtInfo = header.FindViewById<TextView>(Resource.Id.lbl_info);
-			txtInfo.AutoLinkMask = Android.Text.Util.MatchOptions.WebUrls|Android.Text.Util.MatchOptions.Telephone|Android.Text.Util.MatchOptions.Email;
+			txtInfo.AutoLinkMask = Android.Text.Util.MatchOptions.WebUrls|Android.Text.Util.MatchOptions.PhoneNumbers|Android.Text.Util.MatchOptions.EmailAddresses;
 			
 			var divider = header.FindViewById<View>(Resource.Id.divider);
 			Typefaces.Set(txtInfo, TF.SegoeLight);
@@ -531,7 +531,7 @@ namespace Misarex.Droid.Screens
 		{
 			base.OnResume ();
 			try {
-				AdInfoList = new GenericListAdapter(this, lng, MunicipioID, InfoID, 4, Resource.Layout.info_detail_item_miniature_comercios);
+				AdInfoList = new GenericListAdapter(this, lng, MunicipioID, InfoID, 4, Resource.Layout.list_item_images_comercios_eventos_oferta);
 				await AdInfoList.FillAdapterAsync();
 				
 				// Ocultar encabezado de eventos si no hay eventos

@@ -279,7 +279,7 @@ namespace Misarex.Droid.Screens
             {
                 // Both the search text and the trade ID are passed to the adapter; 4 is the shop
                 // category.
-                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 4, Resource.Layout.GridCategoriaInfo, filtro, filtro_tipo, 0);
+                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 4, Resource.Layout.list_item_images_comercios, filtro, filtro_tipo, 0);
                 await AdInfoList.FillAdapterAsync();
                 
                 if (InfoListView != null)

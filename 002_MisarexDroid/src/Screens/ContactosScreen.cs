@@ -95,8 +95,8 @@ namespace Misarex.Droid.Screens
 			// non-empty value must be hex digits without the leading '#', which is prepended here.
 			if (!String.IsNullOrEmpty(cat.Color))
 			{
-                View header = this.FindViewSafely("header");
-                View footer = this.FindViewSafely("footer");
+                View header = MigrationHelpers.FindViewSafely(this, "header");
+                View footer = MigrationHelpers.FindViewSafely(this, "footer");
 
                 if (header != null)
                     header.SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + cat.Color));
@@ -105,8 +105,8 @@ namespace Misarex.Droid.Screens
 			}
 
 
-            swipeRefreshLayout = this.SetupSwipeRefreshLayout("swipeRefreshLayout", OnRefreshActivated);
-            MenuListView = this.SetupListView("lista", swipeRefreshLayout);
+            swipeRefreshLayout = MigrationHelpers.SetupSwipeRefreshLayout(this, "swipeRefreshLayout", OnRefreshActivated);
+            MenuListView = MigrationHelpers.SetupListView(this, "lista", swipeRefreshLayout);
             if (MenuListView != null)
             {
                 MenuListView.ItemClick += delegate(object sender, AdapterView.ItemClickEventArgs e)
@@ -133,7 +133,7 @@ namespace Misarex.Droid.Screens
                 };
             }
 
-            Button btnAtras = this.FindViewSafely<Button>("btnAtras");
+            Button btnAtras = MigrationHelpers.FindViewSafely<Button>(this, "btnAtras");
             if (btnAtras != null)
             {
                 btnAtras.Text = cat.Nombre;
@@ -144,7 +144,7 @@ namespace Misarex.Droid.Screens
                 Typefaces.Set(btnAtras, TF.BebasNeue);
             }
 
-            TextView txtAnunciate = this.FindViewSafely<TextView>("txtAnunciate");
+            TextView txtAnunciate = MigrationHelpers.FindViewSafely<TextView>(this, "txtAnunciate");
             if (txtAnunciate != null)
             {
             	// OverScrollMode only exists from API level 10, so older devices skip it.
@@ -213,7 +213,7 @@ namespace Misarex.Droid.Screens
 					                                MunicipioID,
 					                                0,
 					                                CategoriaID,
-					                                Resource.Layout.ListItem_Video,
+					                                Resource.Layout.list_item_images_contactos_2,
 					                                "",
 					                                0,
 					                                0);							

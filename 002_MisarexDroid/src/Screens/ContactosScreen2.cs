@@ -149,7 +149,7 @@ namespace Misarex.Droid.Screens
 
 			try
 			{
-				AdInfoList = new Misarex.Droid.Adapters.GenericListAdapter(this, lng, MunicipioID, 0, CategoriaID, Resource.Layout.ContactosScreen2_item, "", 0, 0);
+				AdInfoList = new Misarex.Droid.Adapters.GenericListAdapter(this, lng, MunicipioID, 0, CategoriaID, Resource.Layout.list_item_images_contactos, "", 0, 0);
 				await AdInfoList.FillAdapterAsync();
 				if (MenuListView != null)
 					MenuListView.Adapter = AdInfoList;

@@ -12,7 +12,6 @@ using Android.Util;
 using Misarex.BL;
 using Misarex.BL.Managers;
 using System;
-using DroidHUD;
 
 namespace Misarex.Droid.Screens
 {

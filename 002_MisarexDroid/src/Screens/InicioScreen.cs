@@ -37,6 +37,12 @@ namespace Misarex.Droid.Screens
 					swipeRefreshLayout.Refreshing = false;
 				});
 			};
+			FindViewById<ImageView>(Resource.Id.imgBienvenido).Click += (object sender, EventArgs e) =>
+			{
+				var intent = new Intent(this, typeof(SaludaAlcaldeScreen));
+				intent.PutExtra("MunicipioID", ((MisarexApp)Application).CodigoMuni);
+				StartActivity(intent);
+			};
 			AgregarMunicipio(Intent);
 		}
 
@@ -73,6 +79,15 @@ namespace Misarex.Droid.Screens
 			Type screen = null;
 			switch (idCat)
 			{
+				case Misarex.Constants.IdCatContactos:
+					screen = typeof(ContactosScreen);
+					break;
+				case Misarex.Constants.IdCatGuiaComercial:
+					screen = typeof(ComerciosScreen);
+					break;
+				case Misarex.Constants.IdCatAsociaciones:
+					screen = typeof(AsociacionesScreen);
+					break;
 			}
 			if (screen == null)
 				return;

@@ -1021,7 +1021,7 @@ namespace Misarex.Droid.Adapters
 			Typefaces.Set (etNombre, TF.BebasNeue, TypefaceStyle.Normal);
 
 			// Color
-			string colorHex = Constants.sColoresContactos [(info.idCat - idCatFirst) % Constants.sColoresContactos.Length];
+			string colorHex = Constants.sColoresContactos [((info.idCat - idCatFirst) % Constants.sColoresContactos.Length + Constants.sColoresContactos.Length) % Constants.sColoresContactos.Length];
 			view.SetBackgroundColor(Android.Graphics.Color.ParseColor(colorHex));
 		}
 

@@ -1,0 +1,105 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Misarex.Tests
+{
+    /// <summary>
+    /// The local guide on the device against the server stand-in: shops, associations, contacts,
+    /// emergency phones and the mayor's welcome, each from the home screen of municipality 1.
+    /// </summary>
+    [Collection("server")]
+    public class GuideTests
+    {
+        // these jobs only read, or touch what no other test here reads: one phone for all; each run
+        // that taps a home row starts with "screen", which lays out the rows the tap looks in
+        private static readonly Lazy<string> phone = new Lazy<string>(StartPathTests.PhoneAtHome);
+        private readonly ServerFixture server;
+
+        public GuideTests(ServerFixture server)
+        {
+            this.server = server;
+        }
+
+        /// <summary>The screen printed after the first command that starts with the given text.</summary>
+        private static string After(string output, string command)
+        {
+            int at = output.IndexOf("\n> " + command) + 1;
+            int next = output.IndexOf("\n> ", at + 2);
+            return next < 0 ? output.Substring(at) : output.Substring(at, next - at);
+        }
+
+        [Fact]
+        public void ShopSearchAndFilterNarrowTheListAndAShopShowsItsOffer()
+        {
+            string output = StartPathTests.Run(phone.Value, "screen", "tap Comercios", "type txtTexto esquina", "tap btnTipo", "dialog Hostelería",
+                "tap btnTipo", "dialog Alimentación", "item lista 1", "item lista 1");
+            string list = After(output, "tap Comercios");
+            Assert.Contains("\"Bar El Puente\"", list);
+            Assert.Contains("\"Talleres Hermanos Gil\"", list);
+            string searched = After(output, "type txtTexto");
+            Assert.Contains("\"Ultramarinos La Esquina\"", searched);
+            Assert.DoesNotContain("\"Bar El Puente\"", searched);
+            Assert.Contains("lista ListView (1 rows)", After(output, "dialog Hostelería"));
+            string shop = After(output, "item lista 1");
+            Assert.Contains("lbl_campo_telefono TextView \"975000301\"", shop);
+            Assert.Contains("Images.ashx?id2=10401&id4=2", shop);
+            Assert.Contains("events_item_titulo TextView \"Ofertas de Navidad en Ultramarinos La Esquina\"", shop);
+            string offer = StartPathTests.LastScreen(output);
+            Assert.Contains("== ComerciosEventoInfoScreen ==", offer);
+            Assert.Contains("txtNombreMini TextView \"Ultramarinos La Esquina\"", offer);
+            Assert.Contains("txtInfo TextView \"Descuentos del 10 %", offer);
+        }
+
+        [Fact]
+        public void SubscribingToAnAssociationChangesThePreferenceTheServerReceives()
+        {
+            string output = StartPathTests.Run(phone.Value, "screen", "tap Asociaciones", "tap info_btn_suscribir", "dialog Aceptar", "item lista 1");
+            Assert.Contains("-- dialog: Suscribirse a esta Asociación --", After(output, "tap info_btn_suscribir"));
+            Assert.Contains("info_btn_suscribir ImageButton @drawable/ic_star_on", After(output, "dialog Aceptar"));
+            Assert.Contains("btnSuscribirse ImageButton @drawable/bell_active", StartPathTests.LastScreen(output));
+            using (var http = new HttpClient())
+            {
+                Assert.True(TestData.WaitFor(() =>
+                {
+                    JsonNode state = JsonNode.Parse(http.GetStringAsync(server.Url + "/_stub/state").Result);
+                    return state["regids"].AsObject().Any(r => r.Value["munis"]["1"]?.GetValue<string>().Split('#').Contains("11001") == true);
+                }));
+            }
+        }
+
+        [Fact]
+        public void ContactsDrillDownToAContactWhoseCallButtonDials()
+        {
+            string output = StartPathTests.Run(phone.Value, "screen", "tap Contactos", "item lista 0", "item lista 0", "tap buttonPhone");
+            string tiles = After(output, "tap Contactos");
+            Assert.Contains("contact_item_nombre TextView \"Edificios municipales\"", tiles);
+            // a category the server added after the seeded ones gets a colour too
+            Assert.Contains("contact_item_nombre TextView \"Juzgado de paz\"", tiles);
+            string contact = After(output, "tap buttonPhone");
+            Assert.Contains("INTENT: android.intent.action.VIEW tel:975000130", contact);
+            Assert.Contains("tvTituloDetalle TextView \"Consultorio médico de Valdemarín\"", contact);
+        }
+
+        [Fact]
+        public void EmergencyPhonesListTheMunicipalitysNumbers()
+        {
+            string screen = StartPathTests.LastScreen(StartPathTests.Run(phone.Value, "tap btnEmergencias"));
+            Assert.Contains("== EmergenciasScreen ==", screen);
+            Assert.Contains("Emergencias:   112", screen);
+            Assert.Contains("Guardia Civil:   975000103", screen);
+        }
+
+        [Fact]
+        public void TheMayorsWelcomeShowsItsTextAndOpensTheGovernmentTeam()
+        {
+            string output = StartPathTests.Run(phone.Value, "tap imgBienvenido", "tap btnEquipoGob");
+            Assert.Contains("textView2 TextView \"Bienvenidos a Valdemarín de Arriba.", After(output, "tap imgBienvenido"));
+            string team = StartPathTests.LastScreen(output);
+            Assert.Contains("== EquipoGobiernoScreen ==", team);
+            Assert.Contains("Alcaldesa: Marta Ruiz Gil", team);
+        }
+    }
+}

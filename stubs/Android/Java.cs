@@ -240,4 +240,12 @@ namespace Java.Util
         public long TimeInMillis => new System.DateTimeOffset(new System.DateTime(year, 1, 1).AddMonths(month).AddDays(day - 1).AddHours(hour).AddMinutes(minute)
             .AddSeconds(now.Second).AddMilliseconds(now.Millisecond)).ToUnixTimeMilliseconds();
     }
+
+    /// <summary>The locale the app names.</summary>
+    public class Locale : Java.Lang.Object
+    {
+        public Locale(string language, string country) { Language = language; Country = country; }
+        public string Language { get; }
+        public string Country { get; }
+    }
 }

@@ -153,8 +153,6 @@ namespace Android.OS
         public int What { get; set; }
     }
 
-    public interface IParcelable : IJavaObject { }
-
     public sealed class Bundle : Java.Lang.Object
     {
         internal readonly Dictionary<string, object> Map = new Dictionary<string, object>();
@@ -182,7 +180,6 @@ namespace Android.OS
         public void PutStringArray(string key, string[] value) => Map[key] = value;
         public void PutStringArrayList(string key, IList<string> value) => Map[key] = value;
         public void PutParcelable(string key, IParcelable value) => Map[key] = value;
-        public Java.Lang.Object GetParcelable(string key) => Get<Java.Lang.Object>(key, null);
         public void PutAll(Bundle bundle) { foreach (var p in bundle.Map) Map[p.Key] = p.Value; }
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
@@ -197,8 +194,10 @@ namespace Android.OS
         public float GetFloat(string key) => Get(key, 0f);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
         public IList<string> GetStringArrayList(string key) => Get<IList<string>>(key, null);
+        public Java.Lang.Object GetParcelable(string key) => Get<Java.Lang.Object>(key, null);
     }
 
+    public interface IParcelable : IJavaObject { }
     public interface IBinder : IJavaObject { }
     public class Binder : Java.Lang.Object, IBinder { }
 
@@ -228,6 +227,13 @@ namespace Android.OS
         public static string ExternalStorageState => "mounted";
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(System.IO.Path.Combine(Host.DataDir, "sdcard"));
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(ExternalStorageDirectory, type);
+    }
+
+    public class PowerManager : Java.Lang.Object
+    {
+        internal PowerManager() { }
+        /// <summary>An installed app is not exempt from battery optimisation until the user makes it so.</summary>
+        public bool IsIgnoringBatteryOptimizations(string packageName) => false;
     }
 
     public class Vibrator : Java.Lang.Object
@@ -386,6 +392,49 @@ namespace Android.Locations
         public float Accuracy { get; set; }
         public bool HasAccuracy => Accuracy > 0;
     }
+
+    public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+
+    public interface ILocationListener : IJavaObject
+    {
+        void OnLocationChanged(Location location);
+        void OnProviderDisabled(string provider);
+        void OnProviderEnabled(string provider);
+        void OnStatusChanged(string provider, Availability status, Android.OS.Bundle extras);
+    }
+
+    /// <summary>The position set on the device (`gps LAT LNG`) reaches the listeners on the UI
+    /// thread: at once when one registers, then whenever it changes.</summary>
+    public class LocationManager : Java.Lang.Object
+    {
+        public const string GpsProvider = "gps";
+        static readonly List<ILocationListener> listeners = new List<ILocationListener>();
+        internal LocationManager() { }
+
+        /// <summary>Location is on once the device has been given a position (`gps LAT LNG`).</summary>
+        public bool IsProviderEnabled(string provider) => Host.GpsLatitude.HasValue && Host.GpsLongitude.HasValue;
+
+        public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
+        {
+            lock (listeners) if (!listeners.Contains(listener)) listeners.Add(listener);
+            if (Host.GpsLatitude != null) Host.Ui.Post(() => Deliver(listener));
+        }
+        public void RemoveUpdates(ILocationListener listener) { lock (listeners) listeners.Remove(listener); }
+
+        internal static void Moved()
+        {
+            lock (listeners) foreach (var l in listeners) Host.Ui.Post(() => Deliver(l));
+        }
+        static void Deliver(ILocationListener listener)
+        {
+            lock (listeners) if (!listeners.Contains(listener) || Host.GpsLatitude == null) return;
+            listener.OnLocationChanged(new Location(GpsProvider)
+            {
+                Latitude = Host.GpsLatitude.Value, Longitude = Host.GpsLongitude.Value, Accuracy = 5,
+                Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+            });
+        }
+    }
 }
 
 namespace Android.Telephony
@@ -402,6 +451,15 @@ namespace Android.Media
 {
     public enum RingerMode { Silent = 0, Vibrate = 1, Normal = 2 }
     public enum Stream { VoiceCall = 0, System = 1, Ring = 2, Music = 3, Alarm = 4, Notification = 5 }
+    public enum Orientation { Normal = 1, Rotate180 = 3, Rotate90 = 6, Rotate270 = 8 }
+
+    /// <summary>The device's photos carry no EXIF tags: every attribute reads as its default.</summary>
+    public class ExifInterface : Java.Lang.Object
+    {
+        public const string TagOrientation = "Orientation";
+        public ExifInterface(string filename) { if (!System.IO.File.Exists(filename)) throw new Java.IO.IOException(filename); }
+        public int GetAttributeInt(string tag, int defaultValue) => defaultValue;
+    }
 
     public class AudioManager : Java.Lang.Object
     {

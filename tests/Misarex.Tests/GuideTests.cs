@@ -13,8 +13,7 @@ namespace Misarex.Tests
     [Collection("server")]
     public class GuideTests
     {
-        // these jobs only read, or touch what no other test here reads: one phone for all; each run
-        // that taps a home row starts with "screen", which lays out the rows the tap looks in
+        // these jobs only read, or touch what no other test here reads: one phone for all
         private static readonly Lazy<string> phone = new Lazy<string>(StartPathTests.PhoneAtHome);
         private readonly ServerFixture server;
 
@@ -34,7 +33,7 @@ namespace Misarex.Tests
         [Fact]
         public void ShopSearchAndFilterNarrowTheListAndAShopShowsItsOffer()
         {
-            string output = StartPathTests.Run(phone.Value, "screen", "tap Comercios", "type txtTexto esquina", "tap btnTipo", "dialog Hostelería",
+            string output = StartPathTests.Run(phone.Value, "tap Comercios", "type txtTexto esquina", "tap btnTipo", "dialog Hostelería",
                 "tap btnTipo", "dialog Alimentación", "item lista 1", "item lista 1");
             string list = After(output, "tap Comercios");
             Assert.Contains("\"Bar El Puente\"", list);
@@ -56,7 +55,7 @@ namespace Misarex.Tests
         [Fact]
         public void SubscribingToAnAssociationChangesThePreferenceTheServerReceives()
         {
-            string output = StartPathTests.Run(phone.Value, "screen", "tap Asociaciones", "tap info_btn_suscribir", "dialog Aceptar", "item lista 1");
+            string output = StartPathTests.Run(phone.Value, "tap Asociaciones", "tap info_btn_suscribir", "dialog Aceptar", "item lista 1");
             Assert.Contains("-- dialog: Suscribirse a esta Asociación --", After(output, "tap info_btn_suscribir"));
             Assert.Contains("info_btn_suscribir ImageButton @drawable/ic_star_on", After(output, "dialog Aceptar"));
             Assert.Contains("btnSuscribirse ImageButton @drawable/bell_active", StartPathTests.LastScreen(output));
@@ -73,7 +72,7 @@ namespace Misarex.Tests
         [Fact]
         public void ContactsDrillDownToAContactWhoseCallButtonDials()
         {
-            string output = StartPathTests.Run(phone.Value, "screen", "tap Contactos", "item lista 0", "item lista 0", "tap buttonPhone");
+            string output = StartPathTests.Run(phone.Value, "tap Contactos", "item lista 0", "item lista 0", "tap buttonPhone");
             string tiles = After(output, "tap Contactos");
             Assert.Contains("contact_item_nombre TextView \"Edificios municipales\"", tiles);
             // a category the server added after the seeded ones gets a colour too

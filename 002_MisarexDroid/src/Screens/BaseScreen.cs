@@ -22,20 +22,18 @@ namespace Misarex.Droid.Screens
 				btnMunicipio.Click -= BtnMunicipio_Click;
 				btnMunicipio.Click += BtnMunicipio_Click;
 			}
+			Button btnConfig = FindViewById<Button>(Resource.Id.btnConfig);
+			if (btnConfig != null)
+			{
+				btnConfig.Click -= BtnConfig_Click;
+				btnConfig.Click += BtnConfig_Click;
+			}
 			View btnEmergencias = FindViewById<View>(Resource.Id.btnEmergencias);
 			if (btnEmergencias != null)
 			{
 				btnEmergencias.Click -= BtnEmergencias_Click;
 				btnEmergencias.Click += BtnEmergencias_Click;
 			}
-		}
-
-		/// <summary>
-		/// The emergency phones of the current municipality.
-		/// </summary>
-		private void BtnEmergencias_Click(object sender, System.EventArgs e)
-		{
-			StartActivity(typeof(EmergenciasScreen));
 		}
 
 		/// <summary>
@@ -46,6 +44,22 @@ namespace Misarex.Droid.Screens
 			var intent = new Intent(this, typeof(InicioScreen));
 			intent.SetFlags(ActivityFlags.ClearTop);
 			StartActivity(intent);
+		}
+
+		/// <summary>
+		/// The settings button opens the settings.
+		/// </summary>
+		private void BtnConfig_Click(object sender, System.EventArgs e)
+		{
+			StartActivity(typeof(AjustesScreen));
+		}
+
+		/// <summary>
+		/// The emergency phones of the current municipality.
+		/// </summary>
+		private void BtnEmergencias_Click(object sender, System.EventArgs e)
+		{
+			StartActivity(typeof(EmergenciasScreen));
 		}
 	}
 }

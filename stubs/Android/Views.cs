@@ -25,6 +25,7 @@ namespace Android.Views
     public enum SoftInput { StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
     [Flags]
     public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, CenterHorizontal = 1, CenterVertical = 16, Center = 17 }
+    public enum MeasureSpecMode { Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000) }
     public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
 
     public interface IViewParent : IJavaObject { }
@@ -127,6 +128,7 @@ namespace Android.Views
         public event EventHandler Click;
         public event EventHandler<LongClickEventArgs> LongClick;
 
+        public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
         public View FindViewById(int id) => id == NoId ? null : Find(v => v.Id == id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         internal virtual View Find(Func<View, bool> match) => match(this) ? this : null;
@@ -218,7 +220,7 @@ namespace Android.Views
             public const int Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000);
             public static int GetSize(int measureSpec) => measureSpec & 0x3FFFFFFF;
             public static int GetMode(int measureSpec) => measureSpec & unchecked((int)0xC0000000);
-            public static int MakeMeasureSpec(int size, int mode) => (size & 0x3FFFFFFF) | mode;
+            public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3FFFFFFF) | (int)mode;
         }
     }
 
@@ -439,7 +441,10 @@ namespace Android.Views.Animations
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
         public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
         public void Cancel() => run++;
+        protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
+        public virtual bool WillChangeBounds() => true;
 
+        /// <summary>No frames in between: the last one (interpolated time 1) is applied at the end.</summary>
         internal void Begin(View view)
         {
             int mine = ++run;
@@ -447,6 +452,7 @@ namespace Android.Views.Animations
             Android.OS.Looper.MainLooper.Post(() =>
             {
                 if (mine != run || !view.IsAttached) return;
+                ApplyTransformation(1f, new Transformation());
                 AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
             }, Duration + StartOffset);
         }
@@ -455,6 +461,8 @@ namespace Android.Views.Animations
         public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
         public class AnimationRepeatEventArgs : EventArgs { public AnimationRepeatEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
     }
+
+    public class Transformation : Java.Lang.Object { }
 
     public class AlphaAnimation : Animation { public AlphaAnimation(float fromAlpha, float toAlpha) { } }
 

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content;
+using Android.Views;
 using Android.Widget;
 
 namespace Misarex.Droid.Screens
@@ -27,6 +28,12 @@ namespace Misarex.Droid.Screens
 				btnConfig.Click -= BtnConfig_Click;
 				btnConfig.Click += BtnConfig_Click;
 			}
+			View btnEmergencias = FindViewById<View>(Resource.Id.btnEmergencias);
+			if (btnEmergencias != null)
+			{
+				btnEmergencias.Click -= BtnEmergencias_Click;
+				btnEmergencias.Click += BtnEmergencias_Click;
+			}
 		}
 
 		/// <summary>
@@ -45,6 +52,14 @@ namespace Misarex.Droid.Screens
 		private void BtnConfig_Click(object sender, System.EventArgs e)
 		{
 			StartActivity(typeof(AjustesScreen));
+		}
+
+		/// <summary>
+		/// The emergency phones of the current municipality.
+		/// </summary>
+		private void BtnEmergencias_Click(object sender, System.EventArgs e)
+		{
+			StartActivity(typeof(EmergenciasScreen));
 		}
 	}
 }

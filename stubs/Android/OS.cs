@@ -198,6 +198,13 @@ namespace Android.OS
     }
 
     public interface IParcelable : IJavaObject { }
+    public sealed class Parcel : Java.Lang.Object { }
+    [Flags] public enum ParcelableWriteFlags { None = 0, ReturnValue = 1 }
+    public interface IParcelableCreator : IJavaObject
+    {
+        Java.Lang.Object CreateFromParcel(Parcel source);
+        Java.Lang.Object[] NewArray(int size);
+    }
     public interface IBinder : IJavaObject { }
     public class Binder : Java.Lang.Object, IBinder { }
 

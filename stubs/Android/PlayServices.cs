@@ -289,6 +289,11 @@ namespace Android.Gms.Tasks
         void OnSuccess(Java.Lang.Object result);
     }
 
+    public interface IOnCompleteListener : IJavaObject
+    {
+        void OnComplete(Task task);
+    }
+
     public abstract class Task : Java.Lang.Object
     {
         public abstract Task AddOnSuccessListener(Activity activity, IOnSuccessListener listener);

@@ -212,51 +212,41 @@ namespace Java.Text
 
 namespace Java.Util
 {
-    public enum CalendarField { Year = 1, Month = 2, DayOfMonth = 5, HourOfDay = 11, Minute = 12, Second = 13, Millisecond = 14 }
+    public enum CalendarField { Year = 1, Month = 2, Date = 5, DayOfMonth = 5, HourOfDay = 11, Minute = 12 }
 
-    /// <summary>The device's time zone is the machine's.</summary>
     public class TimeZone : Java.Lang.Object
     {
-        internal readonly TimeZoneInfo Info;
-        TimeZone(TimeZoneInfo info) { Info = info; }
-        public static TimeZone Default => new TimeZone(TimeZoneInfo.Local);
+        public static TimeZone Default => new TimeZone();
     }
 
-    /// <summary>A Gregorian calendar: fields start at now in its zone, are set leniently and give
-    /// the instant only when read (as Java's does).</summary>
+    /// <summary>The device's local time; fields are lenient, as Java's (month 0-based).</summary>
     public class Calendar : Java.Lang.Object
     {
-        readonly TimeZone zone;
-        readonly int[] fields = new int[15];
-        Calendar(TimeZone zone)
+        int year, month, day, hour, minute;
+        readonly System.DateTime now = System.DateTime.Now;
+        Calendar() { year = now.Year; month = now.Month - 1; day = now.Day; hour = now.Hour; minute = now.Minute; }
+        public static Calendar GetInstance(TimeZone zone) => new Calendar();
+        public void Set(CalendarField field, int value)
         {
-            this.zone = zone;
-            TimeInMillis = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-        }
-        public static Calendar GetInstance(TimeZone zone) => new Calendar(zone);
-        public void Set(CalendarField field, int value) => fields[(int)field] = value;
-        public long TimeInMillis
-        {
-            get
+            switch (field)
             {
-                var local = new DateTime(fields[1], 1, 1).AddMonths(fields[2]).AddDays(fields[5] - 1).AddHours(fields[11])
-                    .AddMinutes(fields[12]).AddSeconds(fields[13]).AddMilliseconds(fields[14]);
-                return new DateTimeOffset(TimeZoneInfo.ConvertTimeToUtc(local, zone.Info)).ToUnixTimeMilliseconds();
-            }
-            set
-            {
-                var t = TimeZoneInfo.ConvertTimeFromUtc(DateTimeOffset.FromUnixTimeMilliseconds(value).UtcDateTime, zone.Info);
-                fields[1] = t.Year; fields[2] = t.Month - 1; fields[5] = t.Day; fields[11] = t.Hour;
-                fields[12] = t.Minute; fields[13] = t.Second; fields[14] = t.Millisecond;
+                case CalendarField.Year: year = value; break;
+                case CalendarField.Month: month = value; break;
+                case CalendarField.Date: day = value; break;
+                case CalendarField.HourOfDay: hour = value; break;
+                case CalendarField.Minute: minute = value; break;
             }
         }
+        public long TimeInMillis => new System.DateTimeOffset(new System.DateTime(year, 1, 1).AddMonths(month).AddDays(day - 1).AddHours(hour).AddMinutes(minute)
+            .AddSeconds(now.Second).AddMilliseconds(now.Millisecond)).ToUnixTimeMilliseconds();
     }
 
+    /// <summary>The locale the app names.</summary>
     public class Locale : Java.Lang.Object
     {
-        readonly string language, country;
-        public Locale(string language, string country) { this.language = language.ToLowerInvariant(); this.country = country.ToUpperInvariant(); }
-        public override string ToString() => language + "_" + country;
+        public Locale(string language, string country) { Language = language; Country = country; }
+        public string Language { get; }
+        public string Country { get; }
     }
 }
 

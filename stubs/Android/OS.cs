@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.OS, Android.Util, Android.Net, Android.Locations,
+// Stand-in for Mono.Android's Android.OS, Android.Database, Android.Util, Android.Net, Android.Locations,
 // Android.Telephony, Android.Media, Android.Provider and Android.Views.InputMethods: only the
 // members the Misarex app calls. The UI thread (Looper) is a real thread with a message queue
 // and a SynchronizationContext, as on a phone.
@@ -136,7 +136,21 @@ namespace Android.OS
         public bool PostDelayed(Action action, long delayMillis) { looper.Post(action, delayMillis, this); return true; }
         public bool PostDelayed(Java.Lang.IRunnable r, long delayMillis) { looper.Post(r.Run, delayMillis, this); return true; }
         public void RemoveCallbacks(Action action) => looper.Remove((t, a) => t == this && a == action);
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => looper.Remove((t, a) => t == this);
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => looper.Remove((t, a) => t == this || (t is Message m && m.Target == this));
+        public virtual void HandleMessage(Message msg) { }
+        public bool SendEmptyMessageDelayed(int what, long delayMillis)
+        {
+            var msg = new Message { What = what, Target = this };
+            looper.Post(() => HandleMessage(msg), delayMillis, msg);
+            return true;
+        }
+        public void RemoveMessages(int what) => looper.Remove((t, a) => t is Message m && m.Target == this && m.What == what);
+    }
+
+    public sealed class Message : Java.Lang.Object
+    {
+        internal Handler Target;
+        public int What { get; set; }
     }
 
     public sealed class Bundle : Java.Lang.Object
@@ -165,6 +179,7 @@ namespace Android.OS
         public void PutFloat(string key, float value) => Map[key] = value;
         public void PutStringArray(string key, string[] value) => Map[key] = value;
         public void PutStringArrayList(string key, IList<string> value) => Map[key] = value;
+        public void PutParcelable(string key, IParcelable value) => Map[key] = value;
         public void PutAll(Bundle bundle) { foreach (var p in bundle.Map) Map[p.Key] = p.Value; }
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
@@ -179,12 +194,17 @@ namespace Android.OS
         public float GetFloat(string key) => Get(key, 0f);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
         public IList<string> GetStringArrayList(string key) => Get<IList<string>>(key, null);
-        public void PutParcelable(string key, IParcelable value) => Map[key] = value;
         public Java.Lang.Object GetParcelable(string key) => Get<Java.Lang.Object>(key, null);
     }
 
     public interface IParcelable : IJavaObject { }
-
+    public sealed class Parcel : Java.Lang.Object { }
+    [Flags] public enum ParcelableWriteFlags { None = 0, ReturnValue = 1 }
+    public interface IParcelableCreator : IJavaObject
+    {
+        Java.Lang.Object CreateFromParcel(Parcel source);
+        Java.Lang.Object[] NewArray(int size);
+    }
     public interface IBinder : IJavaObject { }
     public class Binder : Java.Lang.Object, IBinder { }
 
@@ -230,6 +250,12 @@ namespace Android.OS
         public void Vibrate(long milliseconds) => Host.Print("VIBRATE: " + milliseconds + " ms");
         public void Cancel() { }
     }
+}
+
+namespace Android.Database
+{
+    /// <summary>The app only imports this namespace.</summary>
+    public abstract class DataSetObserver : Java.Lang.Object { }
 }
 
 namespace Android.Util
@@ -391,6 +417,9 @@ namespace Android.Locations
         public const string GpsProvider = "gps";
         static readonly List<ILocationListener> listeners = new List<ILocationListener>();
         internal LocationManager() { }
+
+        /// <summary>Location is on once the device has been given a position (`gps LAT LNG`).</summary>
+        public bool IsProviderEnabled(string provider) => Host.GpsLatitude.HasValue && Host.GpsLongitude.HasValue;
 
         public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
         {

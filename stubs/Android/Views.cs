@@ -13,6 +13,7 @@ using Android.Util;
 namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+    public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
 
     [Flags]
     public enum WindowManagerFlags
@@ -24,7 +25,7 @@ namespace Android.Views
     public enum SoftInput { StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
     [Flags]
     public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, CenterHorizontal = 1, CenterVertical = 16, Center = 17 }
-    public enum OverScrollMode { Always = 0, IfContentScrolls = 1, Never = 2 }
+    public enum MeasureSpecMode { Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000) }
     public enum ScrollbarStyles { InsideOverlay = 0, InsideInset = 16777216, OutsideOverlay = 33554432, OutsideInset = 50331648 }
 
     public interface IViewParent : IJavaObject { }
@@ -106,6 +107,7 @@ namespace Android.Views
         public bool Clickable { get; set; }
         public bool Focusable { get; set; }
         public bool Selected { get; set; }
+        public OverScrollMode OverScrollMode { get; set; }
         public float Alpha { get; set; } = 1f;
         public Java.Lang.Object Tag { get; set; }
         public IViewParent Parent => (IViewParent)ParentGroup ?? ListParent;
@@ -117,7 +119,6 @@ namespace Android.Views
         public int Height => MeasuredHeight;
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
-        public OverScrollMode OverScrollMode { get; set; }
         public ScrollbarStyles ScrollBarStyle { get; set; }
         public bool ScrollbarFadingEnabled { get; set; }
         public bool VerticalScrollBarEnabled { get; set; }
@@ -127,6 +128,7 @@ namespace Android.Views
         public event EventHandler Click;
         public event EventHandler<LongClickEventArgs> LongClick;
 
+        public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
         public View FindViewById(int id) => id == NoId ? null : Find(v => v.Id == id);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         internal virtual View Find(Func<View, bool> match) => match(this) ? this : null;
@@ -218,7 +220,7 @@ namespace Android.Views
             public const int Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000);
             public static int GetSize(int measureSpec) => measureSpec & 0x3FFFFFFF;
             public static int GetMode(int measureSpec) => measureSpec & unchecked((int)0xC0000000);
-            public static int MakeMeasureSpec(int size, int mode) => (size & 0x3FFFFFFF) | mode;
+            public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3FFFFFFF) | (int)mode;
         }
     }
 
@@ -334,7 +336,6 @@ namespace Android.Views
                 }
             }
             var view = platform ?? Build(xml, null);
-            if (root != null && xml != null) view.LayoutParameters = ParamsFor(root, new XmlAttrs(xml));
             if (root != null && attachToRoot) { root.AddView(view); return root; }
             return view;
         }
@@ -342,7 +343,14 @@ namespace Android.Views
         View Build(XElement e, ViewGroup parent)
         {
             var tag = e.Name.LocalName;
-            if (tag == "requestFocus" || tag == "fragment") return null;
+            if (tag == "requestFocus") return null;
+            if (tag == "fragment")
+            {
+                var f = new XmlAttrs(e);
+                if (context is Android.App.Activity activity && f.Get("id") is string fid)
+                    activity.FragmentManager.Declare(Host.ResId("Id", fid.Substring(fid.IndexOf('/') + 1)), f.Get("name") ?? f.Get("class"));
+                return null;
+            }
             if (tag == "include")
             {
                 var layout = (string)e.Attribute("layout");
@@ -355,23 +363,20 @@ namespace Android.Views
             if (tag == "view") tag = (string)e.Attribute("class") ?? "View";
             var attrs = new XmlAttrs(e);
             var view = Create(ViewTypes.Find(tag, e.HasElements), attrs);
-            if (parent != null) view.LayoutParameters = ParamsFor(parent, attrs);
+            if (parent != null) view.LayoutParameters = LayoutParamsFor(parent, attrs);
             if (view is ViewGroup group)
                 foreach (var child in e.Elements()) Build(child, group);
             parent?.AddView(view);
             return view;
         }
 
-        /// <summary>As the parent makes them from android:layout_width/height (wrap_content when
-        /// absent): a LinearLayout's own kind, a list's plain ones, margin ones elsewhere.</summary>
-        static ViewGroup.LayoutParams ParamsFor(ViewGroup parent, XmlAttrs a)
+        /// <summary>What the parent makes of a child's layout_width and layout_height.</summary>
+        static ViewGroup.LayoutParams LayoutParamsFor(ViewGroup parent, XmlAttrs a)
         {
-            int Size(string v) => v == "match_parent" || v == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
-                : v != null && v.EndsWith("dp") && float.TryParse(v.Substring(0, v.Length - 2), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var dp)
-                    ? (int)(dp * parent.Context.Resources.DisplayMetrics.Density + 0.5f) : ViewGroup.LayoutParams.WrapContent;
+            static int Size(string v) => v == "match_parent" || v == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
+                : v != null && v.EndsWith("dp") && int.TryParse(v.Substring(0, v.Length - 2), out var dp) ? dp * 3 : ViewGroup.LayoutParams.WrapContent;
             int w = Size(a.Get("layout_width")), h = Size(a.Get("layout_height"));
-            return parent is Android.Widget.LinearLayout ? new Android.Widget.LinearLayout.LayoutParams(w, h)
-                : parent is Android.Widget.AdapterView ? new ViewGroup.LayoutParams(w, h) : new ViewGroup.MarginLayoutParams(w, h);
+            return parent is Android.Widget.LinearLayout ? new Android.Widget.LinearLayout.LayoutParams(w, h) : new ViewGroup.MarginLayoutParams(w, h);
         }
 
         View Create(Type type, XmlAttrs attrs)
@@ -436,7 +441,10 @@ namespace Android.Views.Animations
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
         public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
         public void Cancel() => run++;
+        protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
+        public virtual bool WillChangeBounds() => true;
 
+        /// <summary>No frames in between: the last one (interpolated time 1) is applied at the end.</summary>
         internal void Begin(View view)
         {
             int mine = ++run;
@@ -444,6 +452,7 @@ namespace Android.Views.Animations
             Android.OS.Looper.MainLooper.Post(() =>
             {
                 if (mine != run || !view.IsAttached) return;
+                ApplyTransformation(1f, new Transformation());
                 AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
             }, Duration + StartOffset);
         }
@@ -452,6 +461,8 @@ namespace Android.Views.Animations
         public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
         public class AnimationRepeatEventArgs : EventArgs { public AnimationRepeatEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
     }
+
+    public class Transformation : Java.Lang.Object { }
 
     public class AlphaAnimation : Animation { public AlphaAnimation(float fromAlpha, float toAlpha) { } }
 

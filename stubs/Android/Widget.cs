@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android's Android.Widget (text views, buttons, check boxes, images, layouts,
-// list views and their adapters, Toast), Android.Text's TextChangedEventArgs and the platform's
+// list views and their adapters, Toast), Android.Text's TextChangedEventArgs and Html,
+// Android.Text.Method's LinkMovementMethod, Android.Text.Util's MatchOptions and the platform's
 // Android.Resource ids: only the members the Misarex app calls.
 using System;
 using System.Collections.Generic;
@@ -41,12 +42,49 @@ namespace Android.Text
         public int BeforeCount { get; }
         public int AfterCount { get; }
     }
+
+    public interface ISpanned : Java.Lang.ICharSequence { }
+
+    public static class Html
+    {
+        /// <summary>The text the HTML shows: tags dropped, entities decoded.</summary>
+        public static ISpanned FromHtml(string source) =>
+            new Spanned(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(source ?? "", "<[^>]*>", "")).Replace('\u00a0', ' '));
+
+        sealed class Spanned : Java.Lang.Object, ISpanned
+        {
+            readonly string value;
+            internal Spanned(string value) { this.value = value; }
+            public char CharAt(int index) => value[index];
+            public int Length() => value.Length;
+            public Java.Lang.ICharSequence SubSequenceFormatted(int start, int end) => new Java.Lang.String(value.Substring(start, end - start));
+            public override string ToString() => value;
+            public IEnumerator<char> GetEnumerator() => value.GetEnumerator();
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => value.GetEnumerator();
+        }
+    }
 }
 
 namespace Android.Text.Util
 {
     [Flags]
     public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
+}
+
+namespace Android.Text.Style
+{
+    /// <summary>The app only imports this namespace.</summary>
+    public abstract class CharacterStyle : Java.Lang.Object { }
+}
+
+namespace Android.Text.Method
+{
+    public interface IMovementMethod : IJavaObject { }
+
+    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
+    {
+        public static IMovementMethod Instance { get; } = new LinkMovementMethod();
+    }
 }
 
 namespace Android.Widget
@@ -81,12 +119,11 @@ namespace Android.Widget
         }
         public Java.Lang.ICharSequence TextFormatted { get => new Java.Lang.String(text); set => Text = value?.ToString(); }
         public string Hint { get; set; }
-        /// <summary>Which kinds of text SetText turns into links (kept; the screen print shows the text).</summary>
-        public Android.Text.Util.MatchOptions AutoLinkMask { get; set; }
         public Typeface Typeface { get; set; }
         public float TextSize { get; set; } = 14f;
         public GravityFlags Gravity { get; set; }
         public Color CurrentTextColor { get; private set; } = Color.Black;
+        public Android.Text.Util.MatchOptions AutoLinkMask { get; set; }
         public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
 
         public void SetText(string text, BufferType type) => Text = text;
@@ -96,6 +133,8 @@ namespace Android.Widget
         public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
         public void SetTypeface(Typeface tf) => Typeface = tf;
         public void SetTextColor(Color color) => CurrentTextColor = color;
+        public void SetLinkTextColor(Color color) { }
+        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
         public void SetSingleLine(bool singleLine) { }
         public void SetMaxLines(int maxLines) { }
@@ -176,6 +215,7 @@ namespace Android.Widget
         public void SetScaleType(ScaleType scaleType) { }
         public Android.Graphics.Matrix ImageMatrix { get; set; }
         public bool AdjustViewBounds { get; set; }
+        public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
 
         internal override void ReadAttrs(XmlAttrs a)
         {
@@ -338,6 +378,7 @@ namespace Android.Widget
     public abstract class AdapterView : ViewGroup
     {
         internal List<View> Rows = new List<View>();
+        internal readonly List<View> Headers = new List<View>();   // ListView's header views: the first rows
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         internal abstract IAdapter RawAdapter { get; }
@@ -347,11 +388,11 @@ namespace Android.Widget
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
-        public int Count => RawAdapter?.Count ?? 0;
+        public int Count => Headers.Count + (RawAdapter?.Count ?? 0);
         public int SelectedItemPosition { get; protected set; } = -1;
         public View EmptyView { get; set; }
-        public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
-        public long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? -1;
+        public Java.Lang.Object GetItemAtPosition(int position) => position < Headers.Count ? null : RawAdapter?.GetItem(position - Headers.Count);
+        public long GetItemIdAtPosition(int position) => position < Headers.Count ? -1 : RawAdapter?.GetItemId(position - Headers.Count) ?? -1;
 
         public bool PerformItemClick(View view, int position, long id)
         {
@@ -373,6 +414,7 @@ namespace Android.Widget
         internal List<View> MakeRows()
         {
             var rows = new List<View>();
+            foreach (var header in Headers) { header.ListParent = this; rows.Add(header); }
             var adapter = RawAdapter;
             int n = adapter?.Count ?? 0;
             for (int i = 0; i < n; i++)
@@ -449,12 +491,11 @@ namespace Android.Widget
         public bool IsItemChecked(int position) => checkedItems.Contains(position);
         public void SetSelection(int position) => SelectedItemPosition = position;
         public void SmoothScrollToPosition(int position) { }
-        public int HeaderViewsCount => 0;
-        /// <summary>The list's state to keep across a restart: here its selected position.</summary>
-        public Android.OS.IParcelable OnSaveInstanceState() => new ListState { Position = SelectedItemPosition };
-        public void OnRestoreInstanceState(Android.OS.IParcelable state) { if (state is ListState s) SelectedItemPosition = s.Position; }
-        sealed class ListState : Java.Lang.Object, Android.OS.IParcelable { internal int Position; }
         public int FirstVisiblePosition => 0;
+        /// <summary>The list keeps no scroll position on the stand-in device: an empty state.</summary>
+        public Android.OS.IParcelable OnSaveInstanceState() => new SavedState();
+        public void OnRestoreInstanceState(Android.OS.IParcelable state) { }
+        sealed class SavedState : Java.Lang.Object, Android.OS.IParcelable { }
     }
 
     public class ListView : AbsListView
@@ -462,6 +503,8 @@ namespace Android.Widget
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public int DividerHeight { get; set; }
+        public int HeaderViewsCount => Headers.Count;
+        public void AddHeaderView(View v, Java.Lang.Object data, bool isSelectable) { Headers.Add(v); Rows = new List<View>(); }
     }
 
     public class GridView : AbsListView

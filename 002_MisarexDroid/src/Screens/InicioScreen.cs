@@ -40,6 +40,12 @@ namespace Misarex.Droid.Screens
 					swipeRefreshLayout.Refreshing = false;
 				});
 			};
+			FindViewById<ImageView>(Resource.Id.imgBienvenido).Click += (object sender, EventArgs e) =>
+			{
+				var intent = new Intent(this, typeof(SaludaAlcaldeScreen));
+				intent.PutExtra("MunicipioID", ((MisarexApp)Application).CodigoMuni);
+				StartActivity(intent);
+			};
 			AgregarMunicipio(Intent);
 		}
 
@@ -79,9 +85,39 @@ namespace Misarex.Droid.Screens
 			Type screen = null;
 			switch (idCat)
 			{
-				case 1: screen = typeof(MisarexScreen); break;
-				case 2: screen = typeof(AgendaScreen); break;
-				case 5: screen = typeof(NoticiasScreen); break;
+				case Misarex.Constants.IdCatMisarex:
+					screen = typeof(MisarexScreen);
+					break;
+				case Misarex.Constants.IdCatAgenda:
+					screen = typeof(AgendaScreen);
+					break;
+				case Misarex.Constants.IdCatNoticias:
+					screen = typeof(NoticiasScreen);
+					break;
+				case Misarex.Constants.IdCatContactos:
+					screen = typeof(ContactosScreen);
+					break;
+				case Misarex.Constants.IdCatGuiaComercial:
+					screen = typeof(ComerciosScreen);
+					break;
+				case Misarex.Constants.IdCatAsociaciones:
+					screen = typeof(AsociacionesScreen);
+					break;
+				case Misarex.Constants.IdCatMascotas:
+					screen = typeof(MascotasScreen);
+					break;
+				case Misarex.Constants.IdCatIncidencias:
+					screen = typeof(IncidenciasScreen);
+					break;
+				case Misarex.Constants.IdCatVivienda:
+					screen = typeof(ViviendaScreen);
+					break;
+				case Misarex.Constants.IdCatEmpleo:
+					screen = typeof(EmpleoScreen);
+					break;
+				case Misarex.Constants.IdCatRutas:
+					screen = typeof(RutasScreen);
+					break;
 			}
 			if (screen == null)
 				return;

@@ -756,7 +756,7 @@ namespace Misarex.Droid {
             public const int cmdAdd = 2131230815;
             public const int cmdAyuda = 2131230816;
             public const int buscar_postal_submit = 2131230817;
-            public const int cmdCerrar = 2131230818;
+            public const int bt_cerrar = 2131230818;
             public const int cmdConectar = 2131230819;
             public const int cmdEnviar = 2131230820;
             public const int cmdGeoloc = 2131230821;
@@ -764,7 +764,7 @@ namespace Misarex.Droid {
             public const int butLista = 2131230823;
             public const int IncidentBtnRegistro = 2131230824;
             public const int IncidentBtnListado = 2131230825;
-            public const int cmdMostrar = 2131230826;
+            public const int bt_visualizar = 2131230826;
             public const int IncidencmakePhotoId = 2131230827;
             public const int imgBotCamara = 2131230828;
             public const int cmdPermisos = 2131230829;
@@ -998,7 +998,7 @@ namespace Misarex.Droid {
             public const int txtAddress = 2131230966;
             public const int txtAnunciate = 2131230967;
             public const int txtAseos = 2131230968;
-            public const int txtAviso1 = 2131230969;
+            public const int tv_txt = 2131230969;
             public const int buscar_muni_code = 2131230970;
             public const int txtComentarios = 2131230971;
             public const int txtDia = 2131230972;
@@ -1042,11 +1042,11 @@ namespace Misarex.Droid {
             public const int txtTexto = 2131231010;
             public const int txtTextoBuscar = 2131231011;
             public const int txtTipo = 2131231012;
-            public const int txtTipoNotif = 2131231013;
+            public const int tv_cabecera_bando = 2131231013;
             public const int txtTipoDificultad = 2131231014;
             public const int txtTitulo = 2131231015;
-            public const int txtTitulo1 = 2131231016;
-            public const int txtTitulo2 = 2131231017;
+            public const int tv_tit_municipio = 2131231016;
+            public const int tv_cabecera_msg = 2131231017;
             public const int txtWeb = 2131231018;
             public const int txtWebTitulo = 2131231019;
             public const int view_tree_lifecycle_owner = 2131231020;
@@ -1123,6 +1123,11 @@ namespace Misarex.Droid {
             public const int IncidenciaGeoloctopbar = 2131231543;
             public const int IncidenciaGeoloctxtAddress = 2131231544;
             public const int ivMainMascota = 2131231545;
+            public const int listaFavorito = 2131232535;
+            public const int favoritosFecha = 2131232536;
+            public const int favoritosTipo = 2131232537;
+            public const int favoritosDescripcion = 2131232538;
+            public const int favoritosImageView = 2131232539;
 
             static Id()
             {
@@ -1163,7 +1168,7 @@ namespace Misarex.Droid {
             public const int info = 2131361798;
             public const int list_item_images_asoc = 2131361799;
             public const int AsociacionesScreen = 2131361800;
-            public const int aviso_dialogo = 2131361801;
+            public const int AvisoDialogo = 2131361801;
             public const int misarex_info_detail = 2131361802;
             public const int list_item_info_misarex = 2131361803;
             public const int misarex_screen = 2131361804;
@@ -1193,7 +1198,7 @@ namespace Misarex.Droid {
             public const int list_item_images_empleo_chico = 2131361828;
             public const int ListaInfosLayout1 = 2131361829;
             public const int EquipoGobiernoScreen = 2131361830;
-            public const int favoritos_screen = 2131361831;
+            public const int FavoritosScreen = 2131361831;
             public const int image_gallery = 2131361832;
             public const int image_zoom = 2131361833;
             public const int InicioListItem = 2131361834;
@@ -1204,7 +1209,7 @@ namespace Misarex.Droid {
             public const int IncidenciasListado = 2131361839;
             public const int incidencias_registro = 2131361840;
             public const int info_details_screen = 2131361841;
-            public const int info_list_item = 2131361842;
+            public const int FavoritosListItem = 2131361842;
             public const int informe = 2131361843;
             public const int inicio = 2131361844;
             public const int loading = 2131361845;
@@ -1263,7 +1268,7 @@ namespace Misarex.Droid {
         {
 
             public const int firebase_common_keep = 2131427328;
-            public const int good_news = 2131427329;
+            public const int misarex = 2131427329;
 
             static Raw()
             {

@@ -14,6 +14,20 @@ using Android.Widget;
 
 namespace Android.App
 {
+    /// <summary>The lock screen: the device has none showing, so a lock only records its state.</summary>
+    public class KeyguardManager : Java.Lang.Object
+    {
+        internal KeyguardManager() { }
+        public KeyguardLock NewKeyguardLock(string tag) => new KeyguardLock();
+
+        public class KeyguardLock : Java.Lang.Object
+        {
+            internal bool Disabled;
+            public void DisableKeyguard() => Disabled = true;
+            public void ReenableKeyguard() => Disabled = false;
+        }
+    }
+
     public enum Result { Canceled = 0, FirstUser = 1, Ok = -1 }
 
     public class Application : ContextWrapper

@@ -79,6 +79,7 @@ namespace Android.Content
                     Context.TelephonyService => new Android.Telephony.TelephonyManager(),
                     Context.PowerService => new Android.OS.PowerManager(),
                     Context.LocationService => new Android.Locations.LocationManager(),
+                    Context.KeyguardService => new Android.App.KeyguardManager(),
                     _ => null,
                 };
                 if (made == null) Host.Print("NOTE: the stand-in has no system service \"" + name + "\"");

@@ -241,6 +241,7 @@ namespace Android.OS
         internal PowerManager() { }
         /// <summary>An installed app is not exempt from battery optimisation until the user makes it so.</summary>
         public bool IsIgnoringBatteryOptimizations(string packageName) => false;
+        public bool IsScreenOn => true;
     }
 
     public class Vibrator : Java.Lang.Object
@@ -466,6 +467,19 @@ namespace Android.Media
         public const string TagOrientation = "Orientation";
         public ExifInterface(string filename) { if (!System.IO.File.Exists(filename)) throw new Java.IO.IOException(filename); }
         public int GetAttributeInt(string tag, int defaultValue) => defaultValue;
+    }
+
+    /// <summary>Plays a raw resource: the device prints it.</summary>
+    public class MediaPlayer : Java.Lang.Object
+    {
+        readonly string name;
+        MediaPlayer(string name) { this.name = name; }
+        public static MediaPlayer Create(Android.Content.Context context, int resid)
+        {
+            context.Resources.OpenRawResource(resid).Dispose();
+            return new MediaPlayer(Host.ResName("Raw", resid));
+        }
+        public void Start() => Host.Print("SOUND: raw/" + name);
     }
 
     public class AudioManager : Java.Lang.Object

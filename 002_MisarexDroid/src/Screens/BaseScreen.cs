@@ -34,6 +34,12 @@ namespace Misarex.Droid.Screens
 				btnEmergencias.Click -= BtnEmergencias_Click;
 				btnEmergencias.Click += BtnEmergencias_Click;
 			}
+			View btnFavoritosHdr = FindViewById<View>(Resource.Id.btnFavoritosHdr);
+			if (btnFavoritosHdr != null)
+			{
+				btnFavoritosHdr.Click -= BtnFavoritosHdr_Click;
+				btnFavoritosHdr.Click += BtnFavoritosHdr_Click;
+			}
 		}
 
 		/// <summary>
@@ -60,6 +66,16 @@ namespace Misarex.Droid.Screens
 		private void BtnEmergencias_Click(object sender, System.EventArgs e)
 		{
 			StartActivity(typeof(EmergenciasScreen));
+		}
+
+		/// <summary>
+		/// The favourites of the current municipality.
+		/// </summary>
+		private void BtnFavoritosHdr_Click(object sender, System.EventArgs e)
+		{
+			var intent = new Intent(this, typeof(FavoritosScreen));
+			intent.PutExtra("MunicipioID", ((MisarexApp)Application).CodigoMuni);
+			StartActivity(intent);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Webkit (WebView, WebSettings, WebViewClient): only the
-// members the Misarex app calls. A WebView fetches its page over HTTP, as the phone would, and
-// keeps the address, the page title and how the load went for the screen.
+// members the Misarex app calls. A WebView fetches its page over HTTP, as the phone would (from this
+// machine only: other hosts fail as unreachable), and keeps the address, the page title and how
+// the load went for the screen.
 using System;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -35,6 +36,8 @@ namespace Android.Webkit
                 string html = null;
                 try
                 {
+                    // the device's network reaches this machine only
+                    if (!new Uri(url).IsLoopback) throw new HttpRequestException("no route to " + new Uri(url).Host);
                     using (var http = new HttpClient()) html = await http.GetStringAsync(url);
                 }
                 catch (Exception e) { Host.Debug("webview: " + e.Message); }

@@ -20,33 +20,24 @@ namespace Misarex.Tests
             this.server = server;
         }
 
-        /// <summary>The screen printed after the first command that starts with the given text.</summary>
-        private static string After(string output, string command)
-        {
-            int at = output.IndexOf("> " + command);
-            Assert.True(at >= 0, "no command " + command);
-            int next = output.IndexOf("\n> ", at + 2);
-            return next < 0 ? output.Substring(at) : output.Substring(at, next + 1 - at);
-        }
-
         [Fact]
         public void TheBandosListOpensABandoReadAloudAndHomeCountsItRead()
         {
             string phone = StartPathTests.PhoneAtHome();
             string output = StartPathTests.Run(phone, "wait 1000", "item MenuListView 0", "item lista 3", "tap iv_play_bando", "dialog Aceptar", "back", "back");
             // the home screen once the start's sync has settled
-            Assert.Contains("\"Bandos\"\n      tvUnreadCount TextView \"3\"", After(output, "wait 1000"));
-            string list = After(output, "item MenuListView 0");
+            Assert.Contains("\"Bandos\"\n      tvUnreadCount TextView \"3\"", StartPathTests.After(output, "wait 1000"));
+            string list = StartPathTests.After(output, "item MenuListView 0");
             Assert.Contains("== MisarexScreen ==", list);
             Assert.Contains("lista ListView (4 rows)", list);
             Assert.Contains("events_item_tipo TextView \"Farmacias de guardia\"", list);
             Assert.Contains("events_item_titulo TextView \"Corte de agua en la calle Mayor\"", list);
-            string detail = After(output, "item lista 3");
+            string detail = StartPathTests.After(output, "item lista 3");
             Assert.Contains("== MisarexInfoDetail ==", detail);
             Assert.Contains("tv_titulo1 TextView \"El Ayuntamiento informa...\"", detail);
             Assert.Contains("tv_mensaje_subtit TextView \"Corte de agua en la calle Mayor\"", detail);
             Assert.Contains("2026 09:00 h.\"", detail);
-            Assert.Contains("TTS: Corte de agua en la calle Mayor\n", After(output, "dialog Aceptar"));
+            Assert.Contains("TTS: Corte de agua en la calle Mayor\n", StartPathTests.After(output, "dialog Aceptar"));
             Assert.Contains("\"Bandos\"\n    [row 1]", StartPathTests.LastScreen(output));
         }
 
@@ -55,7 +46,7 @@ namespace Misarex.Tests
         {
             string phone = StartPathTests.PhoneAtHome();
             string output = StartPathTests.Run(phone, "item MenuListView 3", "item lista 0");
-            string list = After(output, "item MenuListView 3");
+            string list = StartPathTests.After(output, "item MenuListView 3");
             Assert.Contains("== NoticiasScreen ==", list);
             Assert.Contains("info_empllanc_titulo TextView \"Ampliación del horario de la biblioteca\"", list);
             // the newest first
@@ -71,15 +62,15 @@ namespace Misarex.Tests
         {
             string phone = StartPathTests.PhoneAtHome();
             string output = StartPathTests.Run(phone, "item MenuListView 1", "tap btnTipo", "dialog 1", "item lista 0", "tap btnCalendario");
-            string upcoming = After(output, "item MenuListView 1");
+            string upcoming = StartPathTests.After(output, "item MenuListView 1");
             Assert.Contains("btnTipo Button \"Eventos próximos\"", upcoming);
             Assert.Contains("\"Plazo de pago del IBI\"", upcoming);
             Assert.DoesNotContain("\"Carrera popular de otoño\"", upcoming);
-            string past = After(output, "dialog 1");
+            string past = StartPathTests.After(output, "dialog 1");
             Assert.Contains("btnTipo Button \" Eventos pasados\"", past);
             Assert.Contains("lista ListView (3 rows)", past);
             Assert.DoesNotContain("\"Plazo de pago del IBI\"", past);
-            string detail = After(output, "item lista 0");
+            string detail = StartPathTests.After(output, "item lista 0");
             Assert.Contains("tvTitulo TextView \"Carrera popular de otoño\"", detail);
             Assert.Contains("tvSubtitulo TextView \"Deportes\"", detail);
             Assert.Contains("labelFecha TextView \"Inicio:\"", detail);
@@ -101,9 +92,9 @@ namespace Misarex.Tests
             int[] favorites = null;
             string output = StartPathTests.Run(phone, () => favorites = Favorites(phone),
                 "item MenuListView 3", "item lista 0", "tap btnFav", null, "tap btnFav");
-            Assert.Contains("txtTitular TextView \"" + Titulo(phone, Assert.Single(favorites)) + "\"", After(output, "item lista 0"));
+            Assert.Contains("txtTitular TextView \"" + Titulo(phone, Assert.Single(favorites)) + "\"", StartPathTests.After(output, "item lista 0"));
             Assert.Contains("TOAST: Añadido a Favoritos", output);
-            Assert.Contains("btnFav ImageButton @drawable/Star\n", After(output, "tap btnFav"));
+            Assert.Contains("btnFav ImageButton @drawable/Star\n", StartPathTests.After(output, "tap btnFav"));
             Assert.Contains("TOAST: Eliminado de Favoritos", output);
             Assert.Contains("btnFav ImageButton @drawable/Star_None\n", StartPathTests.LastScreen(output));
             Assert.Empty(Favorites(phone));
@@ -114,8 +105,8 @@ namespace Misarex.Tests
         {
             string phone = StartPathTests.PhoneAtHome();
             string output = StartPathTests.Run(phone, "start NoticiasInfoDetail InfoID=10501", "tap preview", "longtap imgView", "dialog Guardar Imagen");
-            Assert.Contains("preview ImageView " + server.Url + "/Images.ashx?id2=10501&v=1&mw=1080\n", After(output, "start NoticiasInfoDetail"));
-            Assert.Contains("== ImageZoom ==\nimgView ScaleImageView " + server.Url + "/Images.ashx?id2=10501&v=1\n", After(output, "tap preview"));
+            Assert.Contains("preview ImageView " + server.Url + "/Images.ashx?id2=10501&v=1&mw=1080\n", StartPathTests.After(output, "start NoticiasInfoDetail"));
+            Assert.Contains("== ImageZoom ==\nimgView ScaleImageView " + server.Url + "/Images.ashx?id2=10501&v=1\n", StartPathTests.After(output, "tap preview"));
             Assert.Contains("\"Imagen guardada correctamente\"", StartPathTests.LastScreen(output));
             string saved = Directory.GetFiles(Path.Combine(phone, "sdcard"), "img_*.jpg", SearchOption.AllDirectories).Single();
             Assert.EndsWith(Path.Combine("DCIM", "Misarex.es", Path.GetFileName(saved)), saved);
@@ -129,7 +120,7 @@ namespace Misarex.Tests
             string phone = StartPathTests.PhoneAtHome();
             string output = StartPathTests.Run(phone, "item MenuListView 0", "item lista 3", "tap ib_share", "dialog Facebook", "back", "tap ib_share", "dialog Whatsapp");
             string infoUrl = server.Url + "/info?id=10101";
-            Assert.Contains("== CompartirActivity ==\nWebView https://www.facebook.com/sharer/sharer.php?u=" + Uri.EscapeDataString(infoUrl), After(output, "dialog Facebook"));
+            Assert.Contains("== CompartirActivity ==\nWebView https://www.facebook.com/sharer/sharer.php?u=" + Uri.EscapeDataString(infoUrl), StartPathTests.After(output, "dialog Facebook"));
             Assert.Contains("INTENT: android.intent.action.SEND type=text/plain package=com.whatsapp android.intent.extra.TEXT=Corte de agua en la calle Mayor " + infoUrl + "\n", output);
             Assert.Contains("== MisarexInfoDetail ==", StartPathTests.LastScreen(output));
         }

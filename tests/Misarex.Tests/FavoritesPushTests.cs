@@ -19,19 +19,14 @@ namespace Misarex.Tests
             this.server = server;
         }
 
-        private static string After(string output, string command)
-        {
-            return StartPathTests.LastScreen(output.Substring(0, output.IndexOf("\n> ", output.IndexOf("> " + command)) + 1));
-        }
-
         [Fact]
         public void AFavouriteMarkedOnADetailIsListedOpensThatDetailAndGoesOnceUnmarked()
         {
             string output = StartPathTests.Run(phone.Value, "start MisarexInfoDetail InfoID=10102 MunicipioID=1", "tap ib_addfavorites", "back",
                 "tap btnFavoritosHdr", "item listaFavorito 0", "tap ib_addfavorites", "back");
-            string list = After(output, "tap btnFavoritosHdr");
+            string list = StartPathTests.After(output, "tap btnFavoritosHdr");
             Assert.Contains("favoritosTipo TextView \"BANDO Policía Local\"\n    favoritosDescripcion TextView \"Prohibido aparcar en la plaza\"", list);
-            Assert.Contains("tv_mensaje_subtit TextView \"Prohibido aparcar en la plaza\"", After(output, "item listaFavorito 0"));
+            Assert.Contains("tv_mensaje_subtit TextView \"Prohibido aparcar en la plaza\"", StartPathTests.After(output, "item listaFavorito 0"));
             Assert.Contains("listaFavorito ListView (0 rows)", StartPathTests.LastScreen(output));
         }
 
@@ -42,12 +37,12 @@ namespace Misarex.Tests
                 "push titulo=Aviso tipoNotif=2 infoID=10102 muniID=1 municipio=Valdemarín tit_msg=Tráfico msg=Prohibido_aparcar",
                 "tap Visualizar", "back",
                 "push tipoNotif=1 infoID=99999 muniID=1 msg=Nuevo_bando", "tap Visualizar");
-            Assert.Contains("txtMunicipio TextView \"Fuentesoria del Río Soria\"", After(output, "dialog Aceptar"));
-            string dialog = After(output, "push titulo=Aviso");
+            Assert.Contains("txtMunicipio TextView \"Fuentesoria del Río Soria\"", StartPathTests.After(output, "dialog Aceptar"));
+            string dialog = StartPathTests.After(output, "push titulo=Aviso");
             Assert.Contains("== AvisoDialogo ==\ntv_cabecera_bando TextView \"Aviso Policía\"\ntv_tit_municipio TextView \"Valdemarín\"\ntv_cabecera_msg TextView \"Tráfico\"\ntv_txt TextView \"Prohibido_aparcar\"", dialog);
             Assert.Contains("SOUND: raw/misarex", output);
-            Assert.Contains("tv_mensaje_subtit TextView \"Prohibido aparcar en la plaza\"", After(output, "tap Visualizar"));
-            Assert.Contains("txtMunicipio TextView \"Valdemarín de Arriba Soria\"", After(output, "back"));
+            Assert.Contains("tv_mensaje_subtit TextView \"Prohibido aparcar en la plaza\"", StartPathTests.After(output, "tap Visualizar"));
+            Assert.Contains("txtMunicipio TextView \"Valdemarín de Arriba Soria\"", StartPathTests.After(output, "back"));
             Assert.StartsWith("> tap Visualizar\n== InicioScreen ==", StartPathTests.LastScreen(output));
         }
 

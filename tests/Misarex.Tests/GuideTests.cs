@@ -22,27 +22,19 @@ namespace Misarex.Tests
             this.server = server;
         }
 
-        /// <summary>The screen printed after the first command that starts with the given text.</summary>
-        private static string After(string output, string command)
-        {
-            int at = output.IndexOf("\n> " + command) + 1;
-            int next = output.IndexOf("\n> ", at + 2);
-            return next < 0 ? output.Substring(at) : output.Substring(at, next - at);
-        }
-
         [Fact]
         public void ShopSearchAndFilterNarrowTheListAndAShopShowsItsOffer()
         {
             string output = StartPathTests.Run(phone.Value, "tap Comercios", "type txtTexto esquina", "tap btnTipo", "dialog Hostelería",
                 "tap btnTipo", "dialog Alimentación", "item lista 1", "item lista 1");
-            string list = After(output, "tap Comercios");
+            string list = StartPathTests.After(output, "tap Comercios");
             Assert.Contains("\"Bar El Puente\"", list);
             Assert.Contains("\"Talleres Hermanos Gil\"", list);
-            string searched = After(output, "type txtTexto");
+            string searched = StartPathTests.After(output, "type txtTexto");
             Assert.Contains("\"Ultramarinos La Esquina\"", searched);
             Assert.DoesNotContain("\"Bar El Puente\"", searched);
-            Assert.Contains("lista ListView (1 rows)", After(output, "dialog Hostelería"));
-            string shop = After(output, "item lista 1");
+            Assert.Contains("lista ListView (1 rows)", StartPathTests.After(output, "dialog Hostelería"));
+            string shop = StartPathTests.After(output, "item lista 1");
             Assert.Contains("lbl_campo_telefono TextView \"975000301\"", shop);
             Assert.Contains("Images.ashx?id2=10401&id4=2", shop);
             Assert.Contains("events_item_titulo TextView \"Ofertas de Navidad en Ultramarinos La Esquina\"", shop);
@@ -56,8 +48,8 @@ namespace Misarex.Tests
         public void SubscribingToAnAssociationChangesThePreferenceTheServerReceives()
         {
             string output = StartPathTests.Run(phone.Value, "tap Asociaciones", "tap info_btn_suscribir", "dialog Aceptar", "item lista 1");
-            Assert.Contains("-- dialog: Suscribirse a esta Asociación --", After(output, "tap info_btn_suscribir"));
-            Assert.Contains("info_btn_suscribir ImageButton @drawable/ic_star_on", After(output, "dialog Aceptar"));
+            Assert.Contains("-- dialog: Suscribirse a esta Asociación --", StartPathTests.After(output, "tap info_btn_suscribir"));
+            Assert.Contains("info_btn_suscribir ImageButton @drawable/ic_star_on", StartPathTests.After(output, "dialog Aceptar"));
             Assert.Contains("btnSuscribirse ImageButton @drawable/bell_active", StartPathTests.LastScreen(output));
             using (var http = new HttpClient())
             {
@@ -73,11 +65,11 @@ namespace Misarex.Tests
         public void ContactsDrillDownToAContactWhoseCallButtonDials()
         {
             string output = StartPathTests.Run(phone.Value, "tap Contactos", "item lista 0", "item lista 0", "tap buttonPhone");
-            string tiles = After(output, "tap Contactos");
+            string tiles = StartPathTests.After(output, "tap Contactos");
             Assert.Contains("contact_item_nombre TextView \"Edificios municipales\"", tiles);
             // a category the server added after the seeded ones gets a colour too
             Assert.Contains("contact_item_nombre TextView \"Juzgado de paz\"", tiles);
-            string contact = After(output, "tap buttonPhone");
+            string contact = StartPathTests.After(output, "tap buttonPhone");
             Assert.Contains("INTENT: android.intent.action.VIEW tel:975000130", contact);
             Assert.Contains("tvTituloDetalle TextView \"Consultorio médico de Valdemarín\"", contact);
         }
@@ -95,7 +87,7 @@ namespace Misarex.Tests
         public void TheMayorsWelcomeShowsItsTextAndOpensTheGovernmentTeam()
         {
             string output = StartPathTests.Run(phone.Value, "tap imgBienvenido", "tap btnEquipoGob");
-            Assert.Contains("textView2 TextView \"Bienvenidos a Valdemarín de Arriba.", After(output, "tap imgBienvenido"));
+            Assert.Contains("textView2 TextView \"Bienvenidos a Valdemarín de Arriba.", StartPathTests.After(output, "tap imgBienvenido"));
             string team = StartPathTests.LastScreen(output);
             Assert.Contains("== EquipoGobiernoScreen ==", team);
             Assert.Contains("Alcaldesa: Marta Ruiz Gil", team);

@@ -37,14 +37,6 @@ namespace Misarex.Tests
             return phone;
         }
 
-        /// <summary>The screen printed after the first command starting with the given text.</summary>
-        private static string After(string output, string command)
-        {
-            string rest = output.Substring(output.IndexOf("> " + command) + 2);
-            int next = rest.IndexOf("\n> ");
-            return next < 0 ? rest : rest.Substring(0, next);
-        }
-
         private JsonNode State()
         {
             using (var http = new HttpClient())
@@ -61,7 +53,7 @@ namespace Misarex.Tests
         {
             string phone = Phone();
             string output = StartPathTests.Run(phone, "tap Mascotas", "dialog Sí", "wait 1000");
-            Assert.Contains("-- dialog: Avisos de Mascotas --", After(output, "tap Mascotas"));
+            Assert.Contains("-- dialog: Avisos de Mascotas --", StartPathTests.After(output, "tap Mascotas"));
             string token = File.ReadAllText(Path.Combine(phone, "firebase_token")).Trim();
             Assert.True(TestData.WaitFor(() => ((string)State()["regids"][token]?["munis"]?["1"] ?? "").Split('#').Contains("-9")));
             // answered once: the next visit does not ask
@@ -73,7 +65,7 @@ namespace Misarex.Tests
         {
             string output = StartPathTests.Run(Phone(), Here, "tap Mascotas", "dialog No", "tap imgBotCamara",
                 "type txtComentarios Perro marrón sin collar", "tap cmdGeoloc", "tap IncidenciaGeolocbtnNext", "tap cmdEnviar");
-            Assert.Contains("lblLocalizacion TextView \"Calle Mayor, 3, 42001\"", After(output, "tap IncidenciaGeolocbtnNext"));
+            Assert.Contains("lblLocalizacion TextView \"Calle Mayor, 3, 42001\"", StartPathTests.After(output, "tap IncidenciaGeolocbtnNext"));
             Assert.Contains("-- dialog: Mascota enviada --", StartPathTests.LastScreen(output));
             JsonNode sent = LastSent("envio_mascota");
             Assert.Equal("Perro marrón sin collar", (string)sent["fields"]["descripcion"]);
@@ -87,7 +79,7 @@ namespace Misarex.Tests
         public void ThePetsListShowsTheMunicipalityPetsAndATapShowsOne()
         {
             string output = StartPathTests.Run(Phone(), "tap Mascotas", "dialog No", "tap butLista", "item grid_view 1");
-            string list = After(output, "tap butLista");
+            string list = StartPathTests.After(output, "tap butLista");
             Assert.Contains("grid_view RecyclerView\n  ivMainMascota ImageView " + server.Url + "/Images.ashx?id2=10802&", list);
             Assert.Contains("ivMainMascota ImageView " + server.Url + "/Images.ashx?id2=10801&", list);
             Assert.DoesNotContain("id2=20801", list);
@@ -117,7 +109,7 @@ namespace Misarex.Tests
         {
             string output = StartPathTests.Run(Phone(), "tap Incidencias", "tap IncidentBtnRegistro", "type txtEmail vecina.correo.example",
                 "tap chkTos", "tap chkLopd", "tap cmdGuardar", "dialog Aceptar", "type txtEmail vecina@correo.example", "tap cmdGuardar", "tap IncidentBtnRegistro");
-            Assert.Contains("El correo electrónico no es válido", After(output, "tap cmdGuardar"));
+            Assert.Contains("El correo electrónico no es válido", StartPathTests.After(output, "tap cmdGuardar"));
             Assert.Contains("TOAST: Perfil guardado", output);
             Assert.Contains("txtEmail EditText \"vecina@correo.example\"", StartPathTests.LastScreen(output));
         }
@@ -127,7 +119,7 @@ namespace Misarex.Tests
         {
             string output = StartPathTests.Run(Phone(), "tap Incidencias", "tap IncidentBtnRegistro", "tap cmdRecuperarPass", "dialog Aceptar",
                 "type txtEmail nadie@correo.example", "tap cmdRecuperarPass");
-            Assert.Contains("Se ha enviado la contraseña a vecino@correo.example", After(output, "tap cmdRecuperarPass"));
+            Assert.Contains("Se ha enviado la contraseña a vecino@correo.example", StartPathTests.After(output, "tap cmdRecuperarPass"));
             Assert.Contains("El correo nadie@correo.example no está registrado", StartPathTests.LastScreen(output));
         }
     }

@@ -81,6 +81,15 @@ namespace Misarex.Tests
             return output.Substring(output.LastIndexOf("\n> ") + 1);
         }
 
+        /// <summary>What the device printed for the first command that starts so, up to the next command.</summary>
+        internal static string After(string output, string command)
+        {
+            int at = output.IndexOf("\n> " + command) + 1;
+            Assert.True(at > 0, "no command " + command);
+            int next = output.IndexOf("\n> ", at + 2);
+            return next < 0 ? output.Substring(at) : output.Substring(at, next + 1 - at);
+        }
+
         internal static string NewPhone()
         {
             return Path.Combine(TestData.Home, "phone-" + Guid.NewGuid().ToString("N"));

@@ -1,7 +1,9 @@
 using Android.App;
 using Android.Content;
+using Android.Graphics;
 using Android.Views;
 using Android.Widget;
+using Misarex.BL.Managers;
 
 namespace Misarex.Droid.Screens
 {
@@ -40,6 +42,21 @@ namespace Misarex.Droid.Screens
 				btnFavoritosHdr.Click -= BtnFavoritosHdr_Click;
 				btnFavoritosHdr.Click += BtnFavoritosHdr_Click;
 			}
+		}
+
+		/// <summary>
+		/// A category's screens: the header in the category's colour, the back button with its name, and the shared header.
+		/// </summary>
+		protected void ConfigCategoria(int idCat)
+		{
+			var cat = CategoriasManager.GetCategoriaInfo("es", idCat, ((MisarexApp)Application).CodigoMuni);
+			if (!string.IsNullOrEmpty(cat.Color))
+				FindViewById(Resource.Id.header).SetBackgroundColor(Color.ParseColor("#" + cat.Color));
+			var btnAtras = FindViewById<Button>(Resource.Id.btnAtras);
+			btnAtras.Text = cat.Nombre;
+			btnAtras.Click += delegate { OnBackPressed(); };
+			Typefaces.Set(btnAtras, TF.BebasNeue);
+			ConfigCabecera(LocalClassName);
 		}
 
 		/// <summary>

@@ -34,14 +34,7 @@ namespace Misarex.Droid.Screens
 			base.OnCreate(bundle);
 			SetContentView(Resource.Layout.incidencia_rellenar);
 
-			var cat = CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatIncidencias, ((MisarexApp)Application).CodigoMuni);
-			if (!string.IsNullOrEmpty(cat.Color))
-				FindViewById(Resource.Id.header).SetBackgroundColor(Color.ParseColor("#" + cat.Color));
-			var btnAtras = FindViewById<Button>(Resource.Id.btnAtras);
-			btnAtras.Text = cat.Nombre;
-			btnAtras.Click += delegate { OnBackPressed(); };
-			Typefaces.Set(btnAtras, TF.BebasNeue);
-			ConfigCabecera(LocalClassName);
+			ConfigCategoria(Misarex.Constants.IdCatIncidencias);
 
 			rutaImagen = Intent.GetStringExtra("RutaImagen");
 			Picasso.With(this).Load(new Java.IO.File(rutaImagen)).Into(FindViewById<ImageView>(Resource.Id.imgView));

@@ -21,14 +21,7 @@ namespace Misarex.Droid.Screens
 			base.OnCreate(bundle);
 			SetContentView(Resource.Layout.incidencias_registro);
 
-			var cat = CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatIncidencias, ((MisarexApp)Application).CodigoMuni);
-			if (!string.IsNullOrEmpty(cat.Color))
-				FindViewById(Resource.Id.header).SetBackgroundColor(Color.ParseColor("#" + cat.Color));
-			var btnAtras = FindViewById<Button>(Resource.Id.btnAtras);
-			btnAtras.Text = cat.Nombre;
-			btnAtras.Click += delegate { OnBackPressed(); };
-			Typefaces.Set(btnAtras, TF.BebasNeue);
-			ConfigCabecera(LocalClassName);
+			ConfigCategoria(Misarex.Constants.IdCatIncidencias);
 
 			var txtNombre = FindViewById<EditText>(Resource.Id.txtNombre);
 			var txtEmail = FindViewById<EditText>(Resource.Id.txtEmail);

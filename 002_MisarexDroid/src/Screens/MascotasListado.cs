@@ -28,14 +28,7 @@ namespace Misarex.Droid.Screens
 			base.OnCreate(bundle);
 			SetContentView(Resource.Layout.mascotas_listado);
 
-			var cat = CategoriasManager.GetCategoriaInfo("es", (int)TC.Mascotas, ((MisarexApp)Application).CodigoMuni);
-			if (!string.IsNullOrEmpty(cat.Color))
-				FindViewById(Resource.Id.header).SetBackgroundColor(Color.ParseColor("#" + cat.Color));
-			var btnAtras = FindViewById<Button>(Resource.Id.btnAtras);
-			btnAtras.Text = cat.Nombre;
-			btnAtras.Click += delegate { OnBackPressed(); };
-			Typefaces.Set(btnAtras, TF.BebasNeue);
-			ConfigCabecera(LocalClassName);
+			ConfigCategoria((int)TC.Mascotas);
 
 			infos = InfoManager.GetInfosPorMuniTipoInfo(Intent.GetIntExtra("MunicipioID", -1), (sbyte)TC.Mascotas).OrderByDescending(x => x.Fecha).ToList();
 			var adapter = new MascotasListadoAdapter(NUM_COLS, infos);

@@ -33,14 +33,7 @@ namespace Misarex.Droid.Screens
 			base.OnCreate(bundle);
 			SetContentView(Resource.Layout.mascotas_rellenar);
 
-			var cat = CategoriasManager.GetCategoriaInfo("es", (int)TC.Mascotas, ((MisarexApp)Application).CodigoMuni);
-			if (!string.IsNullOrEmpty(cat.Color))
-				FindViewById(Resource.Id.header).SetBackgroundColor(Color.ParseColor("#" + cat.Color));
-			var btnAtras = FindViewById<Button>(Resource.Id.btnAtras);
-			btnAtras.Text = cat.Nombre;
-			btnAtras.Click += delegate { OnBackPressed(); };
-			Typefaces.Set(btnAtras, TF.BebasNeue);
-			ConfigCabecera(LocalClassName);
+			ConfigCategoria((int)TC.Mascotas);
 
 			rutaImagen = Intent.GetStringExtra("RutaImagen");
 			Picasso.With(this).Load(new Java.IO.File(rutaImagen)).Into(FindViewById<ImageView>(Resource.Id.imgView));

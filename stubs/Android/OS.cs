@@ -417,6 +417,7 @@ namespace Android.Locations
     {
         public const string GpsProvider = "gps";
         static readonly List<ILocationListener> listeners = new List<ILocationListener>();
+        static LocationManager() { Host.GpsMoved += Moved; }
         internal LocationManager() { }
 
         /// <summary>Location is on once the device has been given a position (`gps LAT LNG`).</summary>
@@ -429,7 +430,7 @@ namespace Android.Locations
         }
         public void RemoveUpdates(ILocationListener listener) { lock (listeners) listeners.Remove(listener); }
 
-        internal static void Moved()
+        static void Moved()
         {
             lock (listeners) foreach (var l in listeners) Host.Ui.Post(() => Deliver(l));
         }

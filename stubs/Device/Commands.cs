@@ -104,7 +104,6 @@ namespace Device
                     if (w.Count != 2 || !double.TryParse(w[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
                         || !double.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lng)) return false;
                     Host.SetGps(lat, lng);
-                    Android.Locations.LocationManager.Moved();
                     return true;
                 }
                 case "push":

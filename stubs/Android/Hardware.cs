@@ -84,6 +84,7 @@ namespace Android.App
         internal FragmentManager() { }
 
         internal void Declare(int id, string className) => declared[id] = className;
+        internal IEnumerable<KeyValuePair<int, Fragment>> Made => made;
 
         public T FindFragmentById<T>(int id) where T : Fragment
         {

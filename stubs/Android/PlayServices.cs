@@ -24,6 +24,7 @@ namespace Android.Gms.Maps
         GoogleMap map;
         public MapFragment() { }
         public void GetMapAsync(IOnMapReadyCallback callback) => Looper.MainLooper.Post(() => callback.OnMapReady(map ??= new GoogleMap()));
+        internal GoogleMap Map => map;
     }
 
     public sealed class GoogleMap : Java.Lang.Object
@@ -40,6 +41,8 @@ namespace Android.Gms.Maps
         public event EventHandler<MarkerDragEndEventArgs> MarkerDragEnd;
 
         public void MoveCamera(CameraUpdate update) => CameraPosition = update.Position;
+        /// <summary>A tap on the map at that point.</summary>
+        internal void Click(LatLng point) => MapClick?.Invoke(this, new MapClickEventArgs(point));
         public Marker AddMarker(MarkerOptions options)
         {
             var m = new Marker { Position = options.Position, IsDraggable = options.IsDraggable };

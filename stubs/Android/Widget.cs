@@ -1,7 +1,8 @@
 // Stand-in for Mono.Android's Android.Widget (text views, buttons, check boxes, images, layouts,
 // list views and their adapters, Toast), Android.Text's TextChangedEventArgs and Html,
 // Android.Text.Method's LinkMovementMethod, Android.Text.Util's MatchOptions and the platform's
-// Android.Resource ids: only the members the Misarex app calls.
+// Android.Resource ids: only the members the Misarex app calls. A tapped link (an HTML anchor under
+// LinkMovementMethod, or what AutoLinkMask marks) sends its ACTION_VIEW intent, as on a phone.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,14 +48,23 @@ namespace Android.Text
 
     public static class Html
     {
-        /// <summary>The text the HTML shows: tags dropped, entities decoded.</summary>
-        public static ISpanned FromHtml(string source) =>
-            new Spanned(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(source ?? "", "<[^>]*>", "")).Replace('\u00a0', ' '));
+        /// <summary>The text the HTML shows (tags dropped, entities decoded) and its anchors'
+        /// text and target.</summary>
+        public static ISpanned FromHtml(string source)
+        {
+            var anchors = System.Text.RegularExpressions.Regex.Matches(source ?? "", "<a\\s[^>]*href=\"([^\"]*)\"[^>]*>(.*?)</a>",
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+            return new Spanned(Shown(source), anchors.Select(m => new KeyValuePair<string, string>(Shown(m.Groups[2].Value), System.Net.WebUtility.HtmlDecode(m.Groups[1].Value))).ToList());
+        }
 
-        sealed class Spanned : Java.Lang.Object, ISpanned
+        static string Shown(string html) =>
+            System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(html ?? "", "<[^>]*>", "")).Replace('\u00a0', ' ');
+
+        internal sealed class Spanned : Java.Lang.Object, ISpanned
         {
             readonly string value;
-            internal Spanned(string value) { this.value = value; }
+            internal readonly List<KeyValuePair<string, string>> Anchors;
+            internal Spanned(string value, List<KeyValuePair<string, string>> anchors) { this.value = value; Anchors = anchors; }
             public char CharAt(int index) => value[index];
             public int Length() => value.Length;
             public Java.Lang.ICharSequence SubSequenceFormatted(int start, int end) => new Java.Lang.String(value.Substring(start, end - start));
@@ -113,11 +123,12 @@ namespace Android.Widget
             get => text;
             set
             {
-                var old = text; text = value ?? "";
+                var old = text; text = value ?? ""; anchors = null;
                 TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(text, 0, old.Length, text.Length));
             }
         }
-        public Java.Lang.ICharSequence TextFormatted { get => new Java.Lang.String(text); set => Text = value?.ToString(); }
+        public Java.Lang.ICharSequence TextFormatted { get => new Java.Lang.String(text); set { Text = value?.ToString(); anchors = (value as Android.Text.Html.Spanned)?.Anchors; } }
+        List<KeyValuePair<string, string>> anchors;
         public string Hint { get; set; }
         public Typeface Typeface { get; set; }
         public float TextSize { get; set; } = 14f;
@@ -138,6 +149,29 @@ namespace Android.Widget
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
         public void SetSingleLine(bool singleLine) { }
         public void SetMaxLines(int maxLines) { }
+
+        /// <summary>The target of the link whose text holds <paramref name="what"/>: an anchor, when
+        /// LinkMovementMethod makes anchors respond; else a web address, an e-mail or a phone
+        /// number that AutoLinkMask marks, as Linkify makes them.</summary>
+        internal string LinkAt(string what)
+        {
+            if (MovementMethod is Android.Text.Method.LinkMovementMethod && anchors != null)
+                foreach (var a in anchors) if (a.Key.Contains(what, StringComparison.OrdinalIgnoreCase)) return a.Value;
+            foreach (var (mask, pattern, scheme) in autoLinks)
+                if ((AutoLinkMask & mask) != 0)
+                    foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text, pattern))
+                        if (m.Value.Contains(what, StringComparison.OrdinalIgnoreCase))
+                            return mask == Android.Text.Util.MatchOptions.PhoneNumbers ? "tel:" + new string(m.Value.Where(c => char.IsDigit(c) || c == '+').ToArray())
+                                : scheme != null && !m.Value.Contains("://") ? scheme + m.Value : m.Value;
+            return null;
+        }
+
+        static readonly (Android.Text.Util.MatchOptions, string, string)[] autoLinks =
+        {
+            (Android.Text.Util.MatchOptions.EmailAddresses, @"[\w.+-]+@[\w-]+(\.[\w-]+)+", "mailto:"),
+            (Android.Text.Util.MatchOptions.WebUrls, @"(https?://|www\.)[^\s<>""]*[^\s<>"".,;:)]", "http://"),
+            (Android.Text.Util.MatchOptions.PhoneNumbers, @"\+?\d[\d .-]{4,}\d", null),
+        };
 
         internal override void ReadAttrs(XmlAttrs a)
         {

@@ -17,7 +17,7 @@ namespace Device
     static class Commands
     {
         const string Help = "commands: screen | tap ID|TEXT | longtap ID|TEXT | type ID TEXT | item LIST N | swipe ID | dialog TEXT | back"
-            + " | start ACTIVITY [KEY=VALUE ...] | broadcast ACTION [KEY=VALUE ...] | gps LAT LNG | push KEY=VALUE ... | token"
+            + " | start ACTIVITY [KEY=VALUE ...] | broadcast ACTION [KEY=VALUE ...] | gps LAT LNG | map LAT LNG | push KEY=VALUE ... | token"
             + " | network on|off | wait MS | quit";
 
         internal static void Run(TextReader input)
@@ -99,11 +99,18 @@ namespace Device
                     return true;
                 }
                 case "gps":
+                case "map":
                 {
                     var w = Words(rest);
                     if (w.Count != 2 || !double.TryParse(w[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
                         || !double.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var lng)) return false;
-                    Host.SetGps(lat, lng);
+                    if (cmd == "gps") Host.SetGps(lat, lng);
+                    else Host.Ui.Invoke(() =>
+                    {
+                        var map = Screen.Maps().Select(m => m.Value).FirstOrDefault();
+                        if (map == null) Host.Print("NOTE: no map on the screen");
+                        else map.Click(new Android.Gms.Maps.Model.LatLng(lat, lng));
+                    });
                     return true;
                 }
                 case "push":
@@ -132,6 +139,11 @@ namespace Device
             var v = Find(Unquote(what), byText: true);
             if (v == null) { if (!blocked) Host.Print("NOTE: nothing \"" + what + "\" on the screen"); return; }
             if (!v.Enabled) { Host.Print("NOTE: \"" + what + "\" is disabled"); return; }
+            if (!longTap && v is TextView tv && tv.LinkAt(Unquote(what)) is string link)
+            {
+                tv.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)));
+                return;
+            }
             for (var x = v; x != null; x = (View)x.Parent)
             {
                 if (!longTap && x.HandlesClick) { x.PerformClick(); return; }

@@ -3,6 +3,7 @@
 // starts the launcher activity, then reads commands (one a line) and prints the screen after each.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -43,6 +44,8 @@ namespace Device
             var personal = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             if (personal != data) Console.Error.WriteLine("warning: SpecialFolder.Personal is \"" + personal + "\", not " + data);
 
+            // a Spanish phone, as the app is written for one (dates, numbers, prices), whatever the machine's locale
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("es-ES");
             Host.Verbose = verbose;
             Host.AppDir = Path.GetDirectoryName(app);
             Host.DataDir = data;

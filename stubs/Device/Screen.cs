@@ -1,5 +1,5 @@
-// Stand-in for the phone's display: prints the foreground activity's views, its list rows and
-// its open dialogs as text, after the UI queue has settled.
+// Stand-in for the phone's display: prints the foreground activity's views, its list rows, its
+// maps' markers and its open dialogs as text, after the UI queue has settled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,9 +51,18 @@ namespace Device
             sb.Append("== ").Append(top == null ? "(no activity)" : top.GetType().Name).Append(" ==\n");
             if (top == null) return sb.ToString();
             foreach (var c in top.Decor.Children) View(sb, c, 0);
+            foreach (var map in Maps())
+                foreach (var marker in map.Value.Markers)
+                    sb.Append(Host.ResName("Id", map.Key)).Append(" map marker ").Append(FormattableString.Invariant($"{marker.Position.Latitude} {marker.Position.Longitude}")).Append('\n');
             foreach (var d in Tasks.Dialogs.Where(d => d.Owner == top).ToArray()) Dialog(sb, d);
             return sb.ToString();
         }
+
+        /// <summary>The maps of the foreground activity's fragments, by fragment id.</summary>
+        internal static IEnumerable<KeyValuePair<int, Android.Gms.Maps.GoogleMap>> Maps() =>
+            Tasks.Top == null ? Enumerable.Empty<KeyValuePair<int, Android.Gms.Maps.GoogleMap>>()
+                : Tasks.Top.FragmentManager.Made.Where(f => (f.Value as Android.Gms.Maps.MapFragment)?.Map != null)
+                    .Select(f => new KeyValuePair<int, Android.Gms.Maps.GoogleMap>(f.Key, ((Android.Gms.Maps.MapFragment)f.Value).Map));
 
         internal static string IdName(View v) => v.IdName ?? (v.Id != Android.Views.View.NoId ? Host.ResName("Id", v.Id) : null);
 

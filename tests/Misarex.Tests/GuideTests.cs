@@ -75,12 +75,14 @@ namespace Misarex.Tests
         }
 
         [Fact]
-        public void EmergencyPhonesListTheMunicipalitysNumbers()
+        public void EmergencyPhonesListTheMunicipalitysNumbersAndATapCallsOrMails()
         {
-            string screen = StartPathTests.LastScreen(StartPathTests.Run(phone.Value, "tap btnEmergencias"));
+            string output = StartPathTests.Run(phone.Value, "tap btnEmergencias", "tap 975000103", "tap ayuntamiento@valdemarin.example");
+            string screen = StartPathTests.After(output, "tap btnEmergencias");
             Assert.Contains("== EmergenciasScreen ==", screen);
             Assert.Contains("Emergencias:   112", screen);
-            Assert.Contains("Guardia Civil:   975000103", screen);
+            Assert.Contains("INTENT: android.intent.action.VIEW tel:975000103", StartPathTests.After(output, "tap 975000103"));
+            Assert.Contains("INTENT: android.intent.action.VIEW mailto:ayuntamiento@valdemarin.example", StartPathTests.After(output, "tap ayuntamiento"));
         }
 
         [Fact]

@@ -87,16 +87,18 @@ namespace Misarex.Tests
         }
 
         [Fact]
-        public void AnIncidentWithPhotoTypeCommentAndPlaceReachesTheServerAndIsListedWithItsState()
+        public void AnIncidentWithPhotoTypeCommentAndPlacePickedOnTheMapReachesTheServerAndIsListedWithItsState()
         {
             string output = StartPathTests.Run(Phone(), Here, "tap Incidencias", "tap IncidencmakePhotoId", "dialog Tomar Foto con Cámara",
-                "tap TipoIncidencia", "dialog Calles y aceras", "type txtComentarios Baldosa suelta", "tap cmdGeoloc", "tap IncidenciaGeolocbtnNext",
+                "tap TipoIncidencia", "dialog Calles y aceras", "type txtComentarios Baldosa suelta", "tap cmdGeoloc", "map 41.6 -2.3", "tap IncidenciaGeolocbtnNext",
                 "tap cmdEnviar", "dialog Aceptar", "tap IncidentBtnListado");
+            Assert.Contains("IncidenciaGeolocMapFragment map marker 41.6 -2.3", StartPathTests.After(output, "map 41.6 -2.3"));
             JsonNode sent = LastSent("envio_incid");
             Assert.Equal("vecino@correo.example", (string)sent["fields"]["email"]);
             Assert.Equal("Calles y aceras", (string)sent["fields"]["tipo"]);
             Assert.Equal("Baldosa suelta", (string)sent["fields"]["comentario"]);
-            Assert.Equal("Calle Mayor, 3, 42001", (string)sent["fields"]["direccion"]);
+            Assert.Equal("Plaza de la Fuente, 1, 42100", (string)sent["fields"]["direccion"]);
+            Assert.Equal("41.6", (string)sent["fields"]["lat"]);
             Assert.True((long)sent["files"][0]["size"] > 0);
             string list = StartPathTests.LastScreen(output);
             Assert.Contains("== IncidenciasListado ==", list);

@@ -67,16 +67,17 @@ app.MapGet("/api/qcp2", (HttpRequest req) =>
     });
 });
 
-// 3. A user's incidents: those in the data file plus those sent through send commands.
+// 3. A user's incidents: those in the data file plus those sent through send commands. A user is
+// one of the data file's, or the e-mail and password of an incident sent (envio_incid).
 app.MapPost("/api/listado_incid", async (HttpRequest req) =>
 {
     JsonObject body = await J.ReadBody(req);
     if (body == null) return J.Fail("Petición no válida");
     string email = J.Str(body["email"]), pass = J.Str(body["pass"]);
     JsonObject user = store.Get().User(email);
-    if (user == null || J.Str(user["pass"]) != pass) return J.Fail("Usuario o contraseña incorrectos");
+    if (user != null ? J.Str(user["pass"]) != pass : !state.IncidentSenders(email).Contains(pass)) return J.Fail("Usuario o contraseña incorrectos");
     var list = new JsonArray();
-    foreach (JsonNode n in (user["incidencias"] as JsonArray) ?? new JsonArray())
+    foreach (JsonNode n in (user?["incidencias"] as JsonArray) ?? new JsonArray())
         list.Add(new JsonObject
         {
             ["municipio"] = J.Str(n["municipio"]) ?? "", ["titulo"] = J.Str(n["titulo"]) ?? "",
@@ -97,7 +98,7 @@ app.MapPost("/api/recuperar_pass", async (HttpRequest req) =>
 {
     JsonObject body = await J.ReadBody(req);
     string email = body == null ? null : J.Str(body["email"]);
-    if (store.Get().User(email) == null) return J.Fail("El correo " + (email ?? "") + " no está registrado");
+    if (store.Get().User(email) == null && !state.IncidentSenders(email).Any()) return J.Fail("El correo " + (email ?? "") + " no está registrado");
     return J.Reply(new JsonObject { ["result"] = true, ["msg"] = "Se ha enviado la contraseña a " + email });
 });
 
@@ -418,6 +419,11 @@ sealed class MemoryState
     {
         lock (gate) return sent.Where(c => c.Fields.TryGetValue("email", out string e) && string.Equals(e, email, StringComparison.OrdinalIgnoreCase)).ToList();
     }
+
+    /// <summary>The passwords of the incidents (envio_incid) sent under this e-mail: a profile
+    /// filled on the phone makes a user the server knows.</summary>
+    public List<string> IncidentSenders(string email) =>
+        SentBy(email).Where(c => c.Cmd == "envio_incid" && c.Fields.ContainsKey("password")).Select(c => c.Fields["password"]).ToList();
 
     public void Register(string regid, string plat, Dictionary<int, string> munis) { lock (gate) regids[regid] = (plat, munis); }
 

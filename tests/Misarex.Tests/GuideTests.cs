@@ -64,14 +64,30 @@ namespace Misarex.Tests
         [Fact]
         public void ContactsDrillDownToAContactWhoseCallButtonDials()
         {
-            string output = StartPathTests.Run(phone.Value, "tap Contactos", "item lista 0", "item lista 0", "tap buttonPhone");
+            string output = StartPathTests.Run(phone.Value, "tap Contactos", "tap Sanidad", "item lista 0", "tap buttonPhone");
             string tiles = StartPathTests.After(output, "tap Contactos");
             Assert.Contains("contact_item_nombre TextView \"Edificios municipales\"", tiles);
+            // Sanidad holds a subcategory, whose only contact is shown in its place
+            Assert.Contains("lista ListView (1 rows)", StartPathTests.After(output, "tap Sanidad"));
             // a category the server added after the seeded ones gets a colour too
             Assert.Contains("contact_item_nombre TextView \"Juzgado de paz\"", tiles);
             string contact = StartPathTests.After(output, "tap buttonPhone");
             Assert.Contains("INTENT: android.intent.action.VIEW tel:975000130", contact);
             Assert.Contains("tvTituloDetalle TextView \"Consultorio médico de Valdemarín\"", contact);
+        }
+
+        [Fact]
+        public void ATileWithOwnContactsListsThemAndTheTownHallMailsRoutesAndOpensItsWeb()
+        {
+            string output = StartPathTests.Run(phone.Value, "tap Contactos", "tap Edificios municipales", "item lista 0",
+                "tap buttonMail", "tap buttonView", "dialog A Pie", "tap buttonWeb");
+            string list = StartPathTests.After(output, "tap Edificios municipales");
+            Assert.Contains("lista ListView (2 rows)", list);
+            Assert.Contains("contact_item_nombre TextView \"Hogar del jubilado\"", list);
+            Assert.Contains("tvTituloDetalle TextView \"Ayuntamiento\"", StartPathTests.After(output, "item lista 0"));
+            Assert.Contains("INTENT: android.intent.action.SEND type=plain/text android.intent.extra.EMAIL=ayuntamiento@valdemarin.example", output);
+            Assert.Contains("INTENT: android.intent.action.VIEW https://maps.google.com/maps?saddr=&daddr=41.7005,-2.4005&dirflg=w", output);
+            Assert.Contains("INTENT: android.intent.action.VIEW http://www.valdemarin.example", output);
         }
 
         [Fact]

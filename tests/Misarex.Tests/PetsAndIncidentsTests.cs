@@ -117,6 +117,21 @@ namespace Misarex.Tests
         }
 
         [Fact]
+        public void AUserRegisteredOnThePhoneSeesTheIncidentTheySentAndRecoversTheirPassword()
+        {
+            string output = StartPathTests.Run(Phone(), Here, "tap Incidencias", "tap IncidentBtnRegistro", "type txtNombre Lucía",
+                "type txtEmail lucia@correo.example", "type txtPassword abcd", "tap chkTos", "tap chkLopd", "tap cmdGuardar",
+                "tap IncidencmakePhotoId", "dialog Tomar Foto con Cámara", "tap TipoIncidencia", "dialog Alumbrado público", "tap cmdGeoloc",
+                "tap IncidenciaGeolocbtnNext", "tap cmdEnviar", "dialog Aceptar", "tap IncidentBtnListado", "back",
+                "tap IncidentBtnRegistro", "tap cmdRecuperarPass");
+            Assert.Equal("abcd", (string)LastSent("envio_incid")["fields"]["password"]);
+            string list = StartPathTests.After(output, "tap IncidentBtnListado");
+            Assert.Contains("lista ListView (1 rows)", list);
+            Assert.Contains("incidenciaTitulo TextView \"Valdemarín de Arriba Alumbrado", list);
+            Assert.Contains("Se ha enviado la contraseña a lucia@correo.example", StartPathTests.LastScreen(output));
+        }
+
+        [Fact]
         public void PasswordRecoveryAnswersForAKnownEmailAndRefusesAnUnknownOne()
         {
             string output = StartPathTests.Run(Phone(), "tap Incidencias", "tap IncidentBtnRegistro", "tap cmdRecuperarPass", "dialog Aceptar",

@@ -36,14 +36,19 @@ namespace Misarex.Tests
             string output = StartPathTests.Run(phone.Value, "tap btnMunicipio", "dialog Añadir municipio", "type buscar_muni_code 42100", "tap buscar_postal_submit", "dialog Aceptar",
                 "push titulo=Aviso tipoNotif=2 infoID=10102 muniID=1 municipio=Valdemarín tit_msg=Tráfico msg=Prohibido_aparcar",
                 "tap Visualizar", "back",
-                "push tipoNotif=1 infoID=99999 muniID=1 msg=Nuevo_bando", "tap Visualizar");
+                "push tipoNotif=1 infoID=99999 muniID=1 msg=Nuevo_bando", "tap Visualizar",
+                "push tipoNotif=1 infoID=10101 muniID=1 tit_msg=112 msg=2027");
             Assert.Contains("txtMunicipio TextView \"Fuentesoria del Río Soria\"", StartPathTests.After(output, "dialog Aceptar"));
             string dialog = StartPathTests.After(output, "push titulo=Aviso");
             Assert.Contains("== AvisoDialogo ==\ntv_cabecera_bando TextView \"Aviso Policía\"\ntv_tit_municipio TextView \"Valdemarín\"\ntv_cabecera_msg TextView \"Tráfico\"\ntv_txt TextView \"Prohibido_aparcar\"", dialog);
             Assert.Contains("SOUND: raw/misarex", output);
             Assert.Contains("tv_mensaje_subtit TextView \"Prohibido aparcar en la plaza\"", StartPathTests.After(output, "tap Visualizar"));
             Assert.Contains("txtMunicipio TextView \"Valdemarín de Arriba Soria\"", StartPathTests.After(output, "back"));
-            Assert.StartsWith("> tap Visualizar\n== InicioScreen ==", StartPathTests.LastScreen(output));
+            Assert.StartsWith("> tap Visualizar\n== InicioScreen ==", StartPathTests.LastScreen(output.Substring(0, output.IndexOf("> push tipoNotif=1 infoID=10101"))));
+            // a text of digits stays text
+            string digits = StartPathTests.LastScreen(output);
+            Assert.Contains("tv_cabecera_msg TextView \"112\"", digits);
+            Assert.Contains("tv_txt TextView \"2027\"", digits);
         }
 
         [Fact]

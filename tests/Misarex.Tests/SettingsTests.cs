@@ -62,6 +62,9 @@ namespace Misarex.Tests
             Assert.StartsWith("> back\n== InicioScreen ==", Before("> gps 41.6000"));
             Assert.Contains("== NuevoMunicipio ==\ntxtTitle TextView \"Fuentesoria del Río Soria\"", Before("> tap btnOk"));
             Assert.Contains("txtMunicipio TextView \"Fuentesoria del Río Soria\"", StartPathTests.LastScreen(output));
+            // the push token is registered again, for both towns
+            string token = File.ReadAllText(Path.Combine(phone, "firebase_token")).Trim();
+            Assert.True(TestData.WaitFor(() => RegisteredConfig(token, 1) != null && RegisteredConfig(token, 2) != null, 10000));
         }
 
         [Fact]

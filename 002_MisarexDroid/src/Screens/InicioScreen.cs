@@ -199,6 +199,7 @@ namespace Misarex.Droid.Screens
 				return;
 			UpdateManager.RefreshDataFromServer(intent.GetIntExtra("cpostal", 0), 10000, true, "InicioScreen", (UpdateFinishedEventArgs arg) =>
 			{
+				Helpers.HandleFinishedUpdate_ServerData(this, arg, (MisarexApp)Application);
 				Municipio muni = arg.Success ? MunicipiosManager.GetMunicipioPorCodigoPostal(arg.CPostal, false) : null;
 				if (muni != null)
 				{

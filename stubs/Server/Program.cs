@@ -75,7 +75,7 @@ app.MapPost("/api/listado_incid", async (HttpRequest req) =>
     if (body == null) return J.Fail("Petición no válida");
     string email = J.Str(body["email"]), pass = J.Str(body["pass"]);
     JsonObject user = store.Get().User(email);
-    if (user != null ? J.Str(user["pass"]) != pass : !state.IncidentSenders(email).Contains(pass)) return J.Fail("Usuario o contraseña incorrectos");
+    if (user != null ? J.Str(user["pass"]) != pass : !state.IncidentPasswords(email).Contains(pass)) return J.Fail("Usuario o contraseña incorrectos");
     var list = new JsonArray();
     foreach (JsonNode n in (user?["incidencias"] as JsonArray) ?? new JsonArray())
         list.Add(new JsonObject
@@ -98,7 +98,7 @@ app.MapPost("/api/recuperar_pass", async (HttpRequest req) =>
 {
     JsonObject body = await J.ReadBody(req);
     string email = body == null ? null : J.Str(body["email"]);
-    if (store.Get().User(email) == null && !state.IncidentSenders(email).Any()) return J.Fail("El correo " + (email ?? "") + " no está registrado");
+    if (store.Get().User(email) == null && !state.IncidentPasswords(email).Any()) return J.Fail("El correo " + (email ?? "") + " no está registrado");
     return J.Reply(new JsonObject { ["result"] = true, ["msg"] = "Se ha enviado la contraseña a " + email });
 });
 
@@ -422,7 +422,7 @@ sealed class MemoryState
 
     /// <summary>The passwords of the incidents (envio_incid) sent under this e-mail: a profile
     /// filled on the phone makes a user the server knows.</summary>
-    public List<string> IncidentSenders(string email) =>
+    public List<string> IncidentPasswords(string email) =>
         SentBy(email).Where(c => c.Cmd == "envio_incid" && c.Fields.ContainsKey("password")).Select(c => c.Fields["password"]).ToList();
 
     public void Register(string regid, string plat, Dictionary<int, string> munis) { lock (gate) regids[regid] = (plat, munis); }

@@ -29,7 +29,7 @@ namespace Misarex.Tests
 
             string detail = StartPathTests.After(output, "tap Se alquila apartamento con garaje");
             Assert.Contains("== ViviendaInfoDetail ==", detail);
-            Assert.Contains("precio_restaurante TextView \"" + 480.ToString("C0") + "\"", detail);
+            Assert.Contains("precio_restaurante TextView \"480 €\"", detail);
             Assert.Contains("labelhabitaciones TextView \"3\"", detail);
             Assert.Contains("labeldormitorios TextView \"2\"", detail);
             Assert.Contains("INTENT: android.intent.action.VIEW tel:600000670", StartPathTests.After(output, "tap btnCall"));

@@ -127,6 +127,8 @@ namespace Misarex.Droid
 			string[] entryValues = GetEntryValues();
 
 			string[] vals = parseStoredValue(Value);
+			// Checks left from a cancelled dialog are dropped, so only what was saved shows.
+			Array.Clear(mClickedDialogEntryIndices, 0, mClickedDialogEntryIndices.Length);
 
 			if(vals != null)
 			{

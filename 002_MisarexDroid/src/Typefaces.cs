@@ -56,8 +56,8 @@ namespace Misarex.Droid
 			{
 				var v = (TextView)view;
 
-				// Cached instances are shared, so an equal typeface is skipped.
-				if(v.Typeface == null || !v.Typeface.Equals(tf))
+				// Cached instances are shared, so an equal typeface in the same style is skipped.
+				if(v.Typeface == null || !v.Typeface.Equals(tf) || v.Typeface.Style != tfstyle)
 				{
 					v.SetTypeface(tf, tfstyle);
 				}
@@ -66,7 +66,7 @@ namespace Misarex.Droid
 			{
 				var v = (Button)view;
 
-				if(v.Typeface == null || !v.Typeface.Equals(tf))
+				if(v.Typeface == null || !v.Typeface.Equals(tf) || v.Typeface.Style != tfstyle)
 				{
 					v.SetTypeface(tf, tfstyle);
 				}

@@ -183,6 +183,7 @@ namespace Android.Graphics
             TileMode() { }
             public static readonly TileMode Clamp = new TileMode(), Mirror = new TileMode(), Repeat = new TileMode();
         }
+        public void SetLocalMatrix(Matrix localM) { }
     }
     public class BitmapShader : Shader
     {

@@ -481,6 +481,7 @@ namespace Android.Media
             return new MediaPlayer(Host.ResName("Raw", resid));
         }
         public void Start() => Host.Print("SOUND: raw/" + name);
+        public void Release() { }
     }
 
     public class AudioManager : Java.Lang.Object

@@ -157,6 +157,7 @@ namespace Android.Gms.Common.Apis
     public abstract class GoogleApiClient : Java.Lang.Object
     {
         public abstract void Connect();
+        public abstract void Disconnect();
 
         public interface IConnectionCallbacks : IJavaObject
         {
@@ -185,6 +186,7 @@ namespace Android.Gms.Common.Apis
             readonly IConnectionCallbacks[] callbacks;
             internal Client(IConnectionCallbacks[] callbacks) { this.callbacks = callbacks; }
             public override void Connect() => Looper.MainLooper.Post(() => { foreach (var c in callbacks) c.OnConnected(null); });
+            public override void Disconnect() { }
         }
     }
 }

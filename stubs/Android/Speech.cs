@@ -20,6 +20,7 @@ namespace Android.Speech.Tts
         }
 
         public LanguageAvailableResult SetLanguage(Java.Util.Locale loc) => LanguageAvailableResult.Available;
+        public void Shutdown() { }
 
         /// <summary>Flush drops what is still being said; Add queues after it.</summary>
         public OperationResult Speak(string text, QueueMode queueMode, IDictionary<string, string> @params)

@@ -89,6 +89,20 @@ namespace Misarex.Tests
         }
 
         [Fact]
+        public void DeletingACategoryByItsIdTakesItsChildrenAndTheirNotices()
+        {
+            var root = new Categoria { ID2 = 98, Idioma = "es", Nombre = "Raiz" };
+            root.CatHijas.Add(new Categoria { ID2 = 9801, Nombre = "Hija" });
+            DataManager.InsertCategorias(new[] { root });
+            DataManager.SaveInfos(new[] { new Info { ID = 8101, MunicipioID = 951, TipoInfo = 98, CategoriaID = 9801, Titulo = "i" } }, false);
+            UpdateManager.UpdateCatRecursive(951, 98, out _, out _);
+
+            DataManager.DeleteCategoria(CategoriasManager.GetCategoria("es", 98).ID);
+            Assert.Null(CategoriasManager.GetCategoria("es", 9801));
+            Assert.Null(InfoManager.GetInfo(8101));
+        }
+
+        [Fact]
         public void ParametersHaveTheirDefaultsAndStampsArePadded()
         {
             Assert.Equal("00010101000000", ParametrosManager.GetParametro_LastUpdated(777));

@@ -131,6 +131,10 @@ namespace Misarex.Tests
         {
             LoadSeed();
             Assert.False(Refresh(49999, "Prueba").callback.Success);
+            // the server may send a town's postcodes as strings
+            JsonNode data = JsonNode.Parse(File.ReadAllText(server.DataFile));
+            data["munis"].AsArray().First(x => (int)x["id"] == 2)["cps"] = new JsonArray("42100", "42101");
+            File.WriteAllText(server.DataFile, data.ToJsonString());
             Assert.True(Refresh(42101, "Prueba").callback.Success);
             Assert.Equal("Fuentesoria del Río", MunicipiosManager.GetMunicipioPorCodigoPostal(42100, false).Poblacion);
         }

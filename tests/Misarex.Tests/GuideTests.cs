@@ -85,7 +85,7 @@ namespace Misarex.Tests
             Assert.Contains("lista ListView (2 rows)", list);
             Assert.Contains("contact_item_nombre TextView \"Hogar del jubilado\"", list);
             Assert.Contains("tvTituloDetalle TextView \"Ayuntamiento\"", StartPathTests.After(output, "item lista 0"));
-            Assert.Contains("INTENT: android.intent.action.SEND type=plain/text android.intent.extra.EMAIL=ayuntamiento@valdemarin.example", output);
+            Assert.Contains("INTENT: android.intent.action.SEND type=text/plain android.intent.extra.EMAIL=ayuntamiento@valdemarin.example", output);
             Assert.Contains("INTENT: android.intent.action.VIEW https://maps.google.com/maps?saddr=&daddr=41.7005,-2.4005&dirflg=w", output);
             Assert.Contains("INTENT: android.intent.action.VIEW http://www.valdemarin.example", output);
         }

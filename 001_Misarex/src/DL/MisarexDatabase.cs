@@ -981,12 +981,12 @@ namespace Misarex.DL
 
         public static IEnumerable<Categoria> GetListaCategoriasPorCategoriaPadre(string lng, int catPadreID2)
         {
-            // The query is built inside the lock, but the result is not materialised there.
+            // The query runs inside the lock, so callers enumerate a list, not the shared connection.
             IEnumerable<Categoria> items;
             lock (locker)
             {
                 items =
-                    me.Table<Categoria>().Where(x => x.Idioma == lng && x.CatPadreID2 == catPadreID2);
+                    me.Table<Categoria>().Where(x => x.Idioma == lng && x.CatPadreID2 == catPadreID2).ToList();
             }
 
             return items;
@@ -1162,7 +1162,11 @@ namespace Misarex.DL
 
         public static int DeleteCategoria(int id, bool txn)
         {
-            return DeleteCategoria(new Categoria() { ID = id }, txn);
+            // The stored row brings Idioma and ID2, which find the children, overrides and notices.
+            lock (locker)
+            {
+                return DeleteCategoria(me.Find<Categoria>(id) ?? new Categoria() { ID = id }, txn);
+            }
         }
 
         public static int DeleteCategoria(Categoria cat, bool txn)

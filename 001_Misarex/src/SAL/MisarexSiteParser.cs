@@ -235,7 +235,7 @@ namespace Misarex.SAL
                     municipio.TelBomberos = j.ContainsKey("tbom") ? (string)j["tbom"] : String.Empty;
                     municipio.InfoTels = j.ContainsKey("infotels") ? (string)j["infotels"] : String.Empty;
                     // "vp", "vbvda", "vlog" and "cps" are required; if one is missing the
-                    // exception leaves a partly filled town, which is still returned.
+                    // exception drops the town.
                     municipio.VPortada = (short)j["vp"];
                     municipio.Bienvenida = j.ContainsKey("bvda") ? (string)j["bvda"] : String.Empty;
                     municipio.VImgBienvenida = (short)j["vbvda"];
@@ -246,9 +246,11 @@ namespace Misarex.SAL
                     foreach (JsonValue valueCP in (JsonArray)j["cps"])
                     {
                         int iCP;
+                        // Codes come as numbers or as strings; a string's ToString is quoted JSON.
+                        string sCP = valueCP.JsonType == JsonType.String ? (string)valueCP : valueCP.ToString();
                         // Drops empty, non-numeric, zero or negative codes; the All check skips
                         // repeats, e.g. ["28001","28001"] stores one code.
-                        if (!String.IsNullOrEmpty(valueCP.ToString()) && int.TryParse(valueCP.ToString(), out iCP) && iCP > 0)
+                        if (!String.IsNullOrEmpty(sCP) && int.TryParse(sCP, out iCP) && iCP > 0)
                             if (municipio.CodigosPostales.All(x => x.CPostal != iCP)) {
                                 municipio.CodigosPostales.Add(new CodigoPostal() { CPostal = iCP });
                         }
@@ -258,6 +260,7 @@ namespace Misarex.SAL
             catch (Exception ex)
             {
                 Misarex.BL.Managers.AppLogManager.AddLog("DeserializeMunicipio exception " + ex.Message + "\n" + ex.StackTrace);
+                municipio = null;
             }
 
             return municipio;
@@ -268,8 +271,8 @@ namespace Misarex.SAL
             Info info = null;
             try
             {
-                // The object is created before any field is read, so a failure part way returns a
-                // partly filled Info, not null.
+                // The object is created before any field is read; a failure part way returns null,
+                // so the item is dropped.
                 info = new Info();
                 info.ID = (int)j["id"];
                 info.TipoInfo = (sbyte)j["tinf"];
@@ -308,6 +311,7 @@ namespace Misarex.SAL
             catch (Exception ex)
             {
                 Misarex.BL.Managers.AppLogManager.AddLog("DeserializeInfo exception " + ex.Message + "\n" + ex.StackTrace);
+                info = null;
             }
 
             return info;

@@ -35,6 +35,10 @@ namespace Misarex.Droid.AL
 			var canvas = new Canvas(output);
 			var paint = new Paint();
 			var shader = new BitmapShader(squaredSource, Shader.TileMode.Clamp, Shader.TileMode.Clamp);
+			// The square is scaled to the output width, so the circle holds the whole image.
+			var matrix = new Matrix();
+			matrix.SetScale((float)width / size, (float)width / size);
+			shader.SetLocalMatrix(matrix);
 			paint.SetShader(shader);
 			paint.AntiAlias = true;
 
@@ -48,9 +52,8 @@ namespace Misarex.Droid.AL
 		}
 
 		/// <summary>
-		/// Picasso uses Key for caching; every instance returns "circle", so different dpWidth
-		/// values share cache entries.
+		/// Picasso uses Key for caching, so the width is part of it.
 		/// </summary>
-		public string Key => "circle";
+		public string Key => "circle" + dpWidth;
 	}
 }

@@ -44,6 +44,8 @@ namespace Misarex.Droid.Adapters
 		private int tipo1;
 		private int tipo2;
 		private int idCatFirst;
+		// The star handler each recycled button carries now.
+		private readonly Dictionary<View, EventHandler> starClicks = new Dictionary<View, EventHandler>();
 
 		/// <summary>
 		/// filtro is lowered here, so it must not be null.
@@ -431,6 +433,8 @@ namespace Misarex.Droid.Adapters
 			var tCat = view.FindViewById (Resource.Id.events_item_tipo) as TextView;
 			var tTit = view.FindViewById (Resource.Id.events_item_titulo) as TextView;
 			var ivEvent = view.FindViewById (Resource.Id.events_image_evento) as ImageView;
+			// A load still pending for the row this view showed before must not land on this one.
+			Picasso.With(context).CancelRequest(ivEvent);
 
 			ivEvent.SetScaleType(ImageView.ScaleType.CenterInside);
 
@@ -585,7 +589,8 @@ namespace Misarex.Droid.Adapters
 			var tTit = view.FindViewById (Resource.Id.contact_item_nombre) as TextView;
 			tTit.SetText (info.titulo, TextView.BufferType.Normal);
 			Typefaces.Set (tTit, TF.Segoe, TypefaceStyle.Normal);
-			// Imagen ico
+			// Imagen ico, after cancelling a load still pending for the row this view showed before
+			Picasso.With(context).CancelRequest(ivImage);
 			ivImage.SetImageDrawable(context.Resources.GetDrawable(Resource.Drawable.IcoAsociaciones, context.Theme));
 			// Imagen
 			if (info.numImages > 0)
@@ -600,14 +605,14 @@ namespace Misarex.Droid.Adapters
 			// registering.
 			btnSuscribirse.Focusable = false;
 			string notif = "#" + Helpers.GetPrefNotif(context, info.idMuni) + "#";
-			// A recycled view can still show ic_star_on from an earlier row, because nothing
-			// resets it when the item is not subscribed.
+			// Set both ways, since a recycled view still shows the star of an earlier row.
 			if (notif.Contains ("#" + info.id + "#"))
 				btnSuscribirse.SetImageDrawable (context.Resources.GetDrawable (Resource.Drawable.ic_star_on));
+			else
+				btnSuscribirse.SetImageDrawable (context.Resources.GetDrawable (Resource.Drawable.ic_star_off));
 
-			// Every time GetView reuses this view, += attaches another handler, so a single tap
-			// can run several handlers, each with its own info.
-			btnSuscribirse.Click += delegate {
+			// GetView reuses this view, so the handler of the row it showed before is taken off.
+			EventHandler onStar = delegate {
 				// The preference is read again at tap time, since it may have changed since the
 				// row was drawn.
 				notif = "#" + Helpers.GetPrefNotif(context, info.idMuni) + "#";
@@ -651,6 +656,10 @@ namespace Misarex.Droid.Adapters
 						});
 				}
 			};
+			if (starClicks.TryGetValue (btnSuscribirse, out EventHandler previous))
+				btnSuscribirse.Click -= previous;
+			starClicks[btnSuscribirse] = onStar;
+			btnSuscribirse.Click += onStar;
 		}
 
 		/// <summary>
@@ -664,6 +673,7 @@ namespace Misarex.Droid.Adapters
 			var tCat = view.FindViewById (Resource.Id.events_item_tipo) as TextView;
 			var tTit = view.FindViewById (Resource.Id.events_item_titulo) as TextView;
 			var ivEvent = view.FindViewById (Resource.Id.events_image_evento) as ImageView;
+			Picasso.With(context).CancelRequest(ivEvent);
 
 			ivEvent.SetScaleType(ImageView.ScaleType.CenterInside);
 
@@ -833,6 +843,7 @@ namespace Misarex.Droid.Adapters
 			var tCat = view.FindViewById (Resource.Id.events_item_tipo) as TextView;
 			var tTit = view.FindViewById (Resource.Id.events_item_titulo) as TextView;
 			var ivEvent = view.FindViewById (Resource.Id.events_image_evento) as ImageView;
+			Picasso.With(context).CancelRequest(ivEvent);
 
 			infoEvento.SetText (info.fecha.ToString ("d MMM yyyy HH:mm \\h"), TextView.BufferType.Normal);
 
@@ -945,7 +956,8 @@ namespace Misarex.Droid.Adapters
 			var tTit = view.FindViewById (Resource.Id.contact_item_nombre) as TextView;
 			tTit.SetText (info.titulo, TextView.BufferType.Normal);
 			Typefaces.Set (tTit, TF.Segoe, TypefaceStyle.Normal);
-			// Imagen ico
+			// Imagen ico, after cancelling a load still pending for the row this view showed before
+			Picasso.With(context).CancelRequest(ivImage);
 			ivImage.SetImageDrawable(context.Resources.GetDrawable(Resource.Drawable.IcoComercios));
 			ivImage.SetScaleType (ImageView.ScaleType.CenterCrop);
 			// Imagen
@@ -961,8 +973,10 @@ namespace Misarex.Droid.Adapters
 			string notif = "#" + Helpers.GetPrefNotif(context, info.idMuni) + "#";
 			if (notif.Contains ("#" + info.id + "#"))
 				btnSuscribirse.SetImageDrawable (context.Resources.GetDrawable (Resource.Drawable.ic_star_on_comercio));
+			else
+				btnSuscribirse.SetImageDrawable (context.Resources.GetDrawable (Resource.Drawable.ic_star_off_comercio));
 
-			btnSuscribirse.Click += delegate {
+			EventHandler onStar = delegate {
 				notif = "#" + Helpers.GetPrefNotif(context, info.idMuni) + "#";
 
 				if (notif.Contains ("#" + info.id + "#"))
@@ -998,6 +1012,10 @@ namespace Misarex.Droid.Adapters
 						});
 				}
 			};
+			if (starClicks.TryGetValue (btnSuscribirse, out EventHandler previous))
+				btnSuscribirse.Click -= previous;
+			starClicks[btnSuscribirse] = onStar;
+			btnSuscribirse.Click += onStar;
 		}
 
 		/// <summary>
@@ -1029,6 +1047,7 @@ namespace Misarex.Droid.Adapters
 		{
 			// Imagen 
 			var ivImage = view.FindViewById (Resource.Id.contact_item_image) as ImageView;               
+			Picasso.With(context).CancelRequest(ivImage);
 			// Titulo
 			var tTit = view.FindViewById (Resource.Id.contact_item_nombre) as TextView;
 
@@ -1068,6 +1087,7 @@ namespace Misarex.Droid.Adapters
 			else
 				tTipo.SetText ("", TextView.BufferType.Normal);
 
+			Picasso.With(context).CancelRequest(ivImage);
 			ivImage.SetImageDrawable(context.Resources.GetDrawable (Resource.Drawable.IcoEmpleo));
 			ivImage.SetScaleType(ImageView.ScaleType.CenterInside);
 			if (string.IsNullOrEmpty (info.imagen) == false)
@@ -1094,6 +1114,7 @@ namespace Misarex.Droid.Adapters
 			var etTieneNuevo = view.FindViewById (Resource.Id.events_item_tiene_nuevo);
 			etTieneNuevo.Visibility = info.Leido ? ViewStates.Gone : ViewStates.Visible;
 
+			Picasso.With(context).CancelRequest(ivImage);
 			ivImage.SetImageDrawable(context.Resources.GetDrawable (Resource.Drawable.IcoEmpleo));
 			ivImage.SetScaleType(ImageView.ScaleType.CenterInside);
 			if (string.IsNullOrEmpty (info.imagen) == false)
@@ -1126,11 +1147,16 @@ namespace Misarex.Droid.Adapters
 			var cat2 = CategoriasManager.GetCategoria (lng, info.idCat);
 			if (cat2 != null)
 				tTipo.SetText ("Tipo: " + cat2.Nombre, TextView.BufferType.Normal);
+			else
+				tTipo.SetText ("", TextView.BufferType.Normal);
 			var cat3 = CategoriasManager.GetCategoria (lng, info.idSubCat);
 			if (cat3 != null)
 				tDificultad.SetText ("Dificultad: " + cat3.Nombre, TextView.BufferType.Normal);
+			else
+				tDificultad.SetText ("", TextView.BufferType.Normal);
 
 			// Imagen del track Ruta, Rutas BTT, etc
+			Picasso.With(context).CancelRequest(ivImage);
 			ivImage.SetImageDrawable(context.Resources.GetDrawable (Resource.Drawable.IcoTracks));
 
 			// Imagen
@@ -1167,8 +1193,10 @@ namespace Misarex.Droid.Adapters
 
 			// Datos envivienda
 			tM2.SetText (info.superficie + "\nmetros", TextView.BufferType.Normal);
-			// A negative value means the data is unknown, and the field is hidden. A recycled view
-			// stays hidden because nothing sets Visibility back to Visible.
+			// A negative value means the data is unknown, and the field is hidden; a recycled view
+			// hidden for an earlier row is shown again first.
+			tAseos.Visibility = ViewStates.Visible;
+			tHabitacioens.Visibility = ViewStates.Visible;
 			if (info.aseos < 0)
 				tAseos.Visibility = ViewStates.Gone;
 			else if (info.aseos == 1)
@@ -1190,6 +1218,7 @@ namespace Misarex.Droid.Adapters
 			tTit.SetText (Regex.Replace(info.titulo," +", " "), TextView.BufferType.Normal);
 			tDireccion.SetText (info.direccion, TextView.BufferType.Normal);
 
+			Picasso.With(context).CancelRequest(ivImage);
 			ivImage.SetImageDrawable(context.Resources.GetDrawable (Resource.Drawable.IcoVivienda));
 			if (info.numImages > 0)
 			{

@@ -51,12 +51,13 @@ namespace Misarex.Droid.Screens
             }
 
             InfoID = Intent.GetIntExtra("InfoID", -1);
+            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
             info = Misarex.BL.Managers.InfoManager.GetInfo(InfoID);
             if (info == null)
             {
-                // Going back before returnToInicio is read means an event that no longer exists
-                // always uses the default back behaviour, never the jump to InicioScreen. The
-                // return keeps the rest of OnCreate from touching a null info.
+                // An event that no longer exists goes back at once, to InicioScreen when
+                // returnToInicio asks it. The return keeps the rest of OnCreate from touching a
+                // null info.
                 OnBackPressed();
                 return;
             }
@@ -77,8 +78,6 @@ namespace Misarex.Droid.Screens
                     Misarex.BL.Managers.MuniCatsManager.UpdateMuniCat(info.MunicipioID, (int)InfoCategorias.AgendaEventos, infos.Count, cntInfosNoLeidos, infos.Count);
                 }).Start();
             }
-
-            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
 
             Button BTbreaking = FindViewById<Button>(Resource.Id.btnCategoria);
             BTbreaking.Text = category.Nombre;

@@ -195,14 +195,6 @@ namespace Misarex.Droid.Screens
 			// filtro_tipo starts at 0, so a fresh screen shows upcoming events, which matches the
 			// button's initial text.
 			DataBind(filtro_tipo);
-
-            // The list position is restored only once, then cleared so later resumes keep the
-            // user's scroll.
-            if (mListState != null && InfoListView != null)
-            {
-                InfoListView.OnRestoreInstanceState(mListState);
-                mListState = null;
-            }
         }
 
         /// <summary>
@@ -213,18 +205,29 @@ namespace Misarex.Droid.Screens
         {
             try
             {
-                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 2, Resource.Layout.list_item_info_agenda, "", tipo);
-                await AdInfoList.FillAdapterAsync();
+                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, 2, Resource.Layout.list_item_info_agenda, "", tipo);
+                await adapter.FillAdapterAsync();
+                // Taps index the adapter the list shows, so the new one is kept once it is filled.
+                AdInfoList = adapter;
 
                 if (InfoListView != null)
                 {
                     InfoListView.Adapter = AdInfoList;
                 }
 
+                // The list position is restored only once the adapter is set, then cleared so
+                // later resumes keep the user's scroll.
+                if (mListState != null && InfoListView != null)
+                {
+                    InfoListView.OnRestoreInstanceState(mListState);
+                    mListState = null;
+                }
+
                 MigrationHelpers.LogMigration("AgendaScreen", string.Format("DataBind completed for tipo: {0}", tipo));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                AppLogManager.AddLog("AgendaScreen DataBind exception " + ex.Message + "\n" + ex.StackTrace);
             }
         }
 

@@ -366,8 +366,10 @@ namespace Misarex.Droid.Screens
 			{
 				// The adapter is rebuilt and refilled on every resume, so returning from an event
 				// screen shows current events.
-				AdInfoList = new GenericListAdapter(this, lng, MunicipioID, InfoID, (int)TipoInfo.Asociaciones, Resource.Layout.list_item_images_asoc_eventos_bando, "", 0, 0);
-				await AdInfoList.FillAdapterAsync();
+				var adapter = new GenericListAdapter(this, lng, MunicipioID, InfoID, (int)TipoInfo.Asociaciones, Resource.Layout.list_item_images_asoc_eventos_bando, "", 0, 0);
+				await adapter.FillAdapterAsync();
+				// Taps index the adapter the list shows, so the new one is kept once it is filled.
+				AdInfoList = adapter;
 				// titHeaderEventos is assigned in SetupDetailHeader during OnCreate, so it is
 				// available here. It is hidden when there are no events.
 				if (AdInfoList.Count == 0 && titHeaderEventos != null) titHeaderEventos.Visibility = ViewStates.Gone;
@@ -385,8 +387,9 @@ namespace Misarex.Droid.Screens
 				
 				MigrationHelpers.LogMigration("AsociacionesInfoDetail", "OnResume completed successfully");
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				Misarex.BL.Managers.AppLogManager.AddLog("AsociacionesInfoDetail OnResume exception " + ex.Message + "\n" + ex.StackTrace);
 			}
 		}
 		private void SetupDetailHeader()

@@ -210,18 +210,18 @@ namespace Misarex.Droid.Screens
             }
         }
 
+        protected override void OnDestroy()
+        {
+            // A search still waiting for its delay is dropped with the screen.
+            handler.RemoveMessages(TRIGGER_SERACH);
+            base.OnDestroy();
+        }
+
         protected override void OnResume()
         {
             base.OnResume();
             // Rebinding on every resume picks up data changed while another screen was in front.
             DataBind();
-            if (mListState != null && InfoListView != null)
-            {
-                // Applied right after DataBind starts; because DataBind is async, the saved state
-                // may be applied before the new adapter is attached.
-                InfoListView.OnRestoreInstanceState(mListState);
-                mListState = null;
-            }
         }
 
         private async void DataBind()
@@ -230,12 +230,20 @@ namespace Misarex.Droid.Screens
             {
                 // A new adapter is built on every call from the current search text; 10 is the
                 // category shown on this screen.
-                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 10, Resource.Layout.list_item_images_asoc, filtro, 0, 0);
-                await AdInfoList.FillAdapterAsync();
+                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, 10, Resource.Layout.list_item_images_asoc, filtro, 0, 0);
+                await adapter.FillAdapterAsync();
+                // Taps index the adapter the list shows, so the new one is kept once it is filled.
+                AdInfoList = adapter;
                 
                 if (InfoListView != null)
                 {
                     InfoListView.Adapter = AdInfoList;
+                }
+                // The saved state is applied once the new adapter is attached.
+                if (mListState != null && InfoListView != null)
+                {
+                    InfoListView.OnRestoreInstanceState(mListState);
+                    mListState = null;
                 }
 
                 if (focusFiltro && txtTexto != null)
@@ -245,8 +253,9 @@ namespace Misarex.Droid.Screens
                 
                 MigrationHelpers.LogMigration("AsociacionesScreen", $"DataBind completed with filter: '{filtro}'");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                AppLogManager.AddLog("AsociacionesScreen DataBind exception " + ex.Message + "\n" + ex.StackTrace);
             }
         }
 

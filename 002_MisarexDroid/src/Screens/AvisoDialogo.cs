@@ -375,5 +375,12 @@ namespace Misarex.Droid.Screens
             mylock.ReenableKeyguard();
             base.OnStop();
         }
+
+        protected override void OnDestroy()
+        {
+            // The sound's player is let go with the dialog.
+            mp?.Release();
+            base.OnDestroy();
+        }
     }
 }

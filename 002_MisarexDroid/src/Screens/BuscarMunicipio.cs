@@ -35,24 +35,29 @@ namespace Misarex.Droid.Screens
 			cmdBuscar.Click += new EventHandler(cmdBuscar_click);
 			
 			txtCodigoPostal = FindViewById<EditText>(Misarex.Droid.Resource.Id.buscar_muni_code);
+
+			// Subscribed for the screen's whole life, so an update that finishes while it is
+			// paused still restores the button and shows its result.
+			UpdateManager.UpdateFinished += new EventHandler(HandleFinishedUpdate);        
 		}
 
 		protected override void OnResume()
 		{
 			base.OnResume ();
 
-			// Subscribed only while visible; an update that finishes while paused is not handled
-			// here, so the button could stay disabled until the next search.
-			UpdateManager.UpdateFinished += new EventHandler(HandleFinishedUpdate);        
-		
 			Helpers.ShowKeyboard(txtCodigoPostal, this);
 
 		}
 
 		protected override void OnPause()
 		{		
-			UpdateManager.UpdateFinished -= new EventHandler(HandleFinishedUpdate);              
 			base.OnPause();            
+		}
+
+		protected override void OnDestroy()
+		{
+			UpdateManager.UpdateFinished -= new EventHandler(HandleFinishedUpdate);              
+			base.OnDestroy();
 		}
 		
 		#endregion

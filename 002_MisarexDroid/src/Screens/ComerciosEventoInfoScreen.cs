@@ -47,6 +47,7 @@ namespace Misarex.Droid.Screens
             }
 
             InfoID = Intent.GetIntExtra("InfoID", -1);
+            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
             // A missing extra gives -1; when no Info comes back the screen closes before any view
             // is filled, because everything below dereferences info.
             info = InfoManager.GetInfo(InfoID);
@@ -55,7 +56,6 @@ namespace Misarex.Droid.Screens
                 OnBackPressed();
                 return;
             }
-            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
             var txtCategoria = FindViewById<Button>(Resource.Id.txtCategoria);
             txtCategoria.Text = c.Nombre;
             txtCategoria.Click += (object sender, EventArgs e) => OnBackPressed();

@@ -264,7 +264,10 @@ namespace Misarex.Droid.Screens
 				// Log de migración exitosa
 				MigrationHelpers.LogMigration("ComerciosInfoDetail", "Detail header configured successfully");
 			}
-			catch (Exception) {}
+			catch (Exception ex)
+			{
+				AppLogManager.AddLog("ComerciosInfoDetail header exception " + ex.Message + "\n" + ex.StackTrace);
+			}
 		}
 		
 		void SetupDescriptionText(View header)
@@ -275,7 +278,7 @@ namespace Misarex.Droid.Screens
 			var divider = header.FindViewById<View>(Resource.Id.divider);
 			Typefaces.Set(txtInfo, TF.SegoeLight);
 			
-			if (info.Texto.Length == 0) {
+			if (string.IsNullOrEmpty(info.Texto)) {
 				txtInfo.Visibility = ViewStates.Gone;
 				divider.Visibility = ViewStates.Gone;
 				return;
@@ -531,8 +534,10 @@ namespace Misarex.Droid.Screens
 		{
 			base.OnResume ();
 			try {
-				AdInfoList = new GenericListAdapter(this, lng, MunicipioID, InfoID, 4, Resource.Layout.list_item_images_comercios_eventos_oferta);
-				await AdInfoList.FillAdapterAsync();
+				var adapter = new GenericListAdapter(this, lng, MunicipioID, InfoID, 4, Resource.Layout.list_item_images_comercios_eventos_oferta);
+				await adapter.FillAdapterAsync();
+				// Taps index the adapter the list shows, so the new one is kept once it is filled.
+				AdInfoList = adapter;
 				
 				// Ocultar encabezado de eventos si no hay eventos
 				if (AdInfoList.Count == 0 && titHeaderEventos != null) {
@@ -556,7 +561,10 @@ namespace Misarex.Droid.Screens
 				// Log de migración exitosa
 				MigrationHelpers.LogMigration("ComerciosInfoDetail", "OnResume completed successfully");
 			}
-			catch (Exception) {}
+			catch (Exception ex)
+			{
+				AppLogManager.AddLog("ComerciosInfoDetail OnResume exception " + ex.Message + "\n" + ex.StackTrace);
+			}
 		}
 	}
 }

@@ -262,15 +262,17 @@ namespace Misarex.Droid.Screens
             }
         }
 
+        protected override void OnDestroy()
+        {
+            // A search still waiting for its delay is dropped with the screen.
+            handler.RemoveMessages(TRIGGER_SERACH);
+            base.OnDestroy();
+        }
+
         protected override void OnResume()
         {
             base.OnResume();
             DataBind();
-            if (mListState != null && InfoListView != null)
-            {
-                InfoListView.OnRestoreInstanceState(mListState);
-                mListState = null;
-            }
         }
 
         private async void DataBind()
@@ -279,12 +281,19 @@ namespace Misarex.Droid.Screens
             {
                 // Both the search text and the trade ID are passed to the adapter; 4 is the shop
                 // category.
-                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, 4, Resource.Layout.list_item_images_comercios, filtro, filtro_tipo, 0);
-                await AdInfoList.FillAdapterAsync();
+                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, 4, Resource.Layout.list_item_images_comercios, filtro, filtro_tipo, 0);
+                await adapter.FillAdapterAsync();
+                // Taps index the adapter the list shows, so the new one is kept once it is filled.
+                AdInfoList = adapter;
                 
                 if (InfoListView != null)
                 {
                     InfoListView.Adapter = AdInfoList;
+                }
+                if (mListState != null && InfoListView != null)
+                {
+                    InfoListView.OnRestoreInstanceState(mListState);
+                    mListState = null;
                 }
 
                 if (focusFiltro && txtTexto != null)
@@ -294,8 +303,9 @@ namespace Misarex.Droid.Screens
                 
                 MigrationHelpers.LogMigration("ComerciosScreen", $"DataBind completed with filter: '{filtro}', tipo: {filtro_tipo}");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                AppLogManager.AddLog("ComerciosScreen DataBind exception " + ex.Message + "\n" + ex.StackTrace);
             }
         }
 

@@ -228,7 +228,7 @@ namespace Misarex.Droid.Screens
 				_mailBtn.Click +=  (sender, e) => {
 					Intent emailIntent = new Intent(Android.Content.Intent.ActionSend);
 					emailIntent.PutExtra(Android.Content.Intent.ExtraEmail, new string[] { info.EMail });
-					emailIntent.SetType("plain/text");
+					emailIntent.SetType("text/plain");
 					emailIntent.PutExtra(Android.Content.Intent.ExtraSubject, "Nuevo mensaje");	
 				
 					this.StartActivity (Intent.CreateChooser(emailIntent, "Enviar email..."));

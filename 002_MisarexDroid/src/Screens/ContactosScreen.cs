@@ -208,7 +208,7 @@ namespace Misarex.Droid.Screens
 			{
 				// A new adapter is built on every resume so the list reflects any data refreshed
 				// while the screen was hidden.
-				AdInfoList = new GenericListAdapter(this,
+				var adapter = new GenericListAdapter(this,
 					                                lng,
 					                                MunicipioID,
 					                                0,
@@ -217,7 +217,9 @@ namespace Misarex.Droid.Screens
 					                                "",
 					                                0,
 					                                0);							
-				await AdInfoList.FillAdapterAsync ();
+				await adapter.FillAdapterAsync ();
+				// Taps index the adapter the list shows, so the new one is kept once it is filled.
+				AdInfoList = adapter;
 			
 				if (MenuListView != null)
                     MenuListView.Adapter = AdInfoList;
@@ -232,8 +234,9 @@ namespace Misarex.Droid.Screens
 				
 				MigrationHelpers.LogMigration("ContactosScreen", "OnResume completed successfully");
 			}
-			catch (Exception) 
+			catch (Exception ex) 
 			{
+				AppLogManager.AddLog("ContactosScreen OnResume exception " + ex.Message + "\n" + ex.StackTrace);
 			}
 		}
 	}

@@ -149,8 +149,10 @@ namespace Misarex.Droid.Screens
 
 			try
 			{
-				AdInfoList = new Misarex.Droid.Adapters.GenericListAdapter(this, lng, MunicipioID, 0, CategoriaID, Resource.Layout.list_item_images_contactos, "", 0, 0);
-				await AdInfoList.FillAdapterAsync();
+				var adapter = new Misarex.Droid.Adapters.GenericListAdapter(this, lng, MunicipioID, 0, CategoriaID, Resource.Layout.list_item_images_contactos, "", 0, 0);
+				await adapter.FillAdapterAsync();
+				// Taps index the adapter the list shows, so the new one is kept once it is filled.
+				AdInfoList = adapter;
 				if (MenuListView != null)
 					MenuListView.Adapter = AdInfoList;
 
@@ -164,8 +166,9 @@ namespace Misarex.Droid.Screens
 
 				MigrationHelpers.LogMigration("ContactosScreen2", "OnResume completed successfully");
 			}
-			catch (System.Exception)
+			catch (System.Exception ex)
 			{
+				AppLogManager.AddLog("ContactosScreen2 OnResume exception " + ex.Message + "\n" + ex.StackTrace);
 			}
 		}
 	}

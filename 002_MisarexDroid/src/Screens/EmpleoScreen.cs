@@ -198,15 +198,6 @@ namespace Misarex.Droid.Screens
 
             // Repopulate the data
             DataBind(filtro_tipo);
-
-            // The saved scroll position is applied once and then cleared, so later resumes do not
-            // jump back to an old position.
-            if (mListState != null && InfoListView != null)
-            {
-                InfoListView.OnRestoreInstanceState(mListState);
-                mListState = null;
-            }
-
         }
 
         async void DataBind(int tipo)
@@ -215,19 +206,30 @@ namespace Misarex.Droid.Screens
             {
                 // A new adapter is built on each bind, so changing the filter never mixes rows
                 // from the previous category.
-                AdInfoList = new GenericListAdapter(this, lng, MunicipioID, 0, (int)TipoInfo.EmpleoMinutos, Resource.Layout.list_item_images_empleo_chico, "", tipo, 0);
+                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, (int)TipoInfo.EmpleoMinutos, Resource.Layout.list_item_images_empleo_chico, "", tipo, 0);
 
-                await AdInfoList.FillAdapterAsync();
+                await adapter.FillAdapterAsync();
+                // Taps index the adapter the list shows, so the new one is kept once it is filled.
+                AdInfoList = adapter;
 
                 // The adapter is attached only after it has been filled, so the list never shows a
                 // half-loaded adapter.
                 if (InfoListView != null)
                     InfoListView.Adapter = AdInfoList;
+
+                // The saved scroll position is applied once the adapter is set, and then cleared,
+                // so later resumes do not jump back to an old position.
+                if (mListState != null && InfoListView != null)
+                {
+                    InfoListView.OnRestoreInstanceState(mListState);
+                    mListState = null;
+                }
                 
                 MigrationHelpers.LogMigration("EmpleoScreen", $"DataBind completed with tipo: {tipo}");
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                AppLogManager.AddLog("EmpleoScreen DataBind exception " + ex.Message + "\n" + ex.StackTrace);
             }
         }
 
@@ -288,6 +290,7 @@ namespace Misarex.Droid.Screens
             }
             
             InfoID = Intent.GetIntExtra("InfoID", -1);
+            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
             info = InfoManager.GetInfo(InfoID);
             // An id with no stored offer, including the -1 default, leaves the screen before any
             // view reads fields of info.
@@ -296,7 +299,6 @@ namespace Misarex.Droid.Screens
                 OnBackPressed();
                 return;
             }
-            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
             
             var btnAtras = FindViewById<Button>(Resource.Id.btnAtras);
             btnAtras.Text = cat.Nombre;
@@ -347,7 +349,7 @@ namespace Misarex.Droid.Screens
                 btnEmail.Click += (sender, e) => {
                     var email = new Intent(Intent.ActionSend);
                     email.PutExtra(Intent.ExtraEmail, new string[]{ info.EMail});
-                    email.SetType("plain/text");
+                    email.SetType("text/plain");
                     email.PutExtra(Intent.ExtraSubject, "Nuevo mensaje");
                     StartActivity(Intent.CreateChooser(email, "Enviar email..."));
                 };

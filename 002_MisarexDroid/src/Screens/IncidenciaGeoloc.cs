@@ -82,10 +82,11 @@ namespace Misarex.Droid.Screens
 
 			btnNext.Click += (sender, e) =>
 			{
+				// marker is set only in OnMapReady, so Next does nothing before the map has loaded.
+				if (this.marker == null)
+					return;
 				var resultIntent = new Intent(this, typeof(IncidenciaRellenar));
 				resultIntent.PutExtra("address", this.txtAddress.Text);
-				// marker is set only in OnMapReady, so tapping Next before the map has loaded
-				// would dereference a null marker.
 				resultIntent.PutExtra("lat", this.marker.Position.Latitude);
 				resultIntent.PutExtra("lng", this.marker.Position.Longitude);
 				
@@ -107,6 +108,12 @@ namespace Misarex.Droid.Screens
 			googleApiClient.Connect();
 		}
 
+		protected override void OnDestroy()
+		{
+			googleApiClient.Disconnect();
+			base.OnDestroy();
+		}
+
 		private void SetUpMap()
 		{
 			if(GMap == null)
@@ -124,10 +131,10 @@ namespace Misarex.Droid.Screens
 			GMap.UiSettings.ZoomControlsEnabled = true;
 			GMap.UiSettings.CompassEnabled = false;
 
-			// The app-wide last location is used as the first camera and marker position before
-			// this screen has a fix of its own.
+			// The caller's coordinates, else the app-wide last location, are the first camera and
+			// marker position before this screen has a fix of its own.
 			var lastKnownLocation = ((MisarexApp)Application).LastLocation;
-            var latLang = new LatLng((double)lastKnownLocation.Latitude, (double)lastKnownLocation.Longitude);
+            var latLang = Latitude != 0.0 && Longitude != 0.0 ? new LatLng(Latitude, Longitude) : new LatLng((double)lastKnownLocation.Latitude, (double)lastKnownLocation.Longitude);
 
 			// A tap moves the existing marker rather than adding a new one, then replaces the
 			// address with the geocoded text for the tapped point.
@@ -221,8 +228,8 @@ namespace Misarex.Droid.Screens
                 SetLocationInMap(Latitude, Longitude);
 
                 // GMap is assigned asynchronously in OnMapReady, so it can still be null when this
-                // runs.
-                GMap.MoveCamera(CameraUpdateFactory.NewLatLngZoom(new LatLng(Latitude, Longitude), ZOOM));
+                // runs; OnMapReady then starts at these coordinates itself.
+                GMap?.MoveCamera(CameraUpdateFactory.NewLatLngZoom(new LatLng(Latitude, Longitude), ZOOM));
                 this.txtAddress.Text = await Misarex.Core.Helpers.GetGeocodingAddressFromGMaps(Latitude, Longitude);
             }
             else

@@ -190,8 +190,8 @@ namespace Misarex.Droid.Screens
             if (requestCode == requestPermissionCode)
             {
                 // Every requested permission has to be granted. An empty result array, which can
-                // occur when the request is interrupted, also passes All and opens the picker.
-                if (grantResults.All(x => x == Permission.Granted))
+                // occur when the request is interrupted, counts as denied.
+                if (grantResults.Length > 0 && grantResults.All(x => x == Permission.Granted))
                 {
                     Helpers.SelectPhotoOrCamera(this, "Incidencias Misarex");
                 }

@@ -57,19 +57,18 @@ namespace Misarex.Droid.Screens
             //Obtener los parámetros
             InfoID = Intent.GetIntExtra("InfoID", -1);
 
-            // If the announcement is not found, the screen leaves at once. returnToInicio has not
-            // been read yet, so this back press always takes the default path, not the jump to the
-            // start screen.
+            // When true, the back button and the title button go to the start screen instead of
+            // the previous one.
+            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
+
+            // If the announcement is not found, the screen leaves at once, to the start screen when
+            // returnToInicio asks it.
             info = Misarex.BL.Managers.InfoManager.GetInfo(InfoID);
             if (info == null)
             {
                 OnBackPressed();
                 return;
             }
-
-            // When true, the back button and the title button go to the start screen instead of
-            // the previous one.
-            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
 
             //Quick menu
             Button titulo = FindViewById<Button>(Resource.Id.bt_backhome);
@@ -418,6 +417,13 @@ namespace Misarex.Droid.Screens
                 // played.
                 SpeechText.Speak(" ", QueueMode.Flush, null);
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            // The engine bound in OnCreate is let go with the screen.
+            SpeechText?.Shutdown();
+            base.OnDestroy();
         }        
 	}
 }

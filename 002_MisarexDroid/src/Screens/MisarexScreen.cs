@@ -76,10 +76,13 @@ namespace Misarex.Droid.Screens
 		{
 			base.OnResume ();
 			try {
-				AdInfoList = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 1, Resource.Layout.list_item_info_misarex);
-				await AdInfoList.FillAdapterAsync();
+				var adapter = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 1, Resource.Layout.list_item_info_misarex);
+				await adapter.FillAdapterAsync();
+				// Taps index the adapter the list shows, so the new one is kept once it is filled.
+				AdInfoList = adapter;
 				InfoListView.Adapter = AdInfoList;
-			} catch (Exception) {
+			} catch (Exception ex) {
+				Misarex.BL.Managers.AppLogManager.AddLog("MisarexScreen DataBind exception " + ex.Message + "\n" + ex.StackTrace);
 			}
 		}
 	}

@@ -34,6 +34,7 @@ namespace Misarex.Droid.Screens
 			// -1 when the extra is missing; the lookup below then yields null and the page closes
 			// straight away.
 			InfoID = Intent.GetIntExtra ("InfoID", -1);
+			returnToInicio = Intent.GetBooleanExtra ("returnToInicio", false);
 			info = Misarex.BL.Managers.InfoManager.GetInfo (InfoID);
 			// Leaving before any view is bound keeps the code below from dereferencing a null
 			// info.
@@ -41,8 +42,6 @@ namespace Misarex.Droid.Screens
 				OnBackPressed ();
 				return;
 			}
-			// Set after the null check, so an early exit always uses the plain back navigation.
-			returnToInicio = Intent.GetBooleanExtra ("returnToInicio", false);
 			//Cabecera
 			var btnAtras = FindViewById<Button> (Resource.Id.btnAtras);
 			btnAtras.Text = cat.Nombre;

@@ -139,8 +139,10 @@ namespace Misarex.Droid.Screens
 			base.OnResume ();
 			try {
 				// Use the stored municipality ID from OnCreate
-				AdInfoList = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 5, Resource.Layout.list_item_info_noticias);
-				await AdInfoList.FillAdapterAsync();
+				var adapter = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 5, Resource.Layout.list_item_info_noticias);
+				await adapter.FillAdapterAsync();
+				// Taps index the adapter the list shows, so the new one is kept once it is filled.
+				AdInfoList = adapter;
 				if (InfoListView != null) {
 					InfoListView.Adapter = AdInfoList;
 				}
@@ -150,6 +152,7 @@ namespace Misarex.Droid.Screens
 				}
 				MigrationHelpers.LogMigration("NoticiasScreen", $"OnResume completed successfully");
 			} catch (Exception ex) {
+				Misarex.BL.Managers.AppLogManager.AddLog("NoticiasScreen OnResume exception " + ex.Message + "\n" + ex.StackTrace);
 			}
 		}
 	}

@@ -30,21 +30,20 @@ namespace Misarex.Droid.Screens
 			};
 			Button btnOk = FindViewById<Button> (Resource.Id.btnOk);
 			btnOk.Click += (object sender, EventArgs e) => {
-				// Finish is called before the checks; the alerts below are built on this finishing
-				// activity.
-				Finish();
+				// The alerts below are shown on this screen, which closes with them.
 				if (!Helpers.HayInternet(this))
 				{
-					new AlertDialog.Builder(this).SetMessage(Resource.String.noconnection).SetTitle(Resource.String.atentto).SetPositiveButton(Resource.String.cerrar, (s, args)=>{ /* Do nothing */ }).Show();
+					new AlertDialog.Builder(this).SetMessage(Resource.String.noconnection).SetTitle(Resource.String.atentto).SetPositiveButton(Resource.String.cerrar, (s, args)=>{ Finish(); }).Show();
 					return;
 				}
 				// A postal code already stored means the town is in the list, so no request goes
 				// to the home screen.
 				if (Misarex.BL.Managers.CodigosPostalesManager.GetCodigoPostalPorCPostal(cPostal) != null)
 				{
-					new AlertDialog.Builder(this).SetMessage(Resource.String.muni_yadisponible).SetTitle(Resource.String.atentto).SetPositiveButton(Resource.String.cerrar, (s, args)=>{ /* Do nothing */ }).Show();
+					new AlertDialog.Builder(this).SetMessage(Resource.String.muni_yadisponible).SetTitle(Resource.String.atentto).SetPositiveButton(Resource.String.cerrar, (s, args)=>{ Finish(); }).Show();
 					return;					
 				}
+				Finish();
 				Intent theIntent = new Intent(this, typeof(InicioScreen));
 				theIntent.PutExtra ("oper","nuevo_municipio");
 				theIntent.PutExtra ("cpostal",cPostal);

@@ -49,7 +49,7 @@ namespace Misarex.Droid.Screens
             }
 
             InfoID = this.Intent.GetIntExtra("InfoID", -1);
-
+            returnToInicio = this.Intent.GetBooleanExtra("returnToInicio", false);
             info = InfoManager.GetInfo(InfoID);
             // An unknown InfoID, or the -1 default when the extra is missing, gives no Info; the
             // screen goes back at once and none of the views below are set up.
@@ -58,8 +58,6 @@ namespace Misarex.Droid.Screens
                 this.OnBackPressed();
                 return;
             }
-
-            returnToInicio = this.Intent.GetBooleanExtra("returnToInicio", false);
 
             Button btnAtras = this.FindViewById<Button>(Resource.Id.btnAtras);
             btnAtras.Text = catinfo.Nombre;

@@ -251,36 +251,38 @@ namespace Misarex.Droid.Screens
             // Binding again on every resume keeps the chosen filters and brings in changes made on
             // detail screens.
             DataBind(filtro1, filtro2);
-            // restaurar posición de lista
-            if(mListState != null && InfoListView != null)
-            {
-                // The saved position is applied once and then cleared, so later resumes don't jump
-                // back to it. DataBind is async, so this may run before the new adapter is set.
-                InfoListView.OnRestoreInstanceState(mListState);
-                mListState = null;
-            }
-
         }
 
         /// <summary>
-        /// async void: the caller does not wait, and any error is swallowed here so a failed load
+        /// async void: the caller does not wait, and any error is logged here so a failed load
         /// leaves the old list in place.
         /// </summary>
         private async void DataBind(int tipo1, int tipo2)
         {
             try
             {
-                AdInfoList = new GenericListAdapter (this, RutasScreen.lng, this.MunicipioID, 0, (int)TipoInfo.Rutas, Resource.Layout.list_item_images_rutas, "", tipo1, tipo2);
-                await AdInfoList.FillAdapterAsync();
+                var adapter = new GenericListAdapter (this, RutasScreen.lng, this.MunicipioID, 0, (int)TipoInfo.Rutas, Resource.Layout.list_item_images_rutas, "", tipo1, tipo2);
+                await adapter.FillAdapterAsync();
+                // Taps index the adapter the list shows, so the new one is kept once it is filled.
+                AdInfoList = adapter;
                 if (InfoListView != null)
                 {
                     InfoListView.Adapter = AdInfoList;
                 }
+                // restaurar posición de lista
+                if(mListState != null && InfoListView != null)
+                {
+                    // The saved position is applied once the new adapter is set and then cleared,
+                    // so later resumes don't jump back to it.
+                    InfoListView.OnRestoreInstanceState(mListState);
+                    mListState = null;
+                }
                 
                 MigrationHelpers.LogMigration("RutasScreen", string.Format("DataBind completed with tipo: {0}, dificultad: {1}", tipo1, tipo2));
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                AppLogManager.AddLog("RutasScreen DataBind exception " + ex.Message + "\n" + ex.StackTrace);
             }
         }
 

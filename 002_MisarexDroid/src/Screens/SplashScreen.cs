@@ -366,7 +366,8 @@ namespace Misarex.Droid.Screens
 						{	
 							if (result.Success)
 							{
-								new AlertDialog.Builder(this)
+								// The answer comes off the UI thread, where the dialog is shown.
+								RunOnUiThread(() => new AlertDialog.Builder(this)
 									.SetTitle ("Nuevo municipio detectado")
 									.SetMessage ("Detectado municipio " + result.Poblacion + "\n¿Desea agregarlo a su lista?")
 									.SetPositiveButton ("Si", (object sender, DialogClickEventArgs args) =>
@@ -384,7 +385,8 @@ namespace Misarex.Droid.Screens
 												{
 													ArranqueInicial_Paso3(0, false, true);
 												})).Start();		
-										});		
+										})		
+									.Show());
 							}
 							else
 							{
@@ -392,6 +394,7 @@ namespace Misarex.Droid.Screens
 								if (!String.IsNullOrEmpty (result.MsgError)) {
 									msg += " (#45) " + result.MsgError;
 								}
+								AppLogManager.AddLog("SPLASH ExisteCP " + msg);
 								
 								new Thread(new ThreadStart(() =>
 									{

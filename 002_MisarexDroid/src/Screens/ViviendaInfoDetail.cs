@@ -61,12 +61,11 @@ namespace Misarex.Droid.Screens
 			}
 			
 			InfoID = Intent.GetIntExtra("InfoID", -1);
+			returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
 			info = InfoManager.GetInfo(InfoID);
-			// Must run before any use of info below; OnBackPressed here still honours
-			// returnToInicio only if it was already read, and at this point it is still false.
+			// Must run before any use of info below; OnBackPressed here honours returnToInicio,
+			// read above.
 			if (info == null) { OnBackPressed(); return; }
-
-            returnToInicio = Intent.GetBooleanExtra("returnToInicio", false);
 
 			Button btnBack = FindViewById<Button>(Resource.Id.btnBack);
 			btnBack.Text = cat.Nombre;
@@ -252,7 +251,7 @@ namespace Misarex.Droid.Screens
 				{
 					Intent emailIntent = new Intent(Intent.ActionSend);
 					emailIntent.PutExtra(Intent.ExtraEmail, new string[] { info.EMail });
-					emailIntent.SetType("plain/text");
+					emailIntent.SetType("text/plain");
 					emailIntent.PutExtra(Intent.ExtraSubject, "Nuevo mensaje");
 					StartActivity(Intent.CreateChooser(emailIntent, "Enviar email..."));
 				};

@@ -174,14 +174,9 @@ namespace Misarex.Droid.Screens
 		protected override void OnResume()
 		{
 			base.OnResume();
-			// Rebinds with the current filter each resume; the scroll state is restored right
-			// after, possibly before the async fill finishes.
+			// Rebinds with the current filter each resume; the scroll state is restored once the
+			// async fill has set the adapter.
 			DataBind(filtro_tipo);
-			if (mListState != null && InfoListView != null)
-			{
-				InfoListView.OnRestoreInstanceState(mListState);
-				mListState = null;
-			}
 		}
 
 		/// <summary>
@@ -192,13 +187,21 @@ namespace Misarex.Droid.Screens
 		{
 			try {
 				// Use the stored municipality ID from OnCreate
-				AdInfoList = new Misarex.Droid.Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 6, Resource.Layout.list_item_images_vivienda, "", tipo);
-				await AdInfoList.FillAdapterAsync();
+				var adapter = new Misarex.Droid.Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 6, Resource.Layout.list_item_images_vivienda, "", tipo);
+				await adapter.FillAdapterAsync();
+				// Taps index the adapter the list shows, so the new one is kept once it is filled.
+				AdInfoList = adapter;
 				if (InfoListView != null) {
 					InfoListView.Adapter = AdInfoList;
 				}
+				if (mListState != null && InfoListView != null)
+				{
+					InfoListView.OnRestoreInstanceState(mListState);
+					mListState = null;
+				}
 				MigrationHelpers.LogMigration("ViviendaScreen", $"DataBind completed with tipo: {tipo}");
 			} catch (Exception ex) {
+				Misarex.BL.Managers.AppLogManager.AddLog("ViviendaScreen DataBind exception " + ex.Message + "\n" + ex.StackTrace);
 			}
 		}
 

@@ -656,6 +656,14 @@ namespace Misarex.Droid.Adapters
 						});
 				}
 			};
+			SetStarClick (btnSuscribirse, onStar);
+		}
+
+		/// <summary>
+		/// Gives a star button this row's handler, taking off the one of the row it showed before.
+		/// </summary>
+		private void SetStarClick(View btnSuscribirse, EventHandler onStar)
+		{
 			if (starClicks.TryGetValue (btnSuscribirse, out EventHandler previous))
 				btnSuscribirse.Click -= previous;
 			starClicks[btnSuscribirse] = onStar;
@@ -1012,10 +1020,7 @@ namespace Misarex.Droid.Adapters
 						});
 				}
 			};
-			if (starClicks.TryGetValue (btnSuscribirse, out EventHandler previous))
-				btnSuscribirse.Click -= previous;
-			starClicks[btnSuscribirse] = onStar;
-			btnSuscribirse.Click += onStar;
+			SetStarClick (btnSuscribirse, onStar);
 		}
 
 		/// <summary>

@@ -472,8 +472,8 @@ namespace Misarex.Core
 		/// <param name="Expression">Expression.</param>
 		public static bool IsDate(object Expression)
 		{
-			DateTime out1;
-			return DateTime.TryParse(Convert.ToString(Expression), out out1);
+			DateTime date;
+			return DateTime.TryParse(Convert.ToString(Expression), out date);
 		}
 		#endregion
 
@@ -724,27 +724,27 @@ namespace Misarex.Core
 			string url = sRawUrl;
 			if (sRawUrl.Contains("?"))
 			{
-				string params1 = "";
+				string query = "";
 				string sep = "";
 				// Separar los parámetros
 				int pos = sRawUrl.IndexOf("?");
 				url = sRawUrl.Remove(pos);
-				params1 = sRawUrl.Substring(pos);
+				query = sRawUrl.Substring(pos);
 				// Extraer los parámetros y volver a crearlos sin el que corresponda
-				NameValueCollection queryString = HttpUtility.ParseQueryString(params1);
-				params1 = "";
+				NameValueCollection queryString = HttpUtility.ParseQueryString(query);
+				query = "";
 				foreach (string key in queryString.AllKeys)
 				{
 					// Unlike the lookup, removal compares keys case-sensitively; remaining values
 					// are re-encoded and the "?" is dropped when none remain.
 					if (key != param_name)
 					{
-						params1 += sep + key + "=" + HttpUtility.UrlEncode(queryString[key]);
+						query += sep + key + "=" + HttpUtility.UrlEncode(queryString[key]);
 						sep = "&";
 					}
 				}
-				if (params1.Length > 0)
-					url += "?" + params1;
+				if (query.Length > 0)
+					url += "?" + query;
 			}
 			return url;
 		}

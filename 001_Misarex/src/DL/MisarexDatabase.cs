@@ -388,13 +388,13 @@ namespace Misarex.DL
 
         public static Info GetInfo(int id)
         {
-            Info @this = null;
+            Info info = null;
             lock (locker)
             {
-                @this = me.Table<Info>().Where(s => s.ID == id).FirstOrDefault();
+                info = me.Table<Info>().Where(s => s.ID == id).FirstOrDefault();
             }
 
-            return @this;
+            return info;
         }
 
         public static IEnumerable<Info> GetInfosPorMuniTipoInfo(int muniId, sbyte tipoInfo)
@@ -659,22 +659,22 @@ namespace Misarex.DL
         {
             lock (locker)
             {
-                int temp = 0;
+                int res = 0;
                 if (txn)
                     me.BeginTransaction();
                 try
                 {
-                    var tmpInfo = GetItem<Info>(item.ID);
-                    if (tmpInfo != null)
+                    var stored = GetItem<Info>(item.ID);
+                    if (stored != null)
                     {
                         // With respetarLeido the read flag already stored on the device wins over
                         // the incoming value, so refreshed notices do not turn unread again.
                         if (respetarLeido)
-                            item.Leido = tmpInfo.Leido;
-                        temp = me.Update(item);
+                            item.Leido = stored.Leido;
+                        res = me.Update(item);
                     }
                     else
-                        temp = me.Insert(item);
+                        res = me.Insert(item);
                     if (txn)
                         me.Commit();
                 }
@@ -685,7 +685,7 @@ namespace Misarex.DL
                     throw; // rethrow original exception
                 }
 
-                return temp;
+                return res;
             }
         }
 

@@ -30,7 +30,7 @@ namespace Misarex.SAL
             try
             {
                 string sJsonReply = "";
-                string sOped_Id = Helpers.GetHost() + "/api/listado_incid/?format=json";
+                string url = Helpers.GetHost() + "/api/listado_incid/?format=json";
 
                 using (HttpClient httpClient = new HttpClient(new OkHttpNetworkHandler()))
                 using (var cancelationTokenSource = new CancellationTokenSource())
@@ -44,7 +44,7 @@ namespace Misarex.SAL
                     cancelationTokenSource.CancelAfter(timeout);
                     var oContent = new StringContent(new JsonObject() { { "email", email }, { "pass", pass } }.ToString(), Encoding.UTF8, "application/json");
 
-                    using (var response = await httpClient.PostAsync(sOped_Id, oContent, cancelationTokenSource.Token))
+                    using (var response = await httpClient.PostAsync(url, oContent, cancelationTokenSource.Token))
                     {
                         response.EnsureSuccessStatusCode();
 
@@ -131,14 +131,14 @@ namespace Misarex.SAL
             try
             {
                 string sJsonReply = "";
-                string sOped_Id = Helpers.GetHost() + "/api/recuperar_pass/?format=json";
+                string url = Helpers.GetHost() + "/api/recuperar_pass/?format=json";
                 var oContent = new StringContent(new JsonObject() { { "email", email } }.ToString(), Encoding.UTF8, "application/json");
 
                 using (HttpClient httpClient = new HttpClient(new OkHttpNetworkHandler()))
                 using (var cancelationTokenSource  = new CancellationTokenSource())
                 {
                     cancelationTokenSource.CancelAfter(timeout);
-                    using (var response = await httpClient.PostAsync(sOped_Id, oContent, cancelationTokenSource.Token))
+                    using (var response = await httpClient.PostAsync(url, oContent, cancelationTokenSource.Token))
                     {
                         response.EnsureSuccessStatusCode();
                         sJsonReply = await response.Content.ReadAsStringAsync();
@@ -231,7 +231,7 @@ namespace Misarex.SAL
             try
             {
                 string sJsonReply = "";
-                string sOper_Id = Helpers.GetHost() + "/api/chk_regid/?format=json";
+                string url = Helpers.GetHost() + "/api/chk_regid/?format=json";
 
 
                 using (HttpClient httpClient = new HttpClient(new OkHttpNetworkHandler()))
@@ -240,7 +240,7 @@ namespace Misarex.SAL
                     cancelationTokenSource.CancelAfter(10000);
 
                     var oContent = new StringContent(new JsonObject { { "regid", regid }, { "plat", plat } }.ToString(), Encoding.UTF8, "application/json");
-                    using (var response = await httpClient.PostAsync(sOper_Id, oContent, cancelationTokenSource.Token))
+                    using (var response = await httpClient.PostAsync(url, oContent, cancelationTokenSource.Token))
                     {
                         response.EnsureSuccessStatusCode();
                         sJsonReply = await response.Content.ReadAsStringAsync();
@@ -371,7 +371,7 @@ namespace Misarex.SAL
 
                 string sJsonReply = "";
                 Random random_device = new Random();
-                string sOper_Id = Helpers.GetHost() + "/api/oper_id/?format=json" + "&t1=" + random_device.Next().ToString();
+                string url = Helpers.GetHost() + "/api/oper_id/?format=json" + "&t1=" + random_device.Next().ToString();
 
                 using (HttpClient httpClient = new HttpClient(new OkHttpNetworkHandler()))
                 using (var cancelationTokenSource = new CancellationTokenSource())
@@ -399,27 +399,27 @@ namespace Misarex.SAL
                     var oContent = new StringContent(joMsg.ToString(), Encoding.UTF8, "application/json");
 
                     cancelationTokenSource.CancelAfter(timeout);
-                    using (var response = await httpClient.PostAsync(sOper_Id, oContent, cancelationTokenSource.Token))
+                    using (var response = await httpClient.PostAsync(url, oContent, cancelationTokenSource.Token))
                     {
                         response.EnsureSuccessStatusCode();
                         sJsonReply = await response.Content.ReadAsStringAsync();
                     }
                 }
 
-                var loreply = JsonValue.Parse(sJsonReply);
+                var joReply = JsonValue.Parse(sJsonReply);
                 // This reply uses the capitalised key "Result", unlike the lowercase "result" in
                 // the other calls here.
-                if (loreply.ContainsKey("Result") && (bool)loreply["Result"])
+                if (joReply.ContainsKey("Result") && (bool)joReply["Result"])
                 {
                     bResult = true;
                     AppLogManager.AddLog("ROS ok");
                     return bResult;
                 }
                 // A reply without "Result" is not logged here; the method simply returns false.
-                if (loreply.ContainsKey("Result") && (bool)loreply["Result"] == false)
+                if (joReply.ContainsKey("Result") && (bool)joReply["Result"] == false)
                 {
                     String adinfo = String.Empty;
-                    if (loreply.ContainsKey("AdInfo")) { adinfo = (string)loreply["AdInfo"]; }
+                    if (joReply.ContainsKey("AdInfo")) { adinfo = (string)joReply["AdInfo"]; }
                     AppLogManager.AddLog("ROS Error: servidor.example devolvio result=false " + adinfo);
                 }
 

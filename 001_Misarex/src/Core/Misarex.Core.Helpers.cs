@@ -245,18 +245,18 @@ namespace Misarex.Core
 				}
 
 				var jobj = await Task.Run(() => (JsonObject)JsonValue.Parse(content));
-				if ((((string)jobj["status"]).ToUpper() == "OK"))
+				if (((string)jobj["status"]).ToUpper() == "OK")
 				{
 					JsonArray res = (JsonArray)jobj["results"];
 					// Comprobar si está en España
-					if ((res == null || res.Count == 0))
+					if (res == null || res.Count == 0)
 					{
 						return 0;
 					}
 					// Components of all results are flattened together, so the country and postal
 					// code taken are the first found across every result.
 					JsonValue[] addressComp = res.SelectMany(x => (JsonArray)x["address_components"]).ToArray();
-					if ((addressComp == null))
+					if (addressComp == null)
 					{
 						return 0;
 					}
@@ -272,7 +272,7 @@ namespace Misarex.Core
 							break;
 						}
 					}
-					if ((country != "SPAIN"))
+					if (country != "SPAIN")
 					{
 						return 0;
 					}
@@ -335,16 +335,16 @@ namespace Misarex.Core
 					sw.Stop();
 				}
 				var jobj = await Task.Run(() => (JsonObject)JsonValue.Parse(content));
-				if ((((string)jobj["status"]).ToUpper() == "OK"))
+				if (((string)jobj["status"]).ToUpper() == "OK")
 				{
 					JsonArray res = (JsonArray)jobj["results"];
 					// Comprobar si está en España
-					if ((res == null || res.Count == 0))
+					if (res == null || res.Count == 0)
 					{
 						return string.Empty;
 					}
 					JsonValue[] addressComp = res.SelectMany(x => (JsonArray)x["address_components"]).ToArray();
-					if ((addressComp == null))
+					if (addressComp == null)
 					{
 						return string.Empty;
 					}
@@ -461,8 +461,7 @@ namespace Misarex.Core
 			double retNum;
 			// Invariant culture with NumberStyles.Any, so "1,000" and "1.5" both count as numbers
 			// regardless of device locale.
-			bool isNum = double.TryParse(Convert.ToString(Expression), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out retNum);
-			return isNum;
+			return double.TryParse(Convert.ToString(Expression), NumberStyles.Any, NumberFormatInfo.InvariantInfo, out retNum);
 		}
 
 		/// <summary>
@@ -575,10 +574,7 @@ namespace Misarex.Core
 				// leaves no sign.
 				CategoriasManager.DeleteCategoria(CategoriasManager.GetCategoria("es", 303));
 				foreach (Municipio m in MunicipiosManager.GetMunicipios())
-				{
-					int i = 0, j = 0;
-					UpdateManager.UpdateCatRecursive(m.ID, 3, out i, out j);
-				}
+					UpdateManager.UpdateCatRecursive(m.ID, 3, out _, out _);
 			}
 			catch
 			{

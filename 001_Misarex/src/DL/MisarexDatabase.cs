@@ -79,11 +79,9 @@ namespace Misarex.DL
         ******************************/
         public static IEnumerable<T> GetItems<T>() where T : class, IBusinessEntity, new()
         {
-            TableQuery<T> itemsQuery = null;
             lock (locker)
             {
-                itemsQuery = me.Table<T>();
-                return itemsQuery.Select(i => i).ToList();
+                return me.Table<T>().ToList();
             }
         }
 
@@ -264,8 +262,7 @@ namespace Misarex.DL
                         List<CodigoPostal> cpsRecibidos = item.CodigosPostales;
                         foreach (CodigoPostal cpRecibido in cpsRecibidos)
                         {
-                            int tmpCP = cpRecibido.CPostal;
-                            CodigoPostal cpExistente = cpsBd.FirstOrDefault(x => x.CPostal == tmpCP);
+                            CodigoPostal cpExistente = cpsBd.FirstOrDefault(x => x.CPostal == cpRecibido.CPostal);
                             if (cpExistente == null)
                             {
                                 cpRecibido.MunicipioID = item.ID;
@@ -289,8 +286,7 @@ namespace Misarex.DL
                         // are deleted. An empty received list therefore removes all of them.
                         foreach (CodigoPostal cpExistente in cpsBd.Where(x => x.MunicipioID == item.ID))
                         {
-                            int tmpCP = cpExistente.CPostal;
-                            if (cpsRecibidos.All(x => x.CPostal != tmpCP))
+                            if (cpsRecibidos.All(x => x.CPostal != cpExistente.CPostal))
                             {
                                 me.Delete(cpExistente);
                             }
@@ -401,9 +397,7 @@ namespace Misarex.DL
         {
             lock (locker)
             {
-                var items = me.Table<Info>().Where(i => (i.MunicipioID == muniId) && (i.TipoInfo == tipoInfo)).ToList();
-
-                return items;
+                return me.Table<Info>().Where(i => (i.MunicipioID == muniId) && (i.TipoInfo == tipoInfo)).ToList();
             }
         }
 
@@ -436,9 +430,7 @@ namespace Misarex.DL
                         "  ORDER BY Fecha DESC)";
                 // The arguments follow the order of the ? marks: muniId, muniId, notif. Take(20)
                 // applies to the combined list, so the single 106 row comes first.
-                IEnumerable<Info> items = me.Query<Info>(queryI, muniId, muniId, notif).Take(20);
-
-                return items;
+                return me.Query<Info>(queryI, muniId, muniId, notif).Take(20);
             }
         }
 
@@ -448,9 +440,7 @@ namespace Misarex.DL
             {
                 var queryI = "SELECT Info.* FROM Info WHERE Info.MunicipioID = ? " +
                     "AND Info.ID IN (SELECT InfoID FROM Favorite) ORDER BY Info.Fecha";
-                IEnumerable<Info> items = me.Query<Info>(queryI, muniId);
-
-                return items;
+                return me.Query<Info>(queryI, muniId);
             }
         }
 
@@ -458,8 +448,7 @@ namespace Misarex.DL
         {
             lock (locker)
             {
-                var items = me.Table<Info>().Where(i => (i.MunicipioID == muniId) && (i.CategoriaID == catId)).ToList();
-                return items;
+                return me.Table<Info>().Where(i => (i.MunicipioID == muniId) && (i.CategoriaID == catId)).ToList();
             }
         }
 
@@ -556,9 +545,7 @@ namespace Misarex.DL
             {
                 // SubcategoriaID here holds the ID of the associated notice, not a subscription
                 // code.
-                var items = me.Table<Info>().Where(i => (i.MunicipioID == muniId) && (i.SubcategoriaID == infoId)).OrderByDescending(x => x.Fecha).ToList();
-
-                return items;
+                return me.Table<Info>().Where(i => (i.MunicipioID == muniId) && (i.SubcategoriaID == infoId)).OrderByDescending(x => x.Fecha).ToList();
             }
         }
 
@@ -576,9 +563,7 @@ namespace Misarex.DL
                         " AND Info.Fecha <= ? " +
                         " ORDER BY Info.Fecha DESC";
                 // TipoInfo 5 is passed. The query returns at most the 20 newest notices.
-                IEnumerable<Info> items = me.Query<Info>(queryI, muniId, 5, hoy).Take(20);
-
-                return items;
+                return me.Query<Info>(queryI, muniId, 5, hoy).Take(20);
             }
         }
 
@@ -586,8 +571,7 @@ namespace Misarex.DL
         {
             lock (locker)
             {
-                var items = me.Table<Info>().Where(i => i.MunicipioID == muniID).ToList();
-                return items;
+                return me.Table<Info>().Where(i => i.MunicipioID == muniID).ToList();
             }
         }
 

@@ -110,7 +110,7 @@ namespace Misarex.SAL
             }
             catch (Exception ex)
             {
-                Misarex.BL.Managers.AppLogManager.AddLog("GetServerData exception " + ex.Message + "\n" + ex.StackTrace);
+                AppLogManager.AddLog("GetServerData exception " + ex.Message + "\n" + ex.StackTrace);
             }
             return null;
         }
@@ -209,7 +209,7 @@ namespace Misarex.SAL
             }
             catch (Exception ex)
             {
-                Misarex.BL.Managers.AppLogManager.AddLog("DeserializeServerData exception " + ex.Message + "\n" + ex.StackTrace);
+                AppLogManager.AddLog("DeserializeServerData exception " + ex.Message + "\n" + ex.StackTrace);
             }
 
             return serverData;
@@ -259,7 +259,7 @@ namespace Misarex.SAL
             }
             catch (Exception ex)
             {
-                Misarex.BL.Managers.AppLogManager.AddLog("DeserializeMunicipio exception " + ex.Message + "\n" + ex.StackTrace);
+                AppLogManager.AddLog("DeserializeMunicipio exception " + ex.Message + "\n" + ex.StackTrace);
                 municipio = null;
             }
 
@@ -306,11 +306,11 @@ namespace Misarex.SAL
                 info.Precio = j.ContainsKey("pre") ? (double)j["pre"] : ((double)-1);
                 info.DificultadRuta = j.ContainsKey("difr") ? (sbyte)j["difr"] : ((sbyte)0);
                 info.TipoRuta = j.ContainsKey("tipr") ? (sbyte)j["tipr"] : ((sbyte)0);
-                info.DuracionRuta = j.ContainsKey("durr") ? (int)j["durr"] : (int)0;
+                info.DuracionRuta = j.ContainsKey("durr") ? (int)j["durr"] : 0;
             }
             catch (Exception ex)
             {
-                Misarex.BL.Managers.AppLogManager.AddLog("DeserializeInfo exception " + ex.Message + "\n" + ex.StackTrace);
+                AppLogManager.AddLog("DeserializeInfo exception " + ex.Message + "\n" + ex.StackTrace);
                 info = null;
             }
 

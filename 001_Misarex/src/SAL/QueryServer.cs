@@ -90,7 +90,7 @@ namespace Misarex.SAL
                                     // Every field is cast without checking for its key, so one
                                     // malformed item makes the whole call fail through the catch
                                     // block and discards the items already added.
-                                    BL.Incidencia oIncidencia = new Incidencia()
+                                    Incidencia oIncidencia = new Incidencia()
                                     {
                                         municipio = (string)oReply["municipio"],
                                         titulo = (string)oReply["titulo"],
@@ -385,7 +385,7 @@ namespace Misarex.SAL
                     // munis and configs are filled in the same loop, so index i in configs holds
                     // the notification preference for the town at index i in munis; both arrays
                     // must stay the same length and in the same order.
-                    foreach (BL.Municipio oMunicipio in MunicipiosManager.GetMunicipios())
+                    foreach (Municipio oMunicipio in MunicipiosManager.GetMunicipios())
                     {
                         munis.Add(new JsonPrimitive(oMunicipio.ID));
                         configs.Add(Helpers.GetPrefNotif(oMunicipio.ID));

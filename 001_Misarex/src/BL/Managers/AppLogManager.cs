@@ -19,12 +19,11 @@ public static class AppLogManager
 
     public static void AddLog(string texto)
     {
-        // Whole hours only; a +5:30 offset is stored as 5.
-        int TimeDiff = DateTimeOffset.Now.Offset.Hours;
         MisarexDatabase.SaveItem(new AppLog() 
         { 
             FechaHoraUtc = DateTime.UtcNow, 
-            Offset = TimeDiff, 
+            // Whole hours only; a +5:30 offset is stored as 5.
+            Offset = DateTimeOffset.Now.Offset.Hours, 
             Texto = texto 
         });
     }

@@ -16,9 +16,7 @@ public static class CategoriasManager
 
     public static CategoriaInfo GetCategoriaInfo(string lng, int id, int muniID)
     {
-        // Cast requires the data layer to return a CategoriaInfo instance, else it throws
-        // InvalidCastException.
-        return (CategoriaInfo)DataManager.GetCategoriaInfo(lng, id, muniID);
+        return DataManager.GetCategoriaInfo(lng, id, muniID);
     }
 
     public static IList<Categoria> GetListaCategoriasPorCategoriaPadre(string lng, int padreID2)

@@ -14,8 +14,7 @@ public static class MuniCatsManager
     /// </summary>
     public static void UpdateMuniCat(Info info)
     {
-        int infoCount, unreadCount;
-        UpdateManager.UpdateCatRecursive(info.MunicipioID, info.TipoInfo, out infoCount, out unreadCount);
+        UpdateManager.UpdateCatRecursive(info.MunicipioID, info.TipoInfo, out _, out _);
     }
 
     /// <summary>

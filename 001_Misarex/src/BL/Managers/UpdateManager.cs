@@ -155,10 +155,7 @@ public static class UpdateManager
         foreach (Municipio muni in MunicipiosManager.GetMunicipios())
         {
             foreach (Categoria root in roots)
-            {
-                int infoCount, unreadCount;
-                UpdateCatRecursive(muni.ID, root.ID2, out infoCount, out unreadCount);
-            }
+                UpdateCatRecursive(muni.ID, root.ID2, out _, out _);
         }
 
         foreach (int muniId in munis.Select(x => x.ID).Union(sd.Municipios.Select(x => x.ID)))

@@ -39,7 +39,7 @@ namespace Misarex.Core
 		/// <returns><c>true</c>, if perfil incid was completoed, <c>false</c> otherwise.</returns>
 		public static bool PerfilIncidCompleto()
 		{
-			string perfil = ParametrosManager.GetParametroValue("PerfilIncid9", "");
+			string perfil = ParametrosManager.GetParametroValue(Constants.PerfilIncid, "");
 			string nombre = GetParamValueFromURL(perfil, "nombre");
 			string correo = GetParamValueFromURL(perfil, "email");
 			string password = GetParamValueFromURL(perfil, "password");
@@ -503,7 +503,7 @@ namespace Misarex.Core
 		public static DateTime ParseLastUpd(string lastUpd, DateTime defDate)
 		{
 			// Si la fecha es 0 o no es numérico se devuelve la fecha que tenga instalada la APP para no descargar nada
-			if (lastUpd == "00010101000000" || lastUpd.Length != 14 || !Misarex.Core.Helpers.IsNumeric(lastUpd))
+			if (lastUpd == Constants.PARAM_LAST_UPDATED_DEF_VALUE || lastUpd.Length != 14 || !IsNumeric(lastUpd))
 				return defDate;
 			// Expects "yyyyMMddHHmmss"; years of 2000 or earlier fall back to defDate. Example:
 			// "20230415083000" becomes 2023-04-15 08:30:00.
@@ -527,7 +527,7 @@ namespace Misarex.Core
 		{
 			// Preferences are "#"-separated ids with no outer "#"; the default enables the listed
 			// negative ids.
-			string preferencias = ParametrosManager.GetParametroValue("pref_notif_" + muniID.ToString(), "-1#-2#-3#-4#-5#-8");
+			string preferencias = ParametrosManager.GetParametroValue("pref_notif_" + muniID.ToString(), Constants.PrefDefValueNotifyMunis);
 			if (preferencias.Contains("##"))
 				preferencias = ArreglarPrefNotif(preferencias);
 			return preferencias;
@@ -572,9 +572,9 @@ namespace Misarex.Core
 			{
 				// Errors from the deletion and recount are swallowed on purpose, so a partial run
 				// leaves no sign.
-				CategoriasManager.DeleteCategoria(CategoriasManager.GetCategoria("es", 303));
+				CategoriasManager.DeleteCategoria(CategoriasManager.GetCategoria(Constants.CurLang, 303));
 				foreach (Municipio m in MunicipiosManager.GetMunicipios())
-					UpdateManager.UpdateCatRecursive(m.ID, 3, out _, out _);
+					UpdateManager.UpdateCatRecursive(m.ID, Constants.IdCatContactos, out _, out _);
 			}
 			catch
 			{
@@ -633,23 +633,23 @@ namespace Misarex.Core
 			bool cuenta = true;
 			switch (info.TipoInfo)
 			{
-				case 3:
+				case Constants.IdCatContactos:
 					// Eventos no cuentan
 					cuenta = false;
 					break;
-				case 1:
+				case Constants.IdCatMisarex:
 					// Guía. Eventos del tiempo no cuentan
-					if (info.CategoriaID == 106)
+					if (info.CategoriaID == Constants.IdCatBandoFarmacias)
 						cuenta = false;
 					// Feria y Fiestas. Si la info básica no tiene el filtro activo, al tener una subcategoría que si que lo tiene, no hay que activarse
 					// Porque el padre es superior a lo que puede contar solo la subcategoría
-					if ((info.CategoriaID == 104 || info.CategoriaID == 105) && (info.SubcategoriaID > 0 && !notif.Contains("#" + info.SubcategoriaID.ToString() + "#")))
+					if ((info.CategoriaID == Constants.IdCatBandoAsociacion || info.CategoriaID == Constants.IdCatBandoComercio) && (info.SubcategoriaID > 0 && !notif.Contains("#" + info.SubcategoriaID.ToString() + "#")))
 						cuenta = false;
 					break;
-				case 2:
+				case Constants.IdCatAgenda:
 					// Agenda. Si la info básica no tiene el filtro activo, al tener una subcategoría que si que lo tiene, no hay que activarse
 					// Porque el padre es superior a lo que puede contar solo la subcategoría
-					if ((info.CategoriaID == 203 || info.CategoriaID == 206) && (info.SubcategoriaID > 0 && !notif.Contains("#" + info.SubcategoriaID.ToString() + "#")))
+					if ((info.CategoriaID == Constants.IdCatAgendaAsociaciones || info.CategoriaID == Constants.IdCatAgendaComercios) && (info.SubcategoriaID > 0 && !notif.Contains("#" + info.SubcategoriaID.ToString() + "#")))
 						cuenta = false;
 					break;
 			}

@@ -412,15 +412,15 @@ namespace Misarex.DL
                 var queryI =
                     "SELECT * FROM (SELECT Info.* FROM Info WHERE Info.MunicipioID = ? " +
                         "and Info.TipoInfo = 1" +
-                        " AND Info.CategoriaID = " + 106.ToString() +
+                        " AND Info.CategoriaID = " + Constants.IdCatBandoFarmacias.ToString() +
                         " ORDER BY Fecha DESC LIMIT 1) " +
                    "UNION ALL " +
                     "SELECT * FROM (SELECT Info.* FROM Info WHERE Info.MunicipioID = ? " +
                         "AND Info.TipoInfo = 1" +
-                        " AND Info.CategoriaID <> " + 106.ToString() +
-                        " AND ((Info.CategoriaID <> " + 104.ToString() + " AND Info.CategoriaID <> " + 105.ToString() +
+                        " AND Info.CategoriaID <> " + Constants.IdCatBandoFarmacias.ToString() +
+                        " AND ((Info.CategoriaID <> " + Constants.IdCatBandoAsociacion.ToString() + " AND Info.CategoriaID <> " + Constants.IdCatBandoComercio.ToString() +
                         ") OR " +
-                        " ((Info.CategoriaID = " + 104.ToString() + " OR Info.CategoriaID = " + 105.ToString() + ")" +
+                        " ((Info.CategoriaID = " + Constants.IdCatBandoAsociacion.ToString() + " OR Info.CategoriaID = " + Constants.IdCatBandoComercio.ToString() + ")" +
                         " AND " +
                         " Info.SubcategoriaID > 0" +
                         " AND " +
@@ -428,9 +428,9 @@ namespace Misarex.DL
                         ")" +
                         ")" +
                         "  ORDER BY Fecha DESC)";
-                // The arguments follow the order of the ? marks: muniId, muniId, notif. Take(20)
+                // The arguments follow the order of the ? marks: muniId, muniId, notif. The Take
                 // applies to the combined list, so the single 106 row comes first.
-                return me.Query<Info>(queryI, muniId, muniId, notif).Take(20);
+                return me.Query<Info>(queryI, muniId, muniId, notif).Take(Constants.NUM_TO_MOSTRAR);
             }
         }
 
@@ -470,8 +470,8 @@ namespace Misarex.DL
                             " AND Info.FechaEventoFin >= DATE('now') " +
                     ")" +
                     " ORDER BY FechaSort ";
-                // TipoInfo 2 is passed for both branches.
-                IEnumerable<Info> preItems = me.Query<Info>(query, muniId, 2, muniId, 2);
+                // The agenda's TipoInfo is passed for both branches.
+                IEnumerable<Info> preItems = me.Query<Info>(query, muniId, Constants.IdCatAgenda, muniId, Constants.IdCatAgenda);
 
                 // UNION only removes rows that are identical including FechaSort. GroupBy on ID
                 // keeps the first, earliest-sorted copy, so each event appears once.
@@ -485,9 +485,9 @@ namespace Misarex.DL
                                          // subcategory is in notif. A subcategory of 0 or less
                                          // always hides them, and all other categories always
                                          // pass.
-                                         if (i.CategoriaID == 203 || i.CategoriaID == 206)
+                                         if (i.CategoriaID == Constants.IdCatAgendaAsociaciones || i.CategoriaID == Constants.IdCatAgendaComercios)
                                          {
-                                             if ((i.CategoriaID == 203 || i.CategoriaID == 206) && i.SubcategoriaID > 0)
+                                             if ((i.CategoriaID == Constants.IdCatAgendaAsociaciones || i.CategoriaID == Constants.IdCatAgendaComercios) && i.SubcategoriaID > 0)
                                                  return notif.Contains("#" + i.SubcategoriaID.ToString() + "#");
                                              else
                                                  return false;
@@ -496,7 +496,7 @@ namespace Misarex.DL
                                              return true;
                                      }
                      )
-                     .Take(20);
+                     .Take(Constants.NUM_TO_MOSTRAR);
 
                 return items;
             }
@@ -514,7 +514,7 @@ namespace Misarex.DL
                         " AND FechaEvento < DATE('now') " +
                         " ORDER BY FechaEvento DESC ";
 
-                IEnumerable<Info> preItems = me.Query<Info>(query, muniId, 2);
+                IEnumerable<Info> preItems = me.Query<Info>(query, muniId, Constants.IdCatAgenda);
 
                 IEnumerable<Info> items =
                      preItems
@@ -523,9 +523,9 @@ namespace Misarex.DL
                                      {
                                          // This uses the same subscription rule as the upcoming
                                          // agenda.
-                                         if (i.CategoriaID == 203 || i.CategoriaID == 206)
+                                         if (i.CategoriaID == Constants.IdCatAgendaAsociaciones || i.CategoriaID == Constants.IdCatAgendaComercios)
                                          {
-                                             if ((i.CategoriaID == 203 || i.CategoriaID == 206) && i.SubcategoriaID > 0)
+                                             if ((i.CategoriaID == Constants.IdCatAgendaAsociaciones || i.CategoriaID == Constants.IdCatAgendaComercios) && i.SubcategoriaID > 0)
                                                  return notif.Contains("#" + i.SubcategoriaID.ToString() + "#");
                                              else
                                                  return false;
@@ -562,8 +562,8 @@ namespace Misarex.DL
                         "AND Info.TipoInfo = ?" +
                         " AND Info.Fecha <= ? " +
                         " ORDER BY Info.Fecha DESC";
-                // TipoInfo 5 is passed. The query returns at most the 20 newest notices.
-                return me.Query<Info>(queryI, muniId, 5, hoy).Take(20);
+                // The news' TipoInfo is passed. The query returns at most the 20 newest notices.
+                return me.Query<Info>(queryI, muniId, Constants.IdCatNoticias, hoy).Take(Constants.NUM_TO_MOSTRAR);
             }
         }
 

@@ -122,8 +122,8 @@ namespace Misarex.SAL
         {
             // The reachability check runs before any request is built, so an unreachable host
             // returns "PingFailed" without a full timeout wait.
-            if (!await Ping(5000))
-                return new QueryResult { Success = false, Msg = "PingFailed" };
+            if (!await Ping(Constants.TimeoutPing))
+                return new QueryResult { Success = false, Msg = Constants.PING_FAILED };
 
             var result = new QueryResult();
             result.Success = false;
@@ -173,8 +173,8 @@ namespace Misarex.SAL
         /// </summary>
         public static async Task<QueryResult> SendCommand(string cmd, MultipartFormDataContent form, int timeout)
         {
-            if (!await Ping(5000))
-                return new QueryResult { Success = false, Msg = "PingFailed" };
+            if (!await Ping(Constants.TimeoutPing))
+                return new QueryResult { Success = false, Msg = Constants.PING_FAILED };
 
             try
             {
@@ -213,7 +213,7 @@ namespace Misarex.SAL
                 {
                     var result = new QueryResult();
                     result.Success = false;
-                    result.Msg = "Timeout";
+                    result.Msg = Constants.TIMEOUT;
                     return result;
                 }
             }
@@ -226,7 +226,7 @@ namespace Misarex.SAL
         /// </summary>
         public static async Task<string> ChkRegidOnServer(string regid, int plat)
         {
-            if (!await Ping(5000))
+            if (!await Ping(Constants.TimeoutPing))
                 return "Error Conexión";
             try
             {
@@ -237,7 +237,7 @@ namespace Misarex.SAL
                 using (HttpClient httpClient = new HttpClient(new OkHttpNetworkHandler()))
                 using (var cancelationTokenSource = new CancellationTokenSource())
                 {
-                    cancelationTokenSource.CancelAfter(10000);
+                    cancelationTokenSource.CancelAfter(Constants.TimeoutOnline);
 
                     var oContent = new StringContent(new JsonObject { { "regid", regid }, { "plat", plat } }.ToString(), Encoding.UTF8, "application/json");
                     using (var response = await httpClient.PostAsync(url, oContent, cancelationTokenSource.Token))

@@ -70,7 +70,7 @@ public static class ParametrosManager
     /// </summary>
     public static string GetParametro_LastUpdated(int muni)
     {
-        return FixLengthLastUpd(GetParametroValue("lastUpd_" + muni.ToString(), "00010101000000"));
+        return FixLengthLastUpd(GetParametroValue("lastUpd_" + muni.ToString(), Constants.PARAM_LAST_UPDATED_DEF_VALUE));
     }
     public static void UpdateParametro_LastUpdated(int muni)
     {
@@ -80,11 +80,11 @@ public static class ParametrosManager
 
     public static string GetParametro_LastMuni(string defValue)
     {
-        return GetParametroValue("LastMuni", defValue);
+        return GetParametroValue(Constants.PARAM_LAST_MUNI, defValue);
     }
     public static void UpdateParametro_LastMuni(string valor)
     {
-        UpdateParametro("LastMuni", valor);
+        UpdateParametro(Constants.PARAM_LAST_MUNI, valor);
     }
 
     
@@ -93,11 +93,11 @@ public static class ParametrosManager
     /// </summary>
     public static string GetParametro_AndroidUpdOnBoot()
     {
-        return GetParametroValue("AndroidUpdOnBoot", "0");
+        return GetParametroValue(Constants.PARAM_ANDROID_UPD_ON_BOOT, Constants.PARAM_ANDROID_UPD_ON_BOOT_DEF_VALUE);
     }
     public static void UpdateParametro_AndroidUpdOnBoot(string valor)
     {
-        UpdateParametro("AndroidUpdOnBoot", valor);
+        UpdateParametro(Constants.PARAM_ANDROID_UPD_ON_BOOT, valor);
     }
 
     public static void DeleteParametro(string clave)

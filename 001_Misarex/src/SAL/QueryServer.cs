@@ -52,7 +52,7 @@ namespace Misarex.SAL
                         {
 
                             // The body is decoded according to the Content-Encoding header,
-                            // compared case-insensitively, because line 38 asks for gzip or
+                            // compared case-insensitively, because the request asks for gzip or
                             // deflate; gzip is checked first, and an absent or unknown encoding is
                             // read as plain text.
                             if (response.Content.Headers.ContentEncoding.Select(x => x.ToLower()).Contains("gzip"))

@@ -39,9 +39,7 @@ namespace Misarex.Droid.AL
 			// Now we will load the image and have BitmapFactory resize it for us.
 			options.InSampleSize = inSampleSize;
 			options.InJustDecodeBounds = false;
-			Bitmap resizedBitmap = BitmapFactory.DecodeFile(fileName, options);
-
-			return resizedBitmap;
+			return BitmapFactory.DecodeFile(fileName, options);
 		}
 
 		/// <summary>

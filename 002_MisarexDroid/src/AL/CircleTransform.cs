@@ -29,7 +29,7 @@ namespace Misarex.Droid.AL
 			{
 				source.Recycle();
 			}
-			var width = Helpers.dpToPx((float)dpWidth);
+			var width = Helpers.dpToPx(dpWidth);
 			var output = Bitmap.CreateBitmap(width, width, squaredSource.GetConfig());
 			
 			var canvas = new Canvas(output);

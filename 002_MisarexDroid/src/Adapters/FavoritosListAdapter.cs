@@ -48,8 +48,6 @@ namespace Misarex.Droid.Adapters
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
 
-			Info info = this.Infos [position];
-
 			View view = convertView;
 			if (view == null) { // no view to re-use, create new
 				view = context.LayoutInflater.Inflate (Resource.Layout.FavoritosListItem, null);

@@ -86,7 +86,7 @@ namespace Misarex.Droid.Adapters
 						}
 					case Resource.Layout.list_item_images_asoc: 
 						{
-							infos = GetGenericFilteredNotifInfoList (10);
+							infos = GetGenericFilteredNotifInfoList (Constants.iTipoInfoAsociaciones);
 							// ToList materialises the lazy query once for the read marking; infos
 							// itself stays lazy and is enumerated again on every Count and
 							// ElementAt call.
@@ -110,7 +110,7 @@ namespace Misarex.Droid.Adapters
 						}
 					case Resource.Layout.list_item_images_comercios: 
 						{
-							infos = GetGenericFilteredNotifInfoList (4);
+							infos = GetGenericFilteredNotifInfoList (Constants.iTipoInfoComercio);
 							Helpers.PlanificarSetLeido (infos.ToList (), context);
 							break;
 						}
@@ -212,7 +212,7 @@ namespace Misarex.Droid.Adapters
 				{
 					// La cat de nivel 1 tiene info          
 					var lstInfos = InfoManager.GetInfosPorMuniCat(muniID, catID);
-					infos.AddRange (lstInfos.Select(x => new InfoMini(x.ID, x.MunicipioID, 0, x.Titulo, x.icoCatID, (int)x.NumImages, (int)x.VGallery)).OrderBy(x => x.titulo)); 
+					infos.AddRange (lstInfos.Select(x => new InfoMini(x.ID, x.MunicipioID, 0, x.Titulo, x.icoCatID, x.NumImages, x.VGallery)).OrderBy(x => x.titulo)); 
 				}
 				return infos;
 			}
@@ -234,7 +234,7 @@ namespace Misarex.Droid.Adapters
 					if (lstInfos.Count == 1)
 					{
 						var i = lstInfos [0];
-						infos.Add(new InfoMini(i.ID, i.MunicipioID, 0, i.Titulo, i.icoCatID, (int)i.NumImages, (int)i.VGallery));
+						infos.Add(new InfoMini(i.ID, i.MunicipioID, 0, i.Titulo, i.icoCatID, i.NumImages, i.VGallery));
 					}
 					else if (cat.Nombre.ToLower() == "otros" || cat.Nombre.ToLower() == "otras")
 					{
@@ -311,15 +311,15 @@ namespace Misarex.Droid.Adapters
 			if (tipo1 == 0)
 			{
 				// Materialised once so the split into unread and read works on the same snapshot.
-				var l1 = MisarexDatabase.GetInfoAgendaPorMuni(muniID, notif).Select (x => new InfoMini(x)).ToList();
-				var l2 = l1.Where (x => x.Leido == false).ToList();
-				var l3 = l1.Where (x => x.Leido == true);
+				var agenda = MisarexDatabase.GetInfoAgendaPorMuni(muniID, notif).Select (x => new InfoMini(x)).ToList();
+				var noLeidos = agenda.Where (x => x.Leido == false).ToList();
+				var leidos = agenda.Where (x => x.Leido);
 				// Only the unread items are marked, and this happens before the list is returned,
 				// so items already read keep their order.
-				Helpers.PlanificarSetLeido (l2, context);
-				// Union drops duplicates by equality. Because l2 and l3 are disjoint on Leido, the
+				Helpers.PlanificarSetLeido (noLeidos, context);
+				// Union drops duplicates by equality. Because noLeidos and leidos are disjoint on Leido, the
 				// effect here is to concatenate unread items before read ones.
-				return l2.Union (l3);
+				return noLeidos.Union (leidos);
 			}
 			else
 				return MisarexDatabase.GetInfoAgendaOldPorMuni(muniID, notif).Select (x => new InfoMini(x)).ToList();
@@ -520,7 +520,7 @@ namespace Misarex.Droid.Adapters
 									// id4=1 asks for the owning association's image. It is fetched
 									// only when the event has no image of its own, so the image
 									// request below cannot overwrite it.
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iAsoc.ID + "&id4=1&v=" + iAsoc.VGallery + "&mw=" + (int)Helpers.dpToPx(100);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iAsoc.ID + "&id4=1&v=" + iAsoc.VGallery + "&mw=" + Helpers.dpToPx(100);
 									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}
@@ -553,7 +553,7 @@ namespace Misarex.Droid.Adapters
 								// Como con infoMini no cargamos la imagen, si no la tiene y deberia tenerla, la bajamos.
 								if (string.IsNullOrEmpty (info.imagen) && iCom.NumImages > 0)
 								{
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + (int)Helpers.dpToPx(100);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + Helpers.dpToPx(100);
 									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}
@@ -572,7 +572,7 @@ namespace Misarex.Droid.Adapters
 			// The event's own image takes precedence over the category icon set above.
 			if (string.IsNullOrEmpty (info.imagen) == false)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(100);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(100);
 				Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 			}
 		}
@@ -595,7 +595,7 @@ namespace Misarex.Droid.Adapters
 			// Imagen
 			if (info.numImages > 0)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(60) + "&mh=" + (int)Helpers.dpToPx(60);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
 				Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(60), Helpers.dpToPx(60)).CenterInside().Into(ivImage);
 			}
 
@@ -759,7 +759,7 @@ namespace Misarex.Droid.Adapters
 								// Como con infoMini no cargamos la imagen, si no la tiene y deberia tenerla, la bajamos.
 								if (string.IsNullOrEmpty (info.imagen) && iAsoc.NumImages > 0)
 								{
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iAsoc.ID + "&id4=1&v=" + iAsoc.VGallery + "&mw=" + (int)Helpers.dpToPx(100);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iAsoc.ID + "&id4=1&v=" + iAsoc.VGallery + "&mw=" + Helpers.dpToPx(100);
 									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}
@@ -780,7 +780,7 @@ namespace Misarex.Droid.Adapters
 								// Como con infoMini no cargamos la imagen, si no la tiene y deberia tenerla, la bajamos.
 								if (string.IsNullOrEmpty (info.imagen) && iCom.NumImages > 0)
 								{
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + (int)Helpers.dpToPx(100);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + Helpers.dpToPx(100);
 									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}
@@ -803,7 +803,7 @@ namespace Misarex.Droid.Adapters
 								// Como con infoMini no cargamos la imagen, si no la tiene y deberia tenerla, la bajamos.
 								if (string.IsNullOrEmpty (info.imagen) && iAsoc.NumImages > 0)
 								{
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iAsoc.ID + "&id4=1&v=" + iAsoc.VGallery + "&mw=" + (int)Helpers.dpToPx(100);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iAsoc.ID + "&id4=1&v=" + iAsoc.VGallery + "&mw=" + Helpers.dpToPx(100);
 									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}
@@ -824,7 +824,7 @@ namespace Misarex.Droid.Adapters
 								// Como con infoMini no cargamos la imagen, si no la tiene y deberia tenerla, la bajamos.
 								if (string.IsNullOrEmpty (info.imagen) && iCom.NumImages > 0)
 								{
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + (int)Helpers.dpToPx(100);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + Helpers.dpToPx(100);
 									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}
@@ -836,7 +836,7 @@ namespace Misarex.Droid.Adapters
 
 			if (string.IsNullOrEmpty (info.imagen) == false)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(100);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(100);
 				Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 			}
 		}
@@ -900,15 +900,15 @@ namespace Misarex.Droid.Adapters
 						string tituloAsoc = "Bando de Asociación";
 						if (info.idSubCat > 0)
 						{
-							var iEvent = InfoManager.GetInfo (info.idSubCat);
-							if (iEvent != null)
+							var iCom = InfoManager.GetInfo (info.idSubCat);
+							if (iCom != null)
 							{
-								tituloAsoc = iEvent.Titulo;
+								tituloAsoc = iCom.Titulo;
 								// Como con infoMini no cargamos la imagen, si no la tiene y deberia tenerla, la bajamos.
-								if (string.IsNullOrEmpty (info.imagen) && iEvent.NumImages > 0)
+								if (string.IsNullOrEmpty (info.imagen) && iCom.NumImages > 0)
 								{
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iEvent.ID + "&id4=1&v=" + iEvent.VGallery + "&mw=" + (int)Helpers.dpToPx(100);
-									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + Helpers.dpToPx(100);
+									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}
 						}
@@ -921,14 +921,14 @@ namespace Misarex.Droid.Adapters
 						string tituloOferta = "Oferta Comercio";
 						if (info.idSubCat > 0)
 						{
-							var iEvent = InfoManager.GetInfo (info.idSubCat);
-							if (iEvent != null)
+							var iCom = InfoManager.GetInfo (info.idSubCat);
+							if (iCom != null)
 							{
-								tituloOferta = iEvent.Titulo;
+								tituloOferta = iCom.Titulo;
 								// Como con infoMini no cargamos la imagen, si no la tiene y deberia tenerla, la bajamos.
-								if (string.IsNullOrEmpty (info.imagen) && iEvent.NumImages > 0)
+								if (string.IsNullOrEmpty (info.imagen) && iCom.NumImages > 0)
 								{
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iEvent.ID + "&id4=1&v=" + iEvent.VGallery + "&mw=" + (int)Helpers.dpToPx(100);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + Helpers.dpToPx(100);
 									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}
@@ -950,7 +950,7 @@ namespace Misarex.Droid.Adapters
 				// Imagen
 				if (string.IsNullOrEmpty (info.imagen) == false)
 				{
-					string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(100);
+					string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(100);
 					Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 				}
 			}
@@ -971,7 +971,7 @@ namespace Misarex.Droid.Adapters
 			// Imagen
 			if (info.numImages > 0)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(60);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(60);
 				Picasso.With (context).Load (uri).Resize (Helpers.dpToPx (60), Helpers.dpToPx (60)).CenterInside ().Into (ivImage);
 			}
 
@@ -1063,7 +1063,7 @@ namespace Misarex.Droid.Adapters
 			// Imagen
 			if (info.numImages > 0)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(100);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(100);
 				Picasso.With (context).Load (uri).Resize (Helpers.dpToPx (100), Helpers.dpToPx (100)).CenterCrop ().Into (ivImage);
 			}
 
@@ -1097,7 +1097,7 @@ namespace Misarex.Droid.Adapters
 			ivImage.SetScaleType(ImageView.ScaleType.CenterInside);
 			if (string.IsNullOrEmpty (info.imagen) == false)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(100);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(100);
 				Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivImage);
 			}
 
@@ -1124,7 +1124,7 @@ namespace Misarex.Droid.Adapters
 			ivImage.SetScaleType(ImageView.ScaleType.CenterInside);
 			if (string.IsNullOrEmpty (info.imagen) == false)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(100) + "&mh=" + (int)Helpers.dpToPx(100);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(100) + "&mh=" + Helpers.dpToPx(100);
 				Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(60), Helpers.dpToPx(60)).CenterInside().Into(ivImage);
 			}
 
@@ -1149,14 +1149,14 @@ namespace Misarex.Droid.Adapters
 			etTieneNuevo.Visibility = info.Leido ? ViewStates.Gone : ViewStates.Visible;
 
 			// Tipo y dificultad
-			var cat2 = CategoriasManager.GetCategoria (lng, info.idCat);
-			if (cat2 != null)
-				tTipo.SetText ("Tipo: " + cat2.Nombre, TextView.BufferType.Normal);
+			var catTipo = CategoriasManager.GetCategoria (lng, info.idCat);
+			if (catTipo != null)
+				tTipo.SetText ("Tipo: " + catTipo.Nombre, TextView.BufferType.Normal);
 			else
 				tTipo.SetText ("", TextView.BufferType.Normal);
-			var cat3 = CategoriasManager.GetCategoria (lng, info.idSubCat);
-			if (cat3 != null)
-				tDificultad.SetText ("Dificultad: " + cat3.Nombre, TextView.BufferType.Normal);
+			var catDificultad = CategoriasManager.GetCategoria (lng, info.idSubCat);
+			if (catDificultad != null)
+				tDificultad.SetText ("Dificultad: " + catDificultad.Nombre, TextView.BufferType.Normal);
 			else
 				tDificultad.SetText ("", TextView.BufferType.Normal);
 
@@ -1167,11 +1167,10 @@ namespace Misarex.Droid.Adapters
 			// Imagen
 			if (info.numImages > 0)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(60) + "&mh=" + (int)Helpers.dpToPx(60);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
 				// CircleTransform gets the size in dp; no Resize is applied, so the full-size
 				// image is decoded.
-				float dps = 60;
-				Picasso.With(context).Load(uri).Transform(new CircleTransform(dps)).Into(ivImage);
+				Picasso.With(context).Load(uri).Transform(new CircleTransform(60)).Into(ivImage);
 			}
 
 			Typefaces.Set (tTit, TF.Segoe, TypefaceStyle.Bold);
@@ -1227,7 +1226,7 @@ namespace Misarex.Droid.Adapters
 			ivImage.SetImageDrawable(context.Resources.GetDrawable (Resource.Drawable.IcoVivienda));
 			if (info.numImages > 0)
 			{
-				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + (int)Helpers.dpToPx(60) + "&mh=" + (int)Helpers.dpToPx(60);
+				string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.id + "&id4=1&v=" + info.vGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
 				Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(60), Helpers.dpToPx(60)).Into(ivImage);
 				// The scale type changes only when an image is loaded, so a recycled row keeps
 				// FitStart even when showing the icon.

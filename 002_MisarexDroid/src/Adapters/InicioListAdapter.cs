@@ -69,8 +69,8 @@ namespace Misarex.Droid.Adapters
             // Ordering by ID2 after Orden gives categories with the same Orden a fixed order.
             foreach (CategoriaInfo cat in cat_padres.OrderBy(x => x.Orden).ThenBy(x => x.ID2)) {
 				// Only active categories are shown, and only when they have infos. The exception
-				// is IDs 11 and 8, which are also listed empty whenever any town exists.
-				if (cat.Activo && (cat.InfoCount > 0 || ((hayMunicipios && (cat.ID2 == 11 || cat.ID2 == 8))))) {
+				// is incidents and pets, which are also listed empty whenever any town exists.
+				if (cat.Activo && (cat.InfoCount > 0 || ((hayMunicipios && (cat.ID2 == Misarex.Constants.IdCatIncidencias || cat.ID2 == Misarex.Constants.IdCatMascotas))))) {
 					this.ListItems.Add (new InicioListItem(idMuni, cat.TipoInfo, cat.ID2, cat.Nombre, cat.Color, cat.UnreadCount, cat.IcoID));
 				}
 			}

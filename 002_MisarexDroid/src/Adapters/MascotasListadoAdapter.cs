@@ -39,8 +39,7 @@ namespace Misarex.Droid.Adapters
 			// not reached.
 			if (viewType == 0) {
 				var itemView = inflater.Inflate(Resource.Layout.MascotaRowLayout, parent, false);
-				MascotaItemViewHolder mivh = new MascotaItemViewHolder(itemView, OnClick);
-				return mivh;
+				return new MascotaItemViewHolder(itemView, OnClick);
 			}
 
 			return null;

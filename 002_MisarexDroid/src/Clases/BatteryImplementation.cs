@@ -14,12 +14,11 @@ namespace Misarex.Droid.Clases
         public BatteryImplementation(Context ctx){
             context = ctx;
         }
-        public bool CheckIsEnableBatteryOptimizations()
+        public bool IsIgnoringBatteryOptimizations()
         {
             PowerManager powerManager = (PowerManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.PowerService);
             // True means the package is exempt from battery optimisation.
-            bool isWhiteListing = powerManager.IsIgnoringBatteryOptimizations(MisarexApp.MisarexPackageName);
-            return isWhiteListing;
+            return powerManager.IsIgnoringBatteryOptimizations(MisarexApp.MisarexPackageName);
         }
 
         public void StartSetting()

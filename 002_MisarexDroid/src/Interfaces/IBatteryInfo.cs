@@ -4,8 +4,8 @@ namespace Misarex.Droid.Interfaces
     {
         void StartSetting();
         /// <summary>
-        /// Returns whether battery optimization is on for the app.
+        /// Returns whether the app is exempt from battery optimization.
         /// </summary>
-        bool CheckIsEnableBatteryOptimizations();
+        bool IsIgnoringBatteryOptimizations();
     }
 }

@@ -40,7 +40,7 @@ namespace Misarex.Droid.Screens.Ajustes
 
             // The call returns true when the app is exempt, so the "restricted" text shows only
             // when it is not.
-            if (!BatteryOptimizationSetting.CheckIsEnableBatteryOptimizations())
+            if (!BatteryOptimizationSetting.IsIgnoringBatteryOptimizations())
             {
 				txtBateria.SetText("Uso de batería restringido", TextView.BufferType.Normal);
 			}

@@ -80,10 +80,10 @@ namespace Misarex.Droid.Screens
                     footer.SetBackgroundColor(Color.ParseColor("#" + cat.Color));
             }
 
-            // Swipe Refresh usando el helper
+            // Swipe Refresh
             swipeRefreshLayout = MigrationHelpers.SetupSwipeRefreshLayout(this, "swipeRefreshLayout", OnRefreshActivated);
 
-            // Lista principal usando el helper
+            // Lista principal
             InfoListView = MigrationHelpers.SetupListView(this, "lista", swipeRefreshLayout);
             if (InfoListView != null)
             {
@@ -102,7 +102,7 @@ namespace Misarex.Droid.Screens
                 };
             }
 
-            // Back button usando el helper
+            // Back button
             var btnAtras = MigrationHelpers.FindViewSafely<Button>(this, "btnAtras");
             if (btnAtras != null)
             {
@@ -138,7 +138,7 @@ namespace Misarex.Droid.Screens
                 };
             }
 
-            // Text anuncio usando el helper
+            // Text anuncio
             var txtAnunciate = MigrationHelpers.FindViewSafely<TextView>(this, "txtAnunciate");
             if (txtAnunciate != null)
             {
@@ -372,8 +372,8 @@ namespace Misarex.Droid.Screens
                 btnTelef.Click += (sender, e) => {
                     // Spaces, dots and dashes are stripped before dialling, for example "91
                     // 234-56.78" becomes "tel:912345678".
-                    var uri2 = Android.Net.Uri.Parse("tel:" + info.Telefono.Replace(" ", "").Replace(".", "").Replace("-", ""));
-                    var intentCall = new Intent(Intent.ActionView, uri2);
+                    var telUri = Android.Net.Uri.Parse("tel:" + info.Telefono.Replace(" ", "").Replace(".", "").Replace("-", ""));
+                    var intentCall = new Intent(Intent.ActionView, telUri);
                     StartActivity (intentCall);
                 };
             }

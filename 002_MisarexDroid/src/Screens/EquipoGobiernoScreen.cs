@@ -27,19 +27,19 @@ namespace Misarex.Droid.Screens
 			}
 			if (municipio == null) { OnBackPressed(); return; }
 			
-			View page = (View)FindViewById<Button>(Resource.Id.btnBack);
-			page.Click += (object sender, EventArgs e) => 
+			var btnBack = FindViewById<Button>(Resource.Id.btnBack);
+			btnBack.Click += (object sender, EventArgs e) => 
 			{
 				OnBackPressed();
 			};
 			
-			Typefaces.Set(page, TF.BebasNeue);
+			Typefaces.Set(btnBack, TF.BebasNeue);
 
 			Typefaces.Set(FindViewById<TextView>(Resource.Id.labelDescripcion), TF.Segoe);
 			
-			TextView textView2 = FindViewById<TextView>(Resource.Id.textView2);
-			Typefaces.Set(textView2, TF.SegoeLight);
-			textView2.SetText(municipio.EquipoGobierno, TextView.BufferType.Normal);
+			TextView txtEquipoGobierno = FindViewById<TextView>(Resource.Id.textView2);
+			Typefaces.Set(txtEquipoGobierno, TF.SegoeLight);
+			txtEquipoGobierno.SetText(municipio.EquipoGobierno, TextView.BufferType.Normal);
 				
 			ConfigCabecera(LocalClassName);
 		}

@@ -52,34 +52,33 @@ namespace Misarex.Droid.Screens
 
 			InfoListView = this.FindViewById<ListView>(Resource.Id.listaFavorito);
 			InfoListView.ItemClick += delegate(object sender, AdapterView.ItemClickEventArgs e)
-			{	Info infoMini = AdInfoList[e.Position];
+			{	Info info = AdInfoList[e.Position];
 				Intent infoscreen = null;
-				// The numbers are the TipoInfo values named beside them; each kind opens its own
-				// detail screen.
-				switch (infoMini.TipoInfo)
+				// Each kind (Info.TipoInfo) opens its own detail screen.
+				switch (info.TipoInfo)
 				{
-					case 1:// TipoInfo.Misarex:
+					case Misarex.Constants.IdCatMisarex:
 						infoscreen = new Intent(this, typeof (MisarexInfoDetail));
 						break;
-					case 2: //TipoInfo.Acontecimientos:
+					case Misarex.Constants.IdCatAgenda:
 						infoscreen = new Intent(this, typeof (AgendaInfoDetail));
 						break;
-					case 5: //TipoInfo.Noticias:
+					case Misarex.Constants.IdCatNoticias:
 						infoscreen = new Intent(this, typeof (NoticiasInfoDetail));
 						break;
-					case 7: //TipoInfo.Empleo:
+					case Misarex.Constants.IdCatEmpleo:
 						infoscreen = new Intent(this, typeof (EmpleoInfoDetail));
 						break;
-					case 6: //TipoInfo.Vivienda:
+					case Misarex.Constants.IdCatVivienda:
 						infoscreen = new Intent(this, typeof (ViviendaInfoDetail));
 						break;
-					case 9: //TipoInfo.Rutas:
+					case Misarex.Constants.IdCatRutas:
 						infoscreen = new Intent(this, typeof (RutasInfoDetail));
 						break;
-					case 10: //TipoInfo.Asociaciones:
+					case Misarex.Constants.IdCatAsociaciones:
 						infoscreen = new Intent(this, typeof (AsociacionesInfoDetail));
 						break;
-					case 4: //TipoInfo.Comercios:
+					case Misarex.Constants.IdCatGuiaComercial:
 						infoscreen = new Intent(this, typeof (ComerciosInfoDetail));
 						break;
 
@@ -95,8 +94,8 @@ namespace Misarex.Droid.Screens
 					return;
 				}
 
-				infoscreen.PutExtra("MunicipioID", infoMini.MunicipioID);
-				infoscreen.PutExtra("InfoID", infoMini.ID);
+				infoscreen.PutExtra("MunicipioID", info.MunicipioID);
+				infoscreen.PutExtra("InfoID", info.ID);
 				StartActivity(infoscreen);
 			};
 

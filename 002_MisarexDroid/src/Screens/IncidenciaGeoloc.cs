@@ -36,7 +36,7 @@ namespace Misarex.Droid.Screens
 			base.OnCreate(bundle);
 			SetContentView(Resource.Layout.IncidenciaGeoloc);
 
-			string _callingPage = Intent.GetStringExtra("callFrom");
+			string callingPage = Intent.GetStringExtra("callFrom");
 			// A value of 0.0 in either extra means "no position given", so OnConnected falls back
 			// to the device's last known location.
 			Latitude = Intent.GetDoubleExtra("lat", 0.0);
@@ -48,9 +48,9 @@ namespace Misarex.Droid.Screens
 			Misarex.BL.CategoriaInfo categoryInfo;
 			// Pets use category 8 and everything else uses category 11; only the pets path also
 			// tints the Next button and falls back to the default blue.
-			if (_callingPage == "Mascotas")
+			if (callingPage == "Mascotas")
 			{
-                categoryInfo = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo("es", 8, ((MisarexApp)Application).CodigoMuni);
+                categoryInfo = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatMascotas, ((MisarexApp)Application).CodigoMuni);
 				Android.Graphics.Color colorCategoria = string.IsNullOrEmpty(categoryInfo.Color) ? Resources.GetColor(Resource.Color.default_misarexBlue) : Android.Graphics.Color.ParseColor("#" + categoryInfo.Color);
 
 				FindViewById(Resource.Id.IncidenciaGeoloctopbar).SetBackgroundColor(colorCategoria);
@@ -58,7 +58,7 @@ namespace Misarex.Droid.Screens
 			}
 			else
 			{
-                categoryInfo = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo("es", 11, ((MisarexApp)Application).CodigoMuni);
+                categoryInfo = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatIncidencias, ((MisarexApp)Application).CodigoMuni);
 
 				if (!string.IsNullOrEmpty(categoryInfo.Color))
 				{
@@ -134,7 +134,7 @@ namespace Misarex.Droid.Screens
 			// The caller's coordinates, else the app-wide last location, are the first camera and
 			// marker position before this screen has a fix of its own.
 			var lastKnownLocation = ((MisarexApp)Application).LastLocation;
-            var latLang = Latitude != 0.0 && Longitude != 0.0 ? new LatLng(Latitude, Longitude) : new LatLng((double)lastKnownLocation.Latitude, (double)lastKnownLocation.Longitude);
+            var latLng = Latitude != 0.0 && Longitude != 0.0 ? new LatLng(Latitude, Longitude) : new LatLng(lastKnownLocation.Latitude, lastKnownLocation.Longitude);
 
 			// A tap moves the existing marker rather than adding a new one, then replaces the
 			// address with the geocoded text for the tapped point.
@@ -151,13 +151,13 @@ namespace Misarex.Droid.Screens
 				this.txtAddress.Text = await Misarex.Core.Helpers.GetGeocodingAddressFromGMaps(e.Marker.Position.Latitude, e.Marker.Position.Longitude);
 			};
 
-			GMap.MoveCamera(CameraUpdateFactory.NewLatLngZoom(latLang, ZOOM));
+			GMap.MoveCamera(CameraUpdateFactory.NewLatLngZoom(latLng, ZOOM));
 
 			// add marker at starting point
-			var MarkerOptions = new MarkerOptions()
-				.SetPosition(latLang)
+			var markerOptions = new MarkerOptions()
+				.SetPosition(latLng)
 				.Draggable(true);
-			marker = GMap.AddMarker(MarkerOptions);
+			marker = GMap.AddMarker(markerOptions);
 		}
 
 		private void SetLocationInMap(Android.Locations.Location location)

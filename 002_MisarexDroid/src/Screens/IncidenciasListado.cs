@@ -64,22 +64,22 @@ namespace Misarex.Droid.Screens
 
             // The credentials for the report service are read from the query string of this stored
             // URL.
-            string PerfilIncid9URL = ParametrosManager.GetParametroValue("PerfilIncid9", "");
+            string perfil = ParametrosManager.GetParametroValue(Misarex.Constants.PerfilIncid, "");
 
-            email = Misarex.Core.Helpers.GetParamValueFromURL(PerfilIncid9URL, "email");
-            pass = Misarex.Core.Helpers.GetParamValueFromURL(PerfilIncid9URL, "password");
+            email = Misarex.Core.Helpers.GetParamValueFromURL(perfil, "email");
+            pass = Misarex.Core.Helpers.GetParamValueFromURL(perfil, "password");
 
             SetContentView(Resource.Layout.IncidenciasListado);
 
-            var cat = CategoriasManager.GetCategoriaInfo("es", 11, ((MisarexApp)Application).CodigoMuni);
+            var cat = CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatIncidencias, ((MisarexApp)Application).CodigoMuni);
 
             // The header colour is only applied when the category has one; it is stored without
             // the leading '#'.
             if (!String.IsNullOrEmpty(cat.Color))
             {
-                var colorCabecera = MigrationHelpers.FindViewSafely(this, "header");
-                if (colorCabecera != null)
-                    colorCabecera.SetBackgroundColor(Color.ParseColor("#" + cat.Color));
+                var header = MigrationHelpers.FindViewSafely(this, "header");
+                if (header != null)
+                    header.SetBackgroundColor(Color.ParseColor("#" + cat.Color));
             }
 
             // Find SwipeRefreshLayout

@@ -37,20 +37,20 @@ namespace Misarex.Droid.Screens
 			SetContentView(Resource.Layout.IncidenciasScreen);
 
             // seleccionamos el color de la categoria
-            var bntIncidenciasRegistro = FindViewById<Button>(Resource.Id.IncidentBtnRegistro);
-            var bntIncidenciasListado = FindViewById<Button>(Resource.Id.IncidentBtnListado);
+            var btnIncidenciasRegistro = FindViewById<Button>(Resource.Id.IncidentBtnRegistro);
+            var btnIncidenciasListado = FindViewById<Button>(Resource.Id.IncidentBtnListado);
             var BtnBack = FindViewById<Button>(Resource.Id.incidenciasbtnVolver);
 
             // Category 11 supplies the header title and colour; with no colour set, the layout's
             // default colours remain.
-            Misarex.BL.CategoriaInfo categoryInfo = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo("es", 11, ((MisarexApp)Application).CodigoMuni);
+            Misarex.BL.CategoriaInfo categoryInfo = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatIncidencias, ((MisarexApp)Application).CodigoMuni);
             if (!string.IsNullOrEmpty(categoryInfo.Color))
             {
                 Android.Graphics.Color colorCategoria = Android.Graphics.Color.ParseColor("#" + categoryInfo.Color);
 
                 FindViewById(Resource.Id.incidenciastopbar).SetBackgroundColor(colorCategoria);
-                bntIncidenciasRegistro.SetBackgroundColor(colorCategoria);
-                bntIncidenciasListado.SetBackgroundColor(colorCategoria);
+                btnIncidenciasRegistro.SetBackgroundColor(colorCategoria);
+                btnIncidenciasListado.SetBackgroundColor(colorCategoria);
             }
 
 
@@ -74,8 +74,8 @@ namespace Misarex.Droid.Screens
                 // An incomplete profile sends the user to registration before any other check.
                 if (!Misarex.Core.Helpers.PerfilIncidCompleto())
                 {
-                    Intent NotifyActivity = new Intent(this, typeof(IncidenciasRegistro));
-                    StartActivity(NotifyActivity);
+                    Intent intentRegistro = new Intent(this, typeof(IncidenciasRegistro));
+                    StartActivity(intentRegistro);
                     return;
                 }
                 else if (!Helpers.HayInternet(this))
@@ -118,7 +118,7 @@ namespace Misarex.Droid.Screens
                 // From API 33 onward, image access needs READ_MEDIA_IMAGES instead of
                 // READ_EXTERNAL_STORAGE. The permission name is written as a string literal rather
                 // than a Manifest constant.
-                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 33)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
                 {
                     if (ContextCompat.CheckSelfPermission(this, "android.permission.READ_MEDIA_IMAGES") != Permission.Granted)
                     {
@@ -151,33 +151,33 @@ namespace Misarex.Droid.Screens
             };
 
             // The list button opens the incident list; with an incomplete profile, registration instead.
-            bntIncidenciasListado.Click += (sender, e) =>
+            btnIncidenciasListado.Click += (sender, e) =>
             {
                 
                 if (!Misarex.Core.Helpers.PerfilIncidCompleto())
                 {
-                    Intent NotifyActivity = new Intent(this, typeof(IncidenciasRegistro));
-                    StartActivity(NotifyActivity);
+                    Intent intentRegistro = new Intent(this, typeof(IncidenciasRegistro));
+                    StartActivity(intentRegistro);
                     return;
                 }
 
-                Intent intent1 = new Intent(this, typeof(IncidenciasListado));
-                StartActivity(intent1);
+                Intent intentListado = new Intent(this, typeof(IncidenciasListado));
+                StartActivity(intentListado);
             };
 
-            bntIncidenciasRegistro.Click += (sender, e) =>
+            btnIncidenciasRegistro.Click += (sender, e) =>
             {
 
-                Intent intent1 = new Intent(this, typeof(IncidenciasRegistro));
-                StartActivity(intent1);
+                Intent intentRegistro = new Intent(this, typeof(IncidenciasRegistro));
+                StartActivity(intentRegistro);
             };
 
             // This also runs on every creation, so an incomplete profile sends the user to
             // registration while this screen stays underneath.
             if (!Core.Helpers.PerfilIncidCompleto())
             {
-                Intent NotifyActivity = new Intent(this, typeof(IncidenciasRegistro));
-                StartActivity(NotifyActivity);
+                Intent intentRegistro = new Intent(this, typeof(IncidenciasRegistro));
+                StartActivity(intentRegistro);
                 return;
             }
         }
@@ -216,27 +216,27 @@ namespace Misarex.Droid.Screens
 					// URI authority must match the FileProvider declared as the package name plus
 					// ".provider".
 					Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile);
-                    global::Android.Net.Uri file = FileProvider.GetUriForFile(this, this.ApplicationContext.PackageName + ".provider",ImageData._file);
-                    mediaScanIntent.SetData(file);
+                    global::Android.Net.Uri contentUri = FileProvider.GetUriForFile(this, this.ApplicationContext.PackageName + ".provider",ImageData._file);
+                    mediaScanIntent.SetData(contentUri);
 					SendBroadcast(mediaScanIntent);
-					Intent CompleteFCT = new Intent(this, typeof(IncidenciaRellenar));
+					Intent intentRellenar = new Intent(this, typeof(IncidenciaRellenar));
 
 					// The camera result reads the path from ImageData._file, which is filled when
 					// the picker starts, rather than from data.
 					string filePath = ImageData._file.Path;
 
-					CompleteFCT.PutExtra("RutaImagen", filePath);
-                    StartActivity(CompleteFCT);
+					intentRellenar.PutExtra("RutaImagen", filePath);
+                    StartActivity(intentRellenar);
 				}
 				// picked from gallery
 				else if (requestCode == ImageData.SELECT_FILE)
 				{
-					Intent CompleteFCT = new Intent(this, typeof(IncidenciaRellenar));
+					Intent intentRellenar = new Intent(this, typeof(IncidenciaRellenar));
 					// The gallery returns a content URI, which is resolved to a file path because
 					// IncidenciaRellenar expects "RutaImagen" to be a path.
 					string filePath = Helpers.GetPathToImage(this,data.Data);
-					CompleteFCT.PutExtra("RutaImagen", filePath);
-					StartActivity(CompleteFCT);
+					intentRellenar.PutExtra("RutaImagen", filePath);
+					StartActivity(intentRellenar);
 				}
 			}
 		}

@@ -32,9 +32,7 @@ namespace Misarex.Droid.Screens
         protected const string lng = "es";
 
         // Códigos de solicitud de permisos
-        private const int requestPermissionCode = 111;
         private const int REQUEST_PERMISSION_CODE = 100;
-        private const int API_LEVEL_ANDROID_13 = 33;
         private const string PERMISSION_POST_NOTIFICATIONS = "android.permission.POST_NOTIFICATIONS";
         private const string PERMISSION_READ_MEDIA_IMAGES = "android.permission.READ_MEDIA_IMAGES";
         protected override void OnCreate(Bundle bundle)
@@ -117,21 +115,21 @@ namespace Misarex.Droid.Screens
             };
             // An empty value means the alert offer was never answered for this municipality, so
             // the question appears once per MunicipioID.
-            var myParameter = ParametrosManager.GetParametroValue("AvMascotas" + MunicipioID, "");
-            if (myParameter == "")
+            var avMascotas = ParametrosManager.GetParametroValue("AvMascotas" + MunicipioID, "");
+            if (avMascotas == "")
             {
                 Helpers.Alert(this, "Avisos de Mascotas", "¿Desea recibir avisos de mascotas localizadas en su municipio?\n\nPuede activar y desactivar este tipo de avisos en Ajustes de avisos de su municipio.", true, "Sí", "No",
                     (res) =>
                     {
                         if (res == Result.Ok)
                         {
-                            var tmp = Helpers.GetPrefNotif(this, MunicipioID);
+                            var prefNotif = Helpers.GetPrefNotif(this, MunicipioID);
                             // "-9" is added to the stored notification preference string and the
                             // before/after values are logged.
-                            var tmp2 = Misarex.Core.Helpers.AddPrefNotifValue("-9", tmp);
-                            Helpers.SavePrefNotif(MunicipioID, tmp2);
+                            var prefNotifNueva = Misarex.Core.Helpers.AddPrefNotifValue("-9", prefNotif);
+                            Helpers.SavePrefNotif(MunicipioID, prefNotifNueva);
                             new System.Threading.Thread(() => Helpers.RegisterCGM(this)).Start();
-                            AppLogManager.AddLog("pref_notif_" + MunicipioID + ":" + tmp + " to " + tmp2);
+                            AppLogManager.AddLog("pref_notif_" + MunicipioID + ":" + prefNotif + " to " + prefNotifNueva);
                         }
                         // Saved on both answers, so answering "No" also stops the question from
                         // being asked again.
@@ -224,13 +222,13 @@ namespace Misarex.Droid.Screens
             }
             // POST_NOTIFICATIONS exists only from API 33, so it is requested on those versions
             // alone.
-            if (Build.VERSION.SdkInt >= (BuildVersionCodes)API_LEVEL_ANDROID_13 && ContextCompat.CheckSelfPermission(this, PERMISSION_POST_NOTIFICATIONS) != Permission.Granted)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu && ContextCompat.CheckSelfPermission(this, PERMISSION_POST_NOTIFICATIONS) != Permission.Granted)
             {
                 requiredPermissions.Add(PERMISSION_POST_NOTIFICATIONS);
             }
             // From API 33 image reading uses READ_MEDIA_IMAGES; up to API 32 (S_V2) it uses
             // READ_EXTERNAL_STORAGE. Exactly one of the two is asked for.
-            if (Build.VERSION.SdkInt >= (BuildVersionCodes)API_LEVEL_ANDROID_13)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
             {
                 if (ContextCompat.CheckSelfPermission(this, PERMISSION_READ_MEDIA_IMAGES) != Permission.Granted)
                 {
@@ -326,18 +324,18 @@ namespace Misarex.Droid.Screens
         private void HandleDeniedPermissions(List<string> deniedPermissions)
         {
             // Verificar si el permiso de cámara fue denegado
-            bool cameraPermissionPermanentlyDenied = deniedPermissions
+            bool cameraPermissionDenied = deniedPermissions
                 .Where(p => p == global::Android.Manifest.Permission.Camera)
-                .ToList().Any();
+                .Any();
 
-            if (cameraPermissionPermanentlyDenied)
+            if (cameraPermissionDenied)
             {
                 // El permiso de cámara fue denegado
                 Helpers.Alert(this, "Permiso de cámara requerido", 
                     "Para tomar fotos de mascotas, necesitas conceder el permiso de cámara en la configuración de la aplicación.",
                     true, // showButtons
-                    "Ir a Configuración", // caption2
-                    "Cancelar", // caption3
+                    "Ir a Configuración", // okCaption
+                    "Cancelar", // cancelCaption
                     (res) =>
                     {
                         if (res == Result.Ok)
@@ -385,8 +383,8 @@ namespace Misarex.Droid.Screens
                 Helpers.Alert(this, "Permisos necesarios", 
                     "Esta aplicación necesita acceso a la cámara para tomar fotos de mascotas perdidas. También puede solicitar otros permisos para usar fotos ya existentes en tu dispositivo.",
                     true, // showButtons
-                    "Continuar", // caption2
-                    "Cancelar", // caption3
+                    "Continuar", // okCaption
+                    "Cancelar", // cancelCaption
                     (res) =>
                     {
                         if (res == Result.Ok)
@@ -421,7 +419,7 @@ namespace Misarex.Droid.Screens
                 
                 // From API 29 the app-specific Pictures folder is used, which needs no storage
                 // permission; earlier versions write to the shared public Pictures folder.
-                if (Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Q)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
                 {
                     // Para Android 10 (API 29) y superior, usar el directorio de archivos externos de la app
                     var externalFilesDir = GetExternalFilesDir(global::Android.OS.Environment.DirectoryPictures)?.AbsolutePath;
@@ -449,7 +447,7 @@ namespace Misarex.Droid.Screens
                 // A new GUID name per capture means earlier photos are never overwritten.
                 _file = new Java.IO.File(_dir, String.Format("mascota_{0}.jpg", Guid.NewGuid()));
                 
-                if (Build.VERSION.SdkInt <= global::Android.OS.BuildVersionCodes.KitkatWatch)
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.KitkatWatch)
                 {
                     outputFileUri = Android.Net.Uri.FromFile(_file);
                 }

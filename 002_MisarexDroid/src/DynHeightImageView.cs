@@ -25,7 +25,7 @@ namespace Misarex.Droid
 			if(d != null && d.IntrinsicWidth > 0)
 			{
 				var width = MeasureSpec.GetSize(widthMeasureSpec);
-				var height = (int)Math.Ceiling((float)width * (float)d.IntrinsicHeight / (float)d.IntrinsicWidth);
+				var height = (int)Math.Ceiling((float)width * d.IntrinsicHeight / d.IntrinsicWidth);
 
 				SetMeasuredDimension(width, height);
 			}

@@ -25,7 +25,7 @@ namespace Misarex.Droid
 			if(d != null && d.IntrinsicHeight > 0)
 			{
 				var height = MeasureSpec.GetSize(heightMeasureSpec);
-				var width = (int)Math.Ceiling((float)height * (float)d.IntrinsicWidth / (float)d.IntrinsicHeight);
+				var width = (int)Math.Ceiling((float)height * d.IntrinsicWidth / d.IntrinsicHeight);
 
 				SetMeasuredDimension(width, height);
 			}

@@ -85,7 +85,7 @@ namespace Misarex.Droid
 		{
 			string token = FirebaseInstanceId.Instance.Token;
 			if (!string.IsNullOrEmpty(token))
-				QueryServer.RegisterOnServer(token, "android", 10000).Wait();
+				QueryServer.RegisterOnServer(token, "android", Misarex.Constants.TimeoutOnline).Wait();
 		}
 
 		/// <summary>

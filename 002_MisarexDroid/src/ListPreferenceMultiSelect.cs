@@ -155,7 +155,7 @@ namespace Misarex.Droid
 			{
 				for(var i = 0; i < entryValues.Length; i++)
 				{
-					if(mClickedDialogEntryIndices[i] == true)
+					if(mClickedDialogEntryIndices[i])
 					{
 						string val = entryValues[i];
 

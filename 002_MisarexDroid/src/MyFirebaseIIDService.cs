@@ -20,7 +20,7 @@ namespace Misarex.Droid
     }
     void SendRegistrationToServer(string token)
     {
-      QueryServer.RegisterOnServer(token, "android", 10000);
+      QueryServer.RegisterOnServer(token, "android", Misarex.Constants.TimeoutOnline);
     }
   }
 }

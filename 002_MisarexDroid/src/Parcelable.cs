@@ -26,8 +26,7 @@ namespace Misarex.Droid
 			{
 				// Array covariance lets a T[] be returned as Java.Lang.Object[]; every slot starts
 				// null, so a size of zero yields an empty array.
-				Java.Lang.Object[] val = new T[size];
-				return val;
+				return new T[size];
 			}
 		}
 

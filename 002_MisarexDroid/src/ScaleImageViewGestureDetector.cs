@@ -12,7 +12,7 @@ namespace Misarex.Droid
 		/// Adapts Picasso's three load callbacks to settable delegates. A callback left unset is
 		/// ignored.
 		/// </summary>
-		public class CustomTarget : Java.Lang.Object, ITarget, Square.Picasso.ITarget
+		public class CustomTarget : Java.Lang.Object, ITarget
 		{
 			public Action<Bitmap, Picasso.LoadedFrom> OnBitmapLoadedAction { get; set; }
 			public Action<Drawable> OnBitmapFailedAction { get; set; }
@@ -32,13 +32,6 @@ namespace Misarex.Droid
 			{
 				OnPrepareLoadAction?.Invoke(placeHolderDrawable);
 			}
-		}
-
-		public interface ITarget
-		{
-			void OnBitmapLoaded(Bitmap bitmap, Picasso.LoadedFrom from);
-			void OnBitmapFailed(Drawable errorDrawable);
-			void OnPrepareLoad(Drawable placeHolderDrawable);
 		}
 
 		private File				_dir;
@@ -135,7 +128,7 @@ namespace Misarex.Droid
 		{
 			// From API 29 (Android 10) shared storage is restricted, so the folder goes under the
 			// app's own external DCIM directory. Earlier versions use the public Pictures folder.
-			if ((int)Build.VERSION.SdkInt >= 29)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
 			{
 				var pathToExternalStorage = Android.App.Application.Context.GetExternalFilesDir(Android.OS.Environment.DirectoryDcim).AbsolutePath;
 				_dir = new File(pathToExternalStorage, "Misarex.es");

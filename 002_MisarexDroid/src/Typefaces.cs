@@ -30,25 +30,25 @@ namespace Misarex.Droid
 
 		public static void Set(View view, TF font, TypefaceStyle tfstyle = TypefaceStyle.Normal)
 		{
-			string str = "";
+			string fontFile = "";
 			switch (font)
 			{
 				case TF.BebasNeue:
-					str = "bebasneue_regular.otf";
+					fontFile = "bebasneue_regular.otf";
 					break;
 				case TF.Segoe:
-					str = "segoe_ui.ttf";
+					fontFile = "segoe_ui.ttf";
 					break;
 				case TF.SegoeLight:
-					str = "segoe_ui_light.ttf";
+					fontFile = "segoe_ui_light.ttf";
 					break;
 			}
 
 			// TF values not listed above leave the view untouched.
-			if (str == "")
+			if (fontFile == "")
 				return;
 
-			Typeface tf = Get(view.Context, str);
+			Typeface tf = Get(view.Context, fontFile);
 
 			if(tf == null)
 				return;

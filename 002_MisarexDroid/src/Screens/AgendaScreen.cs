@@ -140,7 +140,7 @@ namespace Misarex.Droid.Screens
             TextView itemTextView = MigrationHelpers.FindViewSafely<TextView>(this, "txtAnunciate");
             if (itemTextView != null)
             {
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 10)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.GingerbreadMr1)
                 {
                     itemTextView.OverScrollMode = OverScrollMode.Never;
                 }
@@ -166,7 +166,7 @@ namespace Misarex.Droid.Screens
                 // When a refresh succeeds, the activity restarts itself with the same intent and
                 // no animation, so everything is rebuilt from the new data. The spinner is stopped
                 // on every path, including when there is no connection.
-                UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", delegate(UpdateFinishedEventArgs arg)
+                UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", delegate(UpdateFinishedEventArgs arg)
                     {
                         if (swipeRefreshLayout != null)
                         {

@@ -150,7 +150,7 @@ namespace Misarex.Droid.Screens
 		{
 			if (Helpers.HayInternet(this))
 			{
-				BL.Managers.UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", arg =>
+				BL.Managers.UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", arg =>
 				{
 					if (swipeRefreshLayout != null)
 						swipeRefreshLayout.Refreshing = false;

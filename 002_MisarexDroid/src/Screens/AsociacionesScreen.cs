@@ -129,7 +129,7 @@ namespace Misarex.Droid.Screens
             if (txtAd != null)
             {
                 // OverScrollMode is only set from API level 10 up.
-                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 10)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.GingerbreadMr1)
                 {
                     txtAd.OverScrollMode = OverScrollMode.Never;
                 }
@@ -182,9 +182,9 @@ namespace Misarex.Droid.Screens
         {
             if (Helpers.HayInternet(this))
             {
-                // Arguments 0 and 10 * 1000 (10,000) are passed as given; the callback clears the
+                // The callback clears the
                 // spinner whether or not the refresh succeeds.
-                UpdateManager.RefreshDataFromServer(0, 10 * 1000, false, "PullToRefresh",
+                UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh",
                     (arg) =>
                 {
                     if (swipeRefreshLayout != null)

@@ -70,7 +70,7 @@ namespace Misarex.Droid.Screens
 			{
 				AppLogManager.AddLog("cmdBuscar Municipio NoHayInternet");
 
-				AlertDialog sdialog = new AlertDialog.Builder (this)	
+				new AlertDialog.Builder (this)	
 					.SetMessage (Misarex.Droid.Resource.String.NoHayInternet)
 					.SetTitle (Misarex.Droid.Resource.String.ErrorTitle)
 					.SetPositiveButton (Misarex.Droid.Resource.String.Aceptar, (object s, DialogClickEventArgs args) => {})					
@@ -87,7 +87,7 @@ namespace Misarex.Droid.Screens
 			{
 				AppLogManager.AddLog("cmdBuscar Municipio cp no valido");
 
-				AlertDialog sdialog = new AlertDialog.Builder (this)	
+				new AlertDialog.Builder (this)	
 					.SetMessage (Misarex.Droid.Resource.String.CodigoPostalIncorrecto)
 					.SetTitle (Misarex.Droid.Resource.String.ErrorTitle)
 					.SetPositiveButton (Misarex.Droid.Resource.String.Aceptar, (object s, DialogClickEventArgs args) => {})					
@@ -103,7 +103,7 @@ namespace Misarex.Droid.Screens
 			{
 				AppLogManager.AddLog("cmdBuscar Municipio cp:" + cpostal.ToString() + " ya existe");
 
-				AlertDialog sdialog = new AlertDialog.Builder(this)
+				new AlertDialog.Builder(this)
 					.SetMessage(Misarex.Droid.Resource.String.MsgCodigoPostalExiste)
 					.SetTitle("Aviso")
 					.SetPositiveButton(Misarex.Droid.Resource.String.Aceptar, (object s, DialogClickEventArgs args) => {})
@@ -124,7 +124,7 @@ namespace Misarex.Droid.Screens
 			AppLogManager.AddLog("cmdBuscar Municipio cp:" + cpostal.ToString());
 			// The source tag "BuscarMunicipio" is what HandleFinishedUpdate matches on to ignore
 			// updates started elsewhere.
-			UpdateManager.RefreshDataFromServer(int.Parse(txtCodigoPostal.Text), 10000, true, "BuscarMunicipio", (UpdateFinishedEventArgs arg) => 
+			UpdateManager.RefreshDataFromServer(int.Parse(txtCodigoPostal.Text), Misarex.Constants.TimeoutOnline, true, "BuscarMunicipio", (UpdateFinishedEventArgs arg) => 
 			    {                                		
 				});
 			}

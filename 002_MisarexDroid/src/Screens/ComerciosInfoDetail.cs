@@ -145,7 +145,7 @@ namespace Misarex.Droid.Screens
 			if (Helpers.HayInternet (this)) {
 				// Refreshing must be reset in both branches, or the spinner stays visible after
 				// the pull.
-				UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (arg) => {
+				UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (arg) => {
 					// Manejar correctamente el pull-to-refresh con propiedades seguras
 					if (swipeRefreshLayout != null) {
 						swipeRefreshLayout.Refreshing = false;

@@ -148,7 +148,7 @@ namespace Misarex.Droid.Screens
             if (txtAnunciate != null)
             {
             	// OverScrollMode only exists from API level 10, so older devices skip it.
-            	if ((int)Build.VERSION.SdkInt >= 10)
+            	if (Build.VERSION.SdkInt >= BuildVersionCodes.GingerbreadMr1)
 				    txtAnunciate.OverScrollMode = OverScrollMode.Never;
                 // Selected must be true for a marquee text view to scroll.
                 txtAnunciate.Selected = true;
@@ -165,7 +165,7 @@ namespace Misarex.Droid.Screens
             {
                 // Postal code 0 asks for a refresh of existing data rather than adding a town; the
                 // callback also stops the spinner on failure so it never stays spinning.
-                UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
+                UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
                     {                  
                         if (swipeRefreshLayout != null)
                         {

@@ -119,7 +119,7 @@ namespace Misarex.Droid.Screens
 				// On success the activity restarts itself with the same Intent and no transition
 				// animation, so the list is reloaded with the fresh data; the spinner is stopped
 				// whatever the outcome.
-				UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
+				UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
 				{
 				  if (swipeRefreshLayout != null)
 				      swipeRefreshLayout.Refreshing = false;

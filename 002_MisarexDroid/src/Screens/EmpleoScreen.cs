@@ -143,7 +143,7 @@ namespace Misarex.Droid.Screens
             if (txtAnunciate != null)
             {
                 // OverScrollMode only exists from API level 10 onwards.
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 10)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.GingerbreadMr1)
                     txtAnunciate.OverScrollMode = OverScrollMode.Never;
                 // Selecting the text view lets a marquee-style text run.
                 txtAnunciate.Selected = true;
@@ -166,7 +166,7 @@ namespace Misarex.Droid.Screens
 
                 // The callback asks the server for a fresh data update from a pull gesture; the
                 // screen only changes when the result reports success.
-                UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
+                UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
                 {
                     // The spinner is stopped whether the update succeeded or failed. Otherwise it
                     // would keep spinning after a failed refresh.

@@ -35,7 +35,7 @@ namespace Misarex.Droid.Screens
 				AbrirCategoria(((InicioListAdapter)lvCategorias.Adapter)[e.Position].idCat);
 			swipeRefreshLayout.Refresh += (object sender, EventArgs e) =>
 			{
-				UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
+				UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (UpdateFinishedEventArgs arg) =>
 				{
 					swipeRefreshLayout.Refreshing = false;
 				});

@@ -28,9 +28,9 @@ namespace Misarex.Droid.Screens
 			base.OnCreate(bundle);
 			SetContentView(Resource.Layout.mascotas_listado);
 
-			ConfigCategoria((int)TC.Mascotas);
+			ConfigCategoria((int)TipoCategoria.Mascotas);
 
-			infos = InfoManager.GetInfosPorMuniTipoInfo(Intent.GetIntExtra("MunicipioID", -1), (sbyte)TC.Mascotas).OrderByDescending(x => x.Fecha).ToList();
+			infos = InfoManager.GetInfosPorMuniTipoInfo(Intent.GetIntExtra("MunicipioID", -1), (sbyte)TipoCategoria.Mascotas).OrderByDescending(x => x.Fecha).ToList();
 			var adapter = new MascotasListadoAdapter(NUM_COLS, infos);
 			adapter.ItemClick += (sender, position) => MostrarMascota(infos[position]);
 			var grid = FindViewById<RecyclerView>(Resource.Id.grid_view);

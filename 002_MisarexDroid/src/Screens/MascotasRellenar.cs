@@ -33,7 +33,7 @@ namespace Misarex.Droid.Screens
 			base.OnCreate(bundle);
 			SetContentView(Resource.Layout.mascotas_rellenar);
 
-			ConfigCategoria((int)TC.Mascotas);
+			ConfigCategoria((int)TipoCategoria.Mascotas);
 
 			rutaImagen = Intent.GetStringExtra("RutaImagen");
 			Picasso.With(this).Load(new Java.IO.File(rutaImagen)).Into(FindViewById<ImageView>(Resource.Id.imgView));

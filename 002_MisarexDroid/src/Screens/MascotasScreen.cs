@@ -42,7 +42,7 @@ namespace Misarex.Droid.Screens
             // Set our view from the layout resource
             SetContentView(Resource.Layout.MascotasScreen);
 
-            var catInfo = CategoriasManager.GetCategoriaInfo(lng, (int)TC.Mascotas, ((MisarexApp)Application).CodigoMuni);
+            var catInfo = CategoriasManager.GetCategoriaInfo(lng, (int)TipoCategoria.Mascotas, ((MisarexApp)Application).CodigoMuni);
             // The category color is stored without the leading '#', which ParseColor needs.
             if (!string.IsNullOrEmpty(catInfo.Color))
             {
@@ -95,7 +95,7 @@ namespace Misarex.Droid.Screens
             {
                 // Only the count is used; an empty list shows a reassuring message instead of
                 // opening an empty listing.
-                if (InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, (sbyte)TC.Mascotas).OrderByDescending(x => x.Fecha).ToList().Count == 0)
+                if (InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, (sbyte)TipoCategoria.Mascotas).OrderByDescending(x => x.Fecha).ToList().Count == 0)
                 {
                     Helpers.Alert(this, "", "¡Genial!\n\nEn este momento no hay mascotas perdidas en su municipio.");
                     return;
@@ -146,7 +146,7 @@ namespace Misarex.Droid.Screens
             // Recomputed on every resume so the unread badge reflects items read in the listing
             // screen.
             var tvNewMascotas = FindViewById<TextView>(Resource.Id.tvNew);
-            var cat = CategoriasManager.GetCategoriaInfo(lng, (int)TC.Mascotas, ((MisarexApp)Application).CodigoMuni);
+            var cat = CategoriasManager.GetCategoriaInfo(lng, (int)TipoCategoria.Mascotas, ((MisarexApp)Application).CodigoMuni);
             if (cat != null && cat.UnreadCount > 0)
             {
                 tvNewMascotas.SetText(cat.UnreadCount.ToString(), TextView.BufferType.Normal);

@@ -57,7 +57,7 @@ namespace Misarex.Droid.Screens
 				swipeRefreshLayout.Refreshing = false;
 				return;
 			}
-			Misarex.BL.Managers.UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (arg) =>
+			Misarex.BL.Managers.UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (arg) =>
 			{
 				swipeRefreshLayout.Refreshing = false;
 				// The screen starts again, so the list shows the new data.

@@ -89,7 +89,7 @@ namespace Misarex.Droid.Screens
 			if (txtAnunciate != null) {
 				// Kept as an SDK-level check before changing the scrolling text's overscroll mode;
 				// Selected makes its marquee run.
-				if ((int)Android.OS.Build.VERSION.SdkInt >= 10) {
+				if (Build.VERSION.SdkInt >= BuildVersionCodes.GingerbreadMr1) {
 					txtAnunciate.OverScrollMode = OverScrollMode.Never;
 				}
 				txtAnunciate.Selected = true;
@@ -115,7 +115,7 @@ namespace Misarex.Droid.Screens
 				return;
 			}
 			
-			Misarex.BL.Managers.UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (arg) =>
+			Misarex.BL.Managers.UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (arg) =>
 			{
 				if (swipeRefreshLayout != null) {
 					swipeRefreshLayout.Refreshing = false;

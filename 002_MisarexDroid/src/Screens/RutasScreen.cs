@@ -221,7 +221,7 @@ namespace Misarex.Droid.Screens
             {
                 // On success the screen closes and starts again with the same Intent to reload
                 // everything, with no transition; the spinner is stopped either way.
-                UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (arg) =>
+                UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (arg) =>
                     {
                         if (swipeRefreshLayout != null)
                         {

@@ -172,11 +172,10 @@ namespace Misarex.Droid.Screens
 				}
 			}
 
-			bool TOS = false;
 			ISharedPreferences pm = PreferenceManager.GetDefaultSharedPreferences(this);
 			if (pm.Contains("TOS"))
 			{
-				if (pm.GetBoolean("TOS", TOS))
+				if (pm.GetBoolean("TOS", false))
 				{
 					Helpers.WriteToDebug ("Misarex", "CloseSplash iniciamos InicioScreen");
 					this.StartActivity(typeof(InicioScreen));
@@ -261,7 +260,7 @@ namespace Misarex.Droid.Screens
 		{
 			new Thread (new ThreadStart (() => 
 			        	{
-                    		UpdateManager.RefreshDataFromServer(0, 10000, true, "AfterSeedData", (UpdateFinishedEventArgs arg) => 
+                    		UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, true, "AfterSeedData", (UpdateFinishedEventArgs arg) => 
 			            	{                                		
 			            	});
 
@@ -292,7 +291,7 @@ namespace Misarex.Droid.Screens
 				if (hayInet)
 				{                                            
 					Helpers.WriteToDebug("Misarex", "ArranqueInicial_Paso2 Inicio Ping");
-					if (await QueryServer.Ping (5000)) 
+					if (await QueryServer.Ping (Misarex.Constants.TimeoutPing)) 
 					{
 						Helpers.WriteToDebug("Misarex", "ArranqueInicial_Paso2 Ping OK");
 	                    new Thread(new ThreadStart(() =>
@@ -362,7 +361,7 @@ namespace Misarex.Droid.Screens
 					Helpers.WriteToDebug("Misarex", "   no existe, consultamos municipios.example.");
 					if (hayMasMunis)
 					{
-						QueryServer.ExisteCP (cPostal, 10000, (ExisteCPResult result) =>
+						QueryServer.ExisteCP (cPostal, Misarex.Constants.TimeoutOnline, (ExisteCPResult result) =>
 						{	
 							if (result.Success)
 							{
@@ -427,7 +426,7 @@ namespace Misarex.Droid.Screens
 
 			checkEarliestUpdate = false;
 
-				UpdateManager.RefreshDataFromServer(cpostal, 10000, showMensaje, "SplashScreen", (UpdateFinishedEventArgs arg) => 
+				UpdateManager.RefreshDataFromServer(cpostal, Misarex.Constants.TimeoutOnline, showMensaje, "SplashScreen", (UpdateFinishedEventArgs arg) => 
 			    	{                                		
 					});
 		}

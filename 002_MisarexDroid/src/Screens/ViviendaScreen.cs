@@ -134,7 +134,7 @@ namespace Misarex.Droid.Screens
 
 			var txtAnunciate = MigrationHelpers.FindViewSafely<TextView>(this, "txtAnunciate");
 			if (txtAnunciate != null) {
-				if ((int)Android.OS.Build.VERSION.SdkInt >= 10) {
+				if (Build.VERSION.SdkInt >= BuildVersionCodes.GingerbreadMr1) {
 					txtAnunciate.OverScrollMode = OverScrollMode.Never;
 				}
 				txtAnunciate.Selected = true;
@@ -158,7 +158,7 @@ namespace Misarex.Droid.Screens
 				return;
 			}
 			
-			Misarex.BL.Managers.UpdateManager.RefreshDataFromServer(0, 10000, false, "PullToRefresh", (arg) =>
+			Misarex.BL.Managers.UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (arg) =>
 			{
 				if (swipeRefreshLayout != null) {
 					swipeRefreshLayout.Refreshing = false;

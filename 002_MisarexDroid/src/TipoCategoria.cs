@@ -3,7 +3,7 @@ namespace Misarex.Droid
 	/// <summary>
 	/// Root categories by their id (Misarex.Constants.IdCat*), also the Info.TipoInfo of their infos.
 	/// </summary>
-	public enum TC
+	public enum TipoCategoria
 	{
 		Mascotas = 8
 	}

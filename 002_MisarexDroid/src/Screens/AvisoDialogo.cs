@@ -31,13 +31,12 @@ namespace Misarex.Droid.Screens
             PowerManager pw = (PowerManager)GetSystemService(Context.PowerService);
             screenOn = pw.IsScreenOn;
 
-            Window window = Window;
             // Together with disabling the keyguard, this lets the alert appear over the lock
             // screen. The keyguard stays disabled until OnStop re-enables it.
-            window.AddFlags(WindowManagerFlags.TurnScreenOn);
+            Window.AddFlags(WindowManagerFlags.TurnScreenOn);
 
-            Android.App.KeyguardManager keygaurdManager = (Android.App.KeyguardManager)GetSystemService(Context.KeyguardService);
-            mylock = keygaurdManager.NewKeyguardLock("abc");
+            Android.App.KeyguardManager keyguardManager = (Android.App.KeyguardManager)GetSystemService(Context.KeyguardService);
+            mylock = keyguardManager.NewKeyguardLock("abc");
             mylock.DisableKeyguard();
 
             SetContentView(Resource.Layout.AvisoDialogo);            
@@ -73,7 +72,7 @@ namespace Misarex.Droid.Screens
 
 
             if (!string.IsNullOrEmpty(tit))
-                Title = (tit);
+                Title = tit;
 
             TextView cabecera_msg = FindViewById<TextView>(Resource.Id.tv_cabecera_msg);
             TextView tit_municipio = FindViewById<TextView>(Resource.Id.tv_tit_municipio);

@@ -43,7 +43,7 @@ namespace Misarex.Droid.Screens
 
             // The header colour always comes from category 1 in "es" for the current municipality,
             // whatever category this announcement belongs to.
-            Misarex.BL.CategoriaInfo cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo("es", 1, (Application as MisarexApp).CodigoMuni);
+            Misarex.BL.CategoriaInfo cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatMisarex, (Application as MisarexApp).CodigoMuni);
             if (!string.IsNullOrEmpty(cat.Color))
             {
                 FindViewById<LinearLayout>(Resource.Id.ll_head).SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + cat.Color));
@@ -92,22 +92,22 @@ namespace Misarex.Droid.Screens
             // layout text and tts_titulo1 stays empty, so nothing extra is spoken for it.
             switch(info.CategoriaID)
             {                
-                case 101:
+                case Misarex.Constants.IdCatBandoGeneral:
                     tit1.SetText("El Ayuntamiento informa...", TextView.BufferType.Normal);
                     tts_titulo1 = tit1.Text;
                     iv_play_bando.SetImageResource(Resource.Drawable.icon_avion);
                     break;
-                case 102:
+                case Misarex.Constants.IdCatBandoPolicia:
                     tit1.SetText("La Policía Local informa...", TextView.BufferType.Normal);
                     tts_titulo1 = tit1.Text;
                     iv_play_bando.SetImageResource(Resource.Drawable.icon_sh);
                     break;
-                case 103:
+                case Misarex.Constants.IdCatBandoDefuncion:
                     tit1.SetText("Defunción", TextView.BufferType.Normal);
                     tts_titulo1 = tit1.Text;
                     iv_play_bando.SetImageResource(Resource.Drawable.icon_corazon);
                     break;
-                case 104:
+                case Misarex.Constants.IdCatBandoAsociacion:
                     var titAsoc = "Bando de Asociación";
                     iv_play_bando.SetImageResource(Resource.Drawable.header_asociaciones);
 
@@ -124,11 +124,9 @@ namespace Misarex.Droid.Screens
 
                             if (info_asoc.NumImages > 0)
                             {
-                                var thumbUri = "";
-
                                 // The thumbnail is requested at 60 dp on each side, converted to
                                 // pixels. On a 3x density screen that asks for mw=180&mh=180.
-                                thumbUri = Core.Helpers.GetHost() + "/Images.ashx?id2=" + info_asoc.ID + "&id4=1&v=" + info_asoc.VGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
+                                var thumbUri = Core.Helpers.GetHost() + "/Images.ashx?id2=" + info_asoc.ID + "&id4=1&v=" + info_asoc.VGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
                                 Picasso.With(this)
                                     .Load(thumbUri)
                                     .Into(iv_play_bando);
@@ -142,7 +140,7 @@ namespace Misarex.Droid.Screens
                     tit1.SetText(titAsoc, TextView.BufferType.Normal);
                     tts_titulo1 = tit1.Text;
                     break;
-                case 105:
+                case Misarex.Constants.IdCatBandoComercio:
                     var titOC = "Oferta Comercio";
                     iv_play_bando.SetImageResource(Resource.Drawable.header_comercios);
 
@@ -158,9 +156,7 @@ namespace Misarex.Droid.Screens
 
                             if (info_comercio.NumImages > 0)
                             {
-                                var thumbUri = "";
-
-                                thumbUri = Core.Helpers.GetHost() + "/Images.ashx?id2=" + info_comercio.ID + "&id4=1&v=" + info_comercio.VGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
+                                var thumbUri = Core.Helpers.GetHost() + "/Images.ashx?id2=" + info_comercio.ID + "&id4=1&v=" + info_comercio.VGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
                                 Picasso.With(this)
                                     .Load(thumbUri)
                                     .Into(iv_play_bando);
@@ -172,7 +168,7 @@ namespace Misarex.Droid.Screens
                     tit1.SetText(titOC, TextView.BufferType.Normal);
                     tts_titulo1 = tit1.Text;
                     break;
-                case 106:
+                case Misarex.Constants.IdCatBandoFarmacias:
                     tit1.SetText("Farmacias de Guardia", TextView.BufferType.Normal);
                     tts_titulo1 = tit1.Text;
                     iv_play_bando.SetImageResource(Resource.Drawable.header_farmacias);
@@ -181,7 +177,7 @@ namespace Misarex.Droid.Screens
 
             // Pharmacy announcements (106) never show the subtitle. A height of 0 collapses the
             // view while keeping it in the layout.
-            if (string.IsNullOrEmpty(info.Titulo) || info.CategoriaID == 106)
+            if (string.IsNullOrEmpty(info.Titulo) || info.CategoriaID == Misarex.Constants.IdCatBandoFarmacias)
             {
                 tit2.LayoutParameters.Height = 0;
             }
@@ -200,8 +196,7 @@ namespace Misarex.Droid.Screens
             tts_fecha = "Bando " + info.Fecha.ToString("d \\d\\e MMMM \\d\\e yyyy, HH:mm") + " horas";
 
             //Noticia
-            TextView tipoHea = FindViewById<TextView>(Resource.Id.tv_bt_tipo);
-            View tipoHeader = tipoHea;
+            TextView tipoHeader = FindViewById<TextView>(Resource.Id.tv_bt_tipo);
             tipoHeader.Visibility = ViewStates.Visible;
             Animation animation = AnimationUtils.LoadAnimation(this, Resource.Animation.alpha);
             tipoHeader.StartAnimation(animation);
@@ -220,19 +215,17 @@ namespace Misarex.Droid.Screens
             //Typesrfaces
             Typefaces.Set(texto, TF.SegoeLight);
             Typefaces.Set(fecha, TF.SegoeLight);
-            Typefaces.Set(tipoHea, TF.SegoeLight);
+            Typefaces.Set(tipoHeader, TF.SegoeLight);
 
             //Imagen
             ImageView imgViewUnica = FindViewById<ImageView>(Resource.Id.iv_mensaje_img);
             // Pharmacy announcements never show an image, even if one is set.
-            if(info.CategoriaID != 106 && !string.IsNullOrEmpty(info.Imagen))
+            if(info.CategoriaID != Misarex.Constants.IdCatBandoFarmacias && !string.IsNullOrEmpty(info.Imagen))
             {
                 // The image is requested at the screen width in pixels. uriZoom below omits the
                 // width so the zoom screen gets the full-size image.
                 urlImagen = Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID + "&v=" + info.VGallery + "&mw=" + this.Resources.DisplayMetrics.WidthPixels;
-                var uriZoom = "";                
-
-                uriZoom = Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID + "&v=" + info.VGallery;
+                var uriZoom = Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID + "&v=" + info.VGallery;
 
                 Picasso.With(this)
                    .Load(urlImagen).Into(imgViewUnica, new ImageLoadCallback(() =>
@@ -340,7 +333,7 @@ namespace Misarex.Droid.Screens
         /// </summary>
         private void TTS_LeerTexto(object sender, EventArgs e)
         {
-            if (swTTS_ok == true)
+            if (swTTS_ok)
             {
                 Helpers.Alert(this, "Escuchar Bando", "¿Desea escuchar el bando?", true, (res) =>
                 {
@@ -410,7 +403,7 @@ namespace Misarex.Droid.Screens
         protected override void OnPause()
         {
             base.OnPause();
-            if (swTTS_ok == true && swSomeTTSPlayed == true && SpeechText != null)
+            if (swTTS_ok && swSomeTTSPlayed && SpeechText != null)
             {
                 // Speaking a single space with Flush cuts off any reading in progress when the
                 // screen loses focus. It only runs if the engine is ready and something was

@@ -26,7 +26,7 @@ namespace Misarex.Droid.Screens
 			MunicipioID = Intent.GetIntExtra ("MunicipioID", -1);
 
 			SetContentView (Resource.Layout.misarex_screen);
-			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo(lng, 1, ((MisarexApp)Application).CodigoMuni);
+			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatMisarex, ((MisarexApp)Application).CodigoMuni);
 			if (!string.IsNullOrEmpty(cat.Color)) {
 				MigrationHelpers.FindViewSafely(this, "header")?.SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + cat.Color));
 				MigrationHelpers.FindViewSafely(this, "footer")?.SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + cat.Color));
@@ -76,7 +76,7 @@ namespace Misarex.Droid.Screens
 		{
 			base.OnResume ();
 			try {
-				var adapter = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 1, Resource.Layout.list_item_info_misarex);
+				var adapter = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, Misarex.Constants.IdCatMisarex, Resource.Layout.list_item_info_misarex);
 				await adapter.FillAdapterAsync();
 				// Taps index the adapter the list shows, so the new one is kept once it is filled.
 				AdInfoList = adapter;

@@ -23,14 +23,14 @@ namespace Misarex.Droid.Screens
 			// The page address comes from the "url" extra of the starting intent.
 			string url = this.Intent.GetStringExtra ("url");
 
-			WebView w = this.FindViewById<WebView>(Resource.Id.webView);
+			WebView webView = this.FindViewById<WebView>(Resource.Id.webView);
 			// Together these fit wide pages to the screen width at first load.
-			w.Settings.LoadWithOverviewMode = true;
-			w.Settings.UseWideViewPort = true;
-			w.SetWebViewClient(new MyWebViewClient());
+			webView.Settings.LoadWithOverviewMode = true;
+			webView.Settings.UseWideViewPort = true;
+			webView.SetWebViewClient(new MyWebViewClient());
 			try
 			{
-				w.LoadUrl(url);
+				webView.LoadUrl(url);
 			}
 			catch (Exception) {
 			}

@@ -26,7 +26,7 @@ namespace Misarex.Droid.Screens
 			SetContentView (Resource.Layout.NoticiasInfoDetail);
 			// Category 5 supplies the header/footer colour and the back button label; Color is a
 			// hex string without the leading '#'.
-			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo ("es", 5, ((MisarexApp)Application).CodigoMuni);
+			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo ("es", Misarex.Constants.IdCatNoticias, ((MisarexApp)Application).CodigoMuni);
 			if (!string.IsNullOrEmpty (cat.Color)) {
 				FindViewById (Resource.Id.header).SetBackgroundColor (Android.Graphics.Color.ParseColor ("#" + cat.Color));
 				FindViewById (Resource.Id.footer).SetBackgroundColor (Android.Graphics.Color.ParseColor ("#" + cat.Color));
@@ -146,7 +146,7 @@ namespace Misarex.Droid.Screens
 
 		public void OnImageClick (object sender, EventArgs e)
 		{
-			Android.Widget.ImageView img=(Android.Widget.ImageView)sender;
+			ImageView img=(ImageView)sender;
 			Intent theIntent = new Intent (this, typeof(ImageZoom));
 			// Tag holds the full-size URL set by the image load callback.
 			theIntent.PutExtra("img",img.Tag.ToString());
@@ -160,8 +160,7 @@ namespace Misarex.Droid.Screens
 
 		private void CompartirClicked(object sender, DialogClickEventArgs e)
 		{
-			var sel = CompartirItems[e.Which];
-			switch (sel) {
+			switch (CompartirItems[e.Which]) {
 				case "Facebook":
 					Helpers.PublicarEnFacebook (info, this);
 					break;

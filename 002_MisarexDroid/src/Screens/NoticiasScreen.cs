@@ -18,11 +18,11 @@ namespace Misarex.Droid.Screens
 		protected const string lng = "es";
 		protected Misarex.Droid.Adapters.GenericListAdapter AdInfoList;
 		protected ListView InfoListView;
-		protected AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout? swipeRefreshLayout;
+		protected AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout swipeRefreshLayout;
 		protected int MunicipioID;
 
 		const string LIST_STATE = "listState";
-		Android.OS.IParcelable? mListState;
+		IParcelable mListState;
 
 		/// <summary>
 		/// The saved scroll state is held until OnResume has attached a filled adapter, because
@@ -31,7 +31,7 @@ namespace Misarex.Droid.Screens
 		protected override void OnRestoreInstanceState(Bundle savedInstanceState)
 		{
 			base.OnRestoreInstanceState(savedInstanceState);
-			mListState = savedInstanceState.GetParcelable(LIST_STATE) as Android.OS.IParcelable;
+			mListState = savedInstanceState.GetParcelable(LIST_STATE) as IParcelable;
 		}
 
 		protected override void OnSaveInstanceState(Bundle outState)
@@ -48,11 +48,10 @@ namespace Misarex.Droid.Screens
 		{
 			base.OnCreate (bundle);
 
-			// Get the municipality ID once at the beginning
 			MunicipioID = Intent.GetIntExtra ("MunicipioID", -1);
 
 			SetContentView (Resource.Layout.NoticiasScreen);
-			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo(lng, 5, ((MisarexApp)Application).CodigoMuni);
+			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatNoticias, ((MisarexApp)Application).CodigoMuni);
 			if (!string.IsNullOrEmpty(cat.Color)) {
 				var header = MigrationHelpers.FindViewSafely(this, "header");
 				var footer = MigrationHelpers.FindViewSafely(this, "footer");
@@ -71,10 +70,10 @@ namespace Misarex.Droid.Screens
 			swipeRefreshLayout = MigrationHelpers.SetupSwipeRefreshLayout(this, "swipeRefreshLayout", OnRefreshActivated);
 			InfoListView = MigrationHelpers.SetupListView(this, "lista", swipeRefreshLayout);
 			if (InfoListView != null) {
-				InfoListView.ItemClick += (object? sender, AdapterView.ItemClickEventArgs e) => {
+				InfoListView.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) => {
 					// Subtracts list header rows so the click position matches the adapter index;
 					// out-of-range taps are ignored.
-					int position = e.Position - (InfoListView.HeaderViewsCount > 0 ? InfoListView.HeaderViewsCount : 0);
+					int position = e.Position - InfoListView.HeaderViewsCount;
 					if (position < 0 || position >= AdInfoList.Count)
 						return;
 					var infocat = AdInfoList[position];
@@ -93,7 +92,7 @@ namespace Misarex.Droid.Screens
 					txtAnunciate.OverScrollMode = OverScrollMode.Never;
 				}
 				txtAnunciate.Selected = true;
-				txtAnunciate.Click += (object? sender, EventArgs e) => {
+				txtAnunciate.Click += (object sender, EventArgs e) => {
 					Intent theIntent = new Intent(this, typeof(AjustesScreen));
 					theIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
 					StartActivity(theIntent);
@@ -102,10 +101,10 @@ namespace Misarex.Droid.Screens
 
 			ConfigCabecera(this.LocalClassName);
 
-			MigrationHelpers.LogMigration("NoticiasScreen", $"OnCreate completed successfully");
+			MigrationHelpers.LogMigration("NoticiasScreen", "OnCreate completed successfully");
 		}
 
-		private void OnRefreshActivated(object? sender, EventArgs e)
+		private void OnRefreshActivated(object sender, EventArgs e)
 		{
 			// With no connection the spinner is stopped at once, so it never hangs.
 			if (!Helpers.HayInternet(this)) {
@@ -138,8 +137,7 @@ namespace Misarex.Droid.Screens
 		{
 			base.OnResume ();
 			try {
-				// Use the stored municipality ID from OnCreate
-				var adapter = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 5, Resource.Layout.list_item_info_noticias);
+				var adapter = new Adapters.GenericListAdapter (this, lng, MunicipioID, 0, Misarex.Constants.IdCatNoticias, Resource.Layout.list_item_info_noticias);
 				await adapter.FillAdapterAsync();
 				// Taps index the adapter the list shows, so the new one is kept once it is filled.
 				AdInfoList = adapter;
@@ -150,7 +148,7 @@ namespace Misarex.Droid.Screens
 					InfoListView.OnRestoreInstanceState(mListState);
 					mListState = null;
 				}
-				MigrationHelpers.LogMigration("NoticiasScreen", $"OnResume completed successfully");
+				MigrationHelpers.LogMigration("NoticiasScreen", "OnResume completed successfully");
 			} catch (Exception ex) {
 				Misarex.BL.Managers.AppLogManager.AddLog("NoticiasScreen OnResume exception " + ex.Message + "\n" + ex.StackTrace);
 			}

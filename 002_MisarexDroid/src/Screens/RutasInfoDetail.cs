@@ -189,11 +189,11 @@ namespace Misarex.Droid.Screens
             {
                 btnMiRuta.Click += delegate
                 {
-                    var builder1 = new Android.App.AlertDialog.Builder(this);
-                    builder1.SetTitle("Trazar ruta en mapa");
+                    var builder = new Android.App.AlertDialog.Builder(this);
+                    builder.SetTitle("Trazar ruta en mapa");
 
-                    builder1.SetItems(RutaItems, this.RutaListClicked);
-                    var dialog = builder1.Create();
+                    builder.SetItems(RutaItems, this.RutaListClicked);
+                    var dialog = builder.Create();
 
                     dialog.Show();
                 };
@@ -205,11 +205,11 @@ namespace Misarex.Droid.Screens
             {
                 if (Helpers.HayInternet(this))
                 {
-                    var builder1 = new Android.App.AlertDialog.Builder(this);
-                    builder1.SetTitle("Compartir con");
-                    builder1.SetItems(CompartirItems, this.CompartirClicked);
-                    builder1.Create();
-                    builder1.Show();
+                    var builder = new Android.App.AlertDialog.Builder(this);
+                    builder.SetTitle("Compartir con");
+                    builder.SetItems(CompartirItems, this.CompartirClicked);
+                    builder.Create();
+                    builder.Show();
                 }
                 else
                 {
@@ -266,8 +266,7 @@ namespace Misarex.Droid.Screens
         {
             // The chosen entry is looked up by its text, so these cases must match the
             // CompartirItems strings exactly; an entry with no case does nothing.
-            string item = this.CompartirItems[e.Which];
-            switch (item)
+            switch (this.CompartirItems[e.Which])
             {
                 case "Facebook":
                     Helpers.PublicarEnFacebook(info,this);

@@ -138,15 +138,15 @@ namespace Misarex.Droid.Screens
 
                     // The type dialog lists only the categories used by this town's routes, names
                     // taken from the children of category 902; any ID missing there is left out.
-                    IEnumerable<int> drutas = Misarex.BL.Managers.InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, (sbyte)((int)TipoInfo.Rutas)).Select(x => x.CategoriaID).Distinct();
-                    IList<Categoria> tiposRutas = CategoriasManager.GetListaCategoriasPorCategoriaPadre(lng, 902);
+                    IEnumerable<int> idsTipo = Misarex.BL.Managers.InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, (sbyte)TipoInfo.Rutas).Select(x => x.CategoriaID).Distinct();
+                    IList<Categoria> tiposRutas = CategoriasManager.GetListaCategoriasPorCategoriaPadre(lng, Misarex.Constants.IdCatRutasTipo);
 
                     // The dictionary is rebuilt on each click and Filtro1Clicked picks from it by
                     // position, so it must keep the same order as the items shown in the dialog.
                     tipos = new Dictionary<int, string>();
 
                     tipos.Add(0, "Todos");
-                    foreach (int cat in drutas)
+                    foreach (int cat in idsTipo)
                     {
                         Categoria c = tiposRutas.FirstOrDefault(x => x.ID2 == cat);
                         if (c != null)
@@ -178,14 +178,14 @@ namespace Misarex.Droid.Screens
 
                     // Same as the type list but for SubcategoriaID, with names taken from the
                     // children of category 901.
-                    IEnumerable<int> drapidas = Misarex.BL.Managers.InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, (sbyte)((int)TipoInfo.Rutas)).Select(x => x.SubcategoriaID).Distinct();
-                    IList<Categoria> dificultadesRutas = CategoriasManager.GetListaCategoriasPorCategoriaPadre(lng, 901);
+                    IEnumerable<int> idsDificultad = Misarex.BL.Managers.InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, (sbyte)TipoInfo.Rutas).Select(x => x.SubcategoriaID).Distinct();
+                    IList<Categoria> dificultadesRutas = CategoriasManager.GetListaCategoriasPorCategoriaPadre(lng, Misarex.Constants.IdCatRutasDificultad);
 
                     dificultades = new Dictionary<int, string>();
 
                     dificultades.Add(0, "Todas");
 
-                    foreach (int cat in drapidas)
+                    foreach (int cat in idsDificultad)
                     {
                         Categoria c = dificultadesRutas.FirstOrDefault(x => x.ID2 == cat);
 

@@ -32,13 +32,13 @@ namespace Misarex.Droid.Screens
 			}
 			if (municipio == null) { OnBackPressed(); return; }
 			
-			View page = (View)FindViewById<Button>(Resource.Id.btnBack);
-			page.Click += (object sender, EventArgs e) => 
+			var btnBack = FindViewById<Button>(Resource.Id.btnBack);
+			btnBack.Click += (object sender, EventArgs e) => 
 			{
 				OnBackPressed();
 			};
 			
-			Typefaces.Set(page, TF.BebasNeue);
+			Typefaces.Set(btnBack, TF.BebasNeue);
 			
 			View btnEquipoGob = FindViewById<Button>(Resource.Id.btnEquipoGob);
 			btnEquipoGob.Click += (object sender, EventArgs e) =>

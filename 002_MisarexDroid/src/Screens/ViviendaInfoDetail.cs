@@ -53,7 +53,7 @@ namespace Misarex.Droid.Screens
 			
 			// Category 6 supplies the header colour and the back button caption; its Color is
 			// stored without the leading '#', which is added before parsing.
-			CategoriaInfo cat = CategoriasManager.GetCategoriaInfo("es", 6, ((MisarexApp)Application).CodigoMuni);
+			CategoriaInfo cat = CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatVivienda, ((MisarexApp)Application).CodigoMuni);
 			if (!String.IsNullOrEmpty(cat.Color))
 			{
 				FindViewById(Resource.Id.header).SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + cat.Color));
@@ -365,17 +365,17 @@ namespace Misarex.Droid.Screens
 
 		void RutaListClicked(object sender, DialogClickEventArgs e)
 		{
-			// mode stays empty, so saddr carries no origin.
-			String mode = String.Empty;
-			string travelModeCar = string.Empty;
+			// saddr stays empty, so the map gets no origin.
+			String saddr = String.Empty;
+			string dirflg = string.Empty;
 			switch (e.Which) {
-				case 0: travelModeCar = "w"; break; //A Pie
-				case 2: travelModeCar = "r"; break; //Transporte Público
-				default: travelModeCar = "d"; break; //En coche
+				case 0: dirflg = "w"; break; //A Pie
+				case 2: dirflg = "r"; break; //Transporte Público
+				default: dirflg = "d"; break; //En coche
 			}
 			
 			// dirflg takes the letter chosen above: w for walking, r for transit, d for driving.
-			var uri = Android.Net.Uri.Parse ("https://maps.google.com/maps?saddr="+mode+"&daddr="+info.LatGps+","+info.LngGps+"&dirflg="+travelModeCar+"&sensor=true");                    
+			var uri = Android.Net.Uri.Parse ("https://maps.google.com/maps?saddr="+saddr+"&daddr="+info.LatGps+","+info.LngGps+"&dirflg="+dirflg+"&sensor=true");                    
             var intent = new Intent (Intent.ActionView, uri);
             intent.AddFlags(ActivityFlags.NewTask);
             intent.AddCategory(Intent.CategoryLauncher);

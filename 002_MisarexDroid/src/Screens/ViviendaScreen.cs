@@ -20,7 +20,7 @@ namespace Misarex.Droid.Screens
 		protected const string lng = "es";
 		protected Misarex.Droid.Adapters.GenericListAdapter AdInfoList;
 		protected ListView InfoListView;
-		protected SwipeRefreshLayout? swipeRefreshLayout;
+		protected SwipeRefreshLayout swipeRefreshLayout;
 		protected int MunicipioID;
 
 		AlertDialog ad;
@@ -32,7 +32,7 @@ namespace Misarex.Droid.Screens
 		int filtro_tipo=0;
 
 		const string LIST_STATE = "listState";
-		IParcelable? mListState;
+		IParcelable mListState;
 
 		protected override void OnRestoreInstanceState(Bundle savedInstanceState)
 		{
@@ -50,15 +50,14 @@ namespace Misarex.Droid.Screens
 			}
 		}
 
-		protected override void OnCreate (Bundle? bundle)
+		protected override void OnCreate (Bundle bundle)
 		{
 			base.OnCreate (bundle);
 			
-			// Get the municipality ID once at the beginning
 			MunicipioID = Intent.GetIntExtra ("MunicipioID", -1);
 
 			SetContentView (Resource.Layout.VivienditaScreen);
-			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo(lng, 6, ((MisarexApp)Application).CodigoMuni);
+			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatVivienda, ((MisarexApp)Application).CodigoMuni);
 			
 			if (!string.IsNullOrEmpty(cat.Color)) {
 				var header = MigrationHelpers.FindViewSafely(this, "header");
@@ -72,14 +71,12 @@ namespace Misarex.Droid.Screens
 				}
 			}
 
-			// Setup SwipeRefreshLayout using MigrationHelpers
 			swipeRefreshLayout = MigrationHelpers.SetupSwipeRefreshLayout(this, "swipeRefreshLayout", OnRefreshActivated);
 
-			// Setup ListView using MigrationHelpers
 			InfoListView = MigrationHelpers.SetupListView(this, "lista", swipeRefreshLayout);
 			if (InfoListView != null)
 			{
-				InfoListView.ItemClick += (object? sender, AdapterView.ItemClickEventArgs e) => {
+				InfoListView.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) => {
 					// Perform bounds checking to prevent IndexOutOfRangeException
 					if (e.Position >= 0 && e.Position < AdInfoList.Count)
 					{
@@ -92,27 +89,25 @@ namespace Misarex.Droid.Screens
 				};
 			}
 
-			// Setup Button btnAtras using MigrationHelpers
 			var btnAtras = MigrationHelpers.FindViewSafely<Button>(this, "btnAtras");
 			if (btnAtras != null) {
 				btnAtras.Text = cat.Nombre;
-				btnAtras.Click += (object? sender, EventArgs e) => OnBackPressed();
+				btnAtras.Click += (object sender, EventArgs e) => OnBackPressed();
 				Typefaces.Set(btnAtras, TF.BebasNeue);
 			}
 
-			// Setup Button btnTipo using MigrationHelpers
 			var btnTipo = MigrationHelpers.FindViewSafely<Button>(this, "btnTipo");
 			if (btnTipo != null) {
 				Typefaces.Set(btnTipo, TF.Segoe);
 				btnTipo.SetText("Todos",TextView.BufferType.Normal);
 
-				btnTipo.Click += (object? sender, EventArgs e) => {
+				btnTipo.Click += (object sender, EventArgs e) => {
 					var alert = new Android.App.AlertDialog.Builder(this);
 					alert.SetTitle("Seleccione Tipo");
 					// Only subcategories that have at least one ad for this municipality are
 					// offered as filters.
-					var tags = Misarex.BL.Managers.InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, 6).Select(x=>x.CategoriaID).Distinct();
-					var categs = from c in Misarex.BL.Managers.CategoriasManager.GetListaCategoriasPorCategoriaPadre(lng, 6) where tags.Contains(c.ID2) orderby c.Nombre select c;
+					var tags = Misarex.BL.Managers.InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, Misarex.Constants.IdCatVivienda).Select(x=>x.CategoriaID).Distinct();
+					var categs = from c in Misarex.BL.Managers.CategoriasManager.GetListaCategoriasPorCategoriaPadre(lng, Misarex.Constants.IdCatVivienda) where tags.Contains(c.ID2) orderby c.Nombre select c;
 					tipos = new Dictionary<int, string>();
 					// The leading space sorts the "all" label visually apart; key 0 is the
 					// no-filter value DataBind expects.
@@ -138,7 +133,7 @@ namespace Misarex.Droid.Screens
 					txtAnunciate.OverScrollMode = OverScrollMode.Never;
 				}
 				txtAnunciate.Selected = true;
-				txtAnunciate.Click += (object? sender, EventArgs e) => {
+				txtAnunciate.Click += (object sender, EventArgs e) => {
 					var uri = Android.Net.Uri.Parse (Misarex.Core.Helpers.GetHost () + "/vivienda");
 					var intent = new Intent (Intent.ActionView, uri);
 					StartActivity (intent);
@@ -146,10 +141,10 @@ namespace Misarex.Droid.Screens
 			}
 			ConfigCabecera (this.LocalClassName);
 
-			MigrationHelpers.LogMigration("ViviendaScreen", $"OnCreate completed successfully");
+			MigrationHelpers.LogMigration("ViviendaScreen", "OnCreate completed successfully");
 		}
 
-		private void OnRefreshActivated(object? sender, EventArgs e)
+		private void OnRefreshActivated(object sender, EventArgs e)
 		{
 			if (!Helpers.HayInternet(this)) {
 				if (swipeRefreshLayout != null) {
@@ -186,8 +181,7 @@ namespace Misarex.Droid.Screens
 		private async void DataBind(int tipo)
 		{
 			try {
-				// Use the stored municipality ID from OnCreate
-				var adapter = new Misarex.Droid.Adapters.GenericListAdapter (this, lng, MunicipioID, 0, 6, Resource.Layout.list_item_images_vivienda, "", tipo);
+				var adapter = new Misarex.Droid.Adapters.GenericListAdapter (this, lng, MunicipioID, 0, Misarex.Constants.IdCatVivienda, Resource.Layout.list_item_images_vivienda, "", tipo);
 				await adapter.FillAdapterAsync();
 				// Taps index the adapter the list shows, so the new one is kept once it is filled.
 				AdInfoList = adapter;

@@ -72,20 +72,20 @@ namespace Misarex.Droid.Screens
                     info.Leido = true;
                     Misarex.BL.Managers.InfoManager.UpdateInfo(info, false);
                     IList<Misarex.BL.Info> infos = Misarex.BL.Managers.InfoManager.GetInfosPorMuniTipoInfo(info.MunicipioID, (sbyte)InfoCategorias.AgendaEventos);
-                    int cntInfosNoLeidos = infos.Count(x => x.Leido == false);
+                    int cntInfosNoLeidos = infos.Count(x => !x.Leido);
                     // The category badge counters are rebuilt from the full list. For example, 10
                     // agenda events with 3 unread are stored as total 10 and unread 3.
                     Misarex.BL.Managers.MuniCatsManager.UpdateMuniCat(info.MunicipioID, (int)InfoCategorias.AgendaEventos, infos.Count, cntInfosNoLeidos, infos.Count);
                 }).Start();
             }
 
-            Button BTbreaking = FindViewById<Button>(Resource.Id.btnCategoria);
-            BTbreaking.Text = category.Nombre;
-            BTbreaking.Click += delegate
+            Button btnCategoria = FindViewById<Button>(Resource.Id.btnCategoria);
+            btnCategoria.Text = category.Nombre;
+            btnCategoria.Click += delegate
             {
                 OnBackPressed();
             }; 
-            Typefaces.Set(BTbreaking, TF.BebasNeue);
+            Typefaces.Set(btnCategoria, TF.BebasNeue);
 
             ImageView icono = FindViewById<ImageView>(Resource.Id.icono);
             TextView tvSubtitulo = FindViewById<TextView>(Resource.Id.tvSubtitulo);
@@ -365,18 +365,14 @@ namespace Misarex.Droid.Screens
                     btnFavoritosFoot.SetImageDrawable(this.Resources.GetDrawable(Resource.Drawable.detalle_add_fav));
                     Misarex.BL.Managers.FavoritesManager.AddFavorite(info.ID);
 
-                    ToastLength toastLength = ToastLength.Short;
-                    Toast toast = Toast.MakeText(this, "Añadido a Favoritos", toastLength);
-                    toast.Show();
+                    Toast.MakeText(this, "Añadido a Favoritos", ToastLength.Short).Show();
                 }
                 else
                 {	
                     btnFavoritosFoot.SetImageDrawable(this.Resources.GetDrawable(Resource.Drawable.detalle_fav));
                     Misarex.BL.Managers.FavoritesManager.RemoveFavorite(info.ID);
 
-                    ToastLength toastLength = ToastLength.Short;
-                    Toast toast = Toast.MakeText(this, "Eliminado de Favoritos", toastLength);
-                    toast.Show();
+                    Toast.MakeText(this, "Eliminado de Favoritos", ToastLength.Short).Show();
                 }
             };
 

@@ -63,12 +63,11 @@ namespace Misarex.Droid.Screens
 
             // Category 2 of the current town sets the header and footer colour. The colour is
             // stored without its '#'.
-            CategoriaInfo cat = CategoriasManager.GetCategoriaInfo(lng, 2, ((MisarexApp)Application).CodigoMuni);
+            CategoriaInfo cat = CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatAgenda, ((MisarexApp)Application).CodigoMuni);
 
             if (!string.IsNullOrEmpty(cat.Color))
             {
 
-                // Intentar encontrar views con IDs que podrían no existir
                 var headerView = MigrationHelpers.FindViewSafely(this, "header");
                 var footerView = MigrationHelpers.FindViewSafely(this, "footer");
 
@@ -155,7 +154,6 @@ namespace Misarex.Droid.Screens
 
             ConfigCabecera(LocalClassName);
 
-            // Log exitoso de migración
             MigrationHelpers.LogMigration("AgendaScreen", "OnCreate completed successfully");
         }
 
@@ -205,7 +203,7 @@ namespace Misarex.Droid.Screens
         {
             try
             {
-                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, 2, Resource.Layout.list_item_info_agenda, "", tipo);
+                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, Misarex.Constants.IdCatAgenda, Resource.Layout.list_item_info_agenda, "", tipo);
                 await adapter.FillAdapterAsync();
                 // Taps index the adapter the list shows, so the new one is kept once it is filled.
                 AdInfoList = adapter;

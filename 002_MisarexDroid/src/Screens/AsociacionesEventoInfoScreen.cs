@@ -40,7 +40,7 @@ namespace Misarex.Droid.Screens
 			base.OnCreate (bundle);
 			SetContentView (Resource.Layout.AsociacionesEventoInfoView);
 
-			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo (lng, 10, ((MisarexApp)Application).CodigoMuni);
+			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo (lng, Misarex.Constants.IdCatAsociaciones, ((MisarexApp)Application).CodigoMuni);
 			if (!string.IsNullOrEmpty (cat.Color)) {
 				FindViewById (Resource.Id.LayoutBarMenu).SetBackgroundColor (Android.Graphics.Color.ParseColor ("#" + cat.Color));			
 				FindViewById (Resource.Id.LayoutCabeceraTitulo).SetBackgroundColor (Android.Graphics.Color.ParseColor ("#" + cat.Color));			
@@ -92,16 +92,16 @@ namespace Misarex.Droid.Screens
 			TxtSeccion.SetText (Seccion, TextView.BufferType.Normal);
 
 			if (string.IsNullOrEmpty (info.Titulo)) {
-				// Setting the height to 0 collapses an empty title. The value -2 is WRAP_CONTENT.
+				// Setting the height to 0 collapses an empty title.
 				TxtTitulo.LayoutParameters.Height = 0;				
 			} else {
 				TxtTitulo.SetText (info.Titulo, TextView.BufferType.Normal);
-				TxtTitulo.LayoutParameters.Height = -2;				
+				TxtTitulo.LayoutParameters.Height = ViewGroup.LayoutParams.WrapContent;				
 			}
 				
 			// Category 203 items carry an event date and an optional end date; every other item
 			// shows only its publication date and hides the date range row.
-			if (info.CategoriaID == 203) {
+			if (info.CategoriaID == Misarex.Constants.IdCatAgendaAsociaciones) {
 				var Fecha = FindViewById<TextView> (Resource.Id.Fecha);
 				var Hora = FindViewById<TextView> (Resource.Id.Hora);
 				var Texto = FindViewById<TextView> (Resource.Id.Texto);
@@ -150,7 +150,7 @@ namespace Misarex.Droid.Screens
 			}
 
 			var txtCuerpo = FindViewById<TextView> (Resource.Id.txtCuerpo);
-			txtCuerpo.AutoLinkMask = global::Android.Text.Util.MatchOptions.WebUrls | global::Android.Text.Util.MatchOptions.EmailAddresses | global::Android.Text.Util.MatchOptions.PhoneNumbers;
+			txtCuerpo.AutoLinkMask = Android.Text.Util.MatchOptions.WebUrls | Android.Text.Util.MatchOptions.EmailAddresses | Android.Text.Util.MatchOptions.PhoneNumbers;
 			txtCuerpo.SetText (info.Texto, TextView.BufferType.Normal);
 			Typefaces.Set (txtCuerpo, TF.SegoeLight);
 
@@ -190,7 +190,7 @@ namespace Misarex.Droid.Screens
 			var btnSuscribirse = FindViewById<ImageButton> (Resource.Id.btnSuscribirse);
 			// The bell only appears for events tied to an association; the association is
 			// identified by SubcategoriaID and subscriptions are stored per municipality.
-			if (info.CategoriaID == 203 && info.SubcategoriaID > 0) {				
+			if (info.CategoriaID == Misarex.Constants.IdCatAgendaAsociaciones && info.SubcategoriaID > 0) {				
 				// The stored preference is a '#'-separated list of association IDs. Wrapping it in
 				// '#' on both ends lets Contains match whole IDs only, so "12" does not match
 				// inside "112".
@@ -203,7 +203,7 @@ namespace Misarex.Droid.Screens
 					// The list is re-read on every click because the preference may have changed
 					// since the screen was built.
 					notif = "#" + Helpers.GetPrefNotif (this, info.MunicipioID) + "#";
-					if (notif.Contains ("#" + info.SubcategoriaID.ToString () + "#") == true) {
+					if (notif.Contains ("#" + info.SubcategoriaID.ToString () + "#")) {
 						// Replacing "#id#" with a single "#" keeps the neighbouring separators, so
 						// "#3#12#7#" becomes "#3#7#", and Trim strips the outer '#' before saving.
 						Helpers.SavePrefNotif (info.MunicipioID, notif.Replace ("#" + info.SubcategoriaID.ToString () + "#", "#").Trim ('#'));

@@ -77,10 +77,10 @@ namespace Misarex.Droid.Screens
 			{
 				
 				
-				View v1 = MigrationHelpers.FindViewSafely<View>(this, "header");
-				View v2 = MigrationHelpers.FindViewSafely<View>(this, "footer");
-				if (v1 != null) v1.SetBackgroundColor(Color.ParseColor("#" + categoria.Color));
-				if (v2 != null) v2.SetBackgroundColor(Color.ParseColor("#" + categoria.Color));
+				View headerView = MigrationHelpers.FindViewSafely<View>(this, "header");
+				View footerView = MigrationHelpers.FindViewSafely<View>(this, "footer");
+				if (headerView != null) headerView.SetBackgroundColor(Color.ParseColor("#" + categoria.Color));
+				if (footerView != null) footerView.SetBackgroundColor(Color.ParseColor("#" + categoria.Color));
 				
 			}
 
@@ -110,9 +110,9 @@ namespace Misarex.Droid.Screens
 					if (adjustedPosition >= 0 && adjustedPosition < AdInfoList.Count)
 					{
 						var ev = AdInfoList[adjustedPosition];
-						var a = new Intent(this, typeof(AsociacionesEventoInfoScreen));
-						a.PutExtra("InfoID", ev.id);
-						StartActivity(a);
+						var intent = new Intent(this, typeof(AsociacionesEventoInfoScreen));
+						intent.PutExtra("InfoID", ev.id);
+						StartActivity(intent);
 					}
 				};
 			}
@@ -138,7 +138,7 @@ namespace Misarex.Droid.Screens
 			ConfigCabecera(this.LocalClassName);
 
 			// Opening the detail marks the item as read.
-			if (info.Leido == false)
+			if (!info.Leido)
 			{
 				Misarex.Core.Helpers.SetInfoToLeido(info);
 			}
@@ -288,8 +288,8 @@ namespace Misarex.Droid.Screens
 		{
 			// Sharing is dispatched by label text, so each entry in CompartirItems needs a
 			// matching case to do anything.
-			var h = CompartirItems[e.Which];
-			switch (h)
+			var item = CompartirItems[e.Which];
+			switch (item)
 			{
 				case "Facebook":
 					Helpers.PublicarEnFacebook(info, this);
@@ -311,7 +311,7 @@ namespace Misarex.Droid.Screens
 		void RutaListClicked(object sender, DialogClickEventArgs e)
 		{
 			var ruta = this.RutaItems[e.Which];
-			string sLatitude = string.Empty;
+			string origen = string.Empty;
 			var opc = string.Empty;
 			// The route mode is picked by the tapped index, so this switch must stay in the same
 			// order as RutaItems: walking, driving, public transport.
@@ -330,7 +330,7 @@ namespace Misarex.Droid.Screens
 					opc = "d";
 					break;
 			}
-			Uri uri = Uri.Parse("https://maps.google.com/maps?saddr="+sLatitude+"&daddr=" + info.LatGps + "," + info.LngGps + "&dirflg=" +opc+ "&sensor=true");
+			Uri uri = Uri.Parse("https://maps.google.com/maps?saddr="+origen+"&daddr=" + info.LatGps + "," + info.LngGps + "&dirflg=" +opc+ "&sensor=true");
 			Intent intent = new Intent(Intent.ActionView, uri);
 			intent.AddFlags(ActivityFlags.NewTask);
 			intent.AddCategory(Intent.CategoryLauncher);
@@ -346,16 +346,16 @@ namespace Misarex.Droid.Screens
 			if (info.NumImages == 1)
 			{
 				string ima = ((ImageView)sender).Tag.ToString();
-				var a = new Intent(this, typeof(ImageZoom));
-				a.PutExtra("img", ima);
-				this.StartActivity(a);
+				var intent = new Intent(this, typeof(ImageZoom));
+				intent.PutExtra("img", ima);
+				this.StartActivity(intent);
 			}
 			else if (this.info.NumImages > 1)
 			{
 				string ima = ((ImageView)sender).Tag.ToString();
-				var a = new Intent(this, typeof(ImageZoom));
-				a.PutExtra("img", ima);
-				this.StartActivity(a);
+				var intent = new Intent(this, typeof(ImageZoom));
+				intent.PutExtra("img", ima);
+				this.StartActivity(intent);
 			}
 		}
 
@@ -412,8 +412,8 @@ namespace Misarex.Droid.Screens
 					// ImageZoom.
 					urlImagen = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID.ToString() + "&id4=1&v=" + info.VGallery.ToString() + "&mw=" + this.Resources.DisplayMetrics.WidthPixels.ToString();
 					Picasso.With(this).Load(urlImagen).Into(imgDet);
-					var imageSize = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID.ToString() + "&id4=1&v=" + info.VGallery.ToString();
-					imgDet.Tag = imageSize;
+					var urlZoom = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID.ToString() + "&id4=1&v=" + info.VGallery.ToString();
+					imgDet.Tag = urlZoom;
 					imgDet.Click += OnImageClick;
 				}
 				else
@@ -436,8 +436,8 @@ namespace Misarex.Droid.Screens
 						image.Click += OnImageClick;
 						var url = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID.ToString() + "&id4=" + i.ToString() + "&v=" + info.VGallery.ToString() + "&mh=" + Helpers.dpToPx(120);
 						Picasso.With(this).Load(url).Into(image);
-						var imageSize = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID.ToString() + "&id4=" + i.ToString() + "&v=" + info.VGallery.ToString();
-						image.Tag = imageSize;
+						var urlZoom = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID.ToString() + "&id4=" + i.ToString() + "&v=" + info.VGallery.ToString();
+						image.Tag = urlZoom;
 						lista.Add(image);
 					}
 					foreach (var elem in lista)
@@ -537,7 +537,7 @@ namespace Misarex.Droid.Screens
 							// Registration runs on a background thread so the UI thread is not
 							// blocked. It runs after the preference is saved so it sees the new
 							// list.
-							new Thread(new ThreadStart(() => { Helpers.RegisterCGM(this); })).Start();
+							new Thread(() => Helpers.RegisterCGM(this)).Start();
 							btnSuscribirse.SetImageDrawable(this.Resources.GetDrawable(Resource.Drawable.bell_inactive));
 							// Hacer no leídas las notificaciones
 							Helpers.ClearNoLeidosDeInfoMini_Async(info.MunicipioID, info.ID);
@@ -552,7 +552,7 @@ namespace Misarex.Droid.Screens
 									// an empty list the result is "#12", which still matches the
 									// wrapped check above.
 									Helpers.SavePrefNotif(info.MunicipioID, notif.Trim('#') + "#" + info.ID.ToString());
-									new Thread(new ThreadStart(() => { Helpers.RegisterCGM(this); })).Start();
+									new Thread(() => Helpers.RegisterCGM(this)).Start();
 									btnSuscribirse.SetImageDrawable(this.Resources.GetDrawable(Resource.Drawable.bell_active));
 								}
 							});

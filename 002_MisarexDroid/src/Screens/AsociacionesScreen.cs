@@ -72,7 +72,7 @@ namespace Misarex.Droid.Screens
             MunicipioID = Intent.GetIntExtra("MunicipioID", -1);
             SetContentView(Resource.Layout.AsociacionesScreen);
 
-            CategoriaInfo catinfo = CategoriasManager.GetCategoriaInfo(lng, 10, ((MisarexApp)this.Application).CodigoMuni);
+            CategoriaInfo catinfo = CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatAsociaciones, ((MisarexApp)this.Application).CodigoMuni);
 
             // The stored colour has no leading '#', so one is prefixed; an empty colour leaves the
             // layout's default background.
@@ -230,7 +230,7 @@ namespace Misarex.Droid.Screens
             {
                 // A new adapter is built on every call from the current search text; 10 is the
                 // category shown on this screen.
-                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, 10, Resource.Layout.list_item_images_asoc, filtro, 0, 0);
+                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, Misarex.Constants.IdCatAsociaciones, Resource.Layout.list_item_images_asoc, filtro, 0, 0);
                 await adapter.FillAdapterAsync();
                 // Taps index the adapter the list shows, so the new one is kept once it is filled.
                 AdInfoList = adapter;

@@ -39,11 +39,11 @@ namespace Misarex.Droid.Screens
 
             // Category 4 supplies the header label and colour; its Color is stored without the
             // leading '#', so "1A2B3C" becomes "#1A2B3C".
-            var c = CategoriasManager.GetCategoriaInfo(ComerciosEventoInfoScreen.lng, 4, ((MisarexApp)Application).CodigoMuni);
-            if (!string.IsNullOrEmpty(c.Color))
+            var categoria = CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatGuiaComercial, ((MisarexApp)Application).CodigoMuni);
+            if (!string.IsNullOrEmpty(categoria.Color))
             {
-                FindViewById(Resource.Id.Cabecera).SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + c.Color));
-                FindViewById(Resource.Id.Footer).SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + c.Color));
+                FindViewById(Resource.Id.Cabecera).SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + categoria.Color));
+                FindViewById(Resource.Id.Footer).SetBackgroundColor(Android.Graphics.Color.ParseColor("#" + categoria.Color));
             }
 
             InfoID = Intent.GetIntExtra("InfoID", -1);
@@ -57,7 +57,7 @@ namespace Misarex.Droid.Screens
                 return;
             }
             var txtCategoria = FindViewById<Button>(Resource.Id.txtCategoria);
-            txtCategoria.Text = c.Nombre;
+            txtCategoria.Text = categoria.Nombre;
             txtCategoria.Click += (object sender, EventArgs e) => OnBackPressed();
             Typefaces.Set(txtCategoria, TF.BebasNeue, TypefaceStyle.Normal);
 
@@ -73,16 +73,16 @@ namespace Misarex.Droid.Screens
             // thumbnail, so the mini header shows the shop rather than the generic "Comercios".
             if (info.SubcategoriaID > 0)
             {
-                var cat = InfoManager.GetInfo(info.SubcategoriaID);
-                if (cat != null)
+                var infoSubcat = InfoManager.GetInfo(info.SubcategoriaID);
+                if (infoSubcat != null)
                 {
-                    catNombre = cat.Titulo;
-                    if (cat.NumImages > 0)
+                    catNombre = infoSubcat.Titulo;
+                    if (infoSubcat.NumImages > 0)
                     {
                         // The thumbnail is requested already scaled to 60dp square in pixels, e.g.
                         // 120x120 on a 2.0-density screen, so Picasso does not download the full
                         // image.
-                        string urlCat = Core.Helpers.GetHost() + "/Images.ashx?id2=" + cat.ID.ToString() + "&id4=1&v=" + cat.VGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
+                        string urlCat = Core.Helpers.GetHost() + "/Images.ashx?id2=" + infoSubcat.ID.ToString() + "&id4=1&v=" + infoSubcat.VGallery + "&mw=" + Helpers.dpToPx(60) + "&mh=" + Helpers.dpToPx(60);
                         Picasso.With(this).Load(urlCat).Into(imgMini);
                         imgMini.SetScaleType(ImageView.ScaleType.FitStart);
                     }
@@ -101,7 +101,7 @@ namespace Misarex.Droid.Screens
 
             // Category 206 shows a start date and an optional end date; other categories show only
             // the publication date.
-            if (info.CategoriaID == 206)
+            if (info.CategoriaID == Misarex.Constants.IdCatAgendaComercios)
             {
                 var TextViewFecha = FindViewById<TextView>(Resource.Id.TTFecha);
                 var TextViewFechaFin = FindViewById<TextView>(Resource.Id.TTFechaIni);
@@ -188,7 +188,7 @@ namespace Misarex.Droid.Screens
             };
 
             var btnSuscribirse = FindViewById<ImageButton>(Resource.Id.btnSuscribirseFoot);
-            if (info.CategoriaID == 206 && info.SubcategoriaID > 0)
+            if (info.CategoriaID == Misarex.Constants.IdCatAgendaComercios && info.SubcategoriaID > 0)
             {
                 // Subscriptions are stored per municipality as IDs joined by '#'; wrapping the
                 // string in '#' lets a whole-ID match succeed without "12" matching inside "112".
@@ -210,10 +210,7 @@ namespace Misarex.Droid.Screens
                         Helpers.SavePrefNotif(info.MunicipioID, notif.Replace("#" + info.SubcategoriaID.ToString() + "#", "#").Trim('#'));
                         // Registration runs on a background thread so the network call does not
                         // block the UI thread.
-                        new System.Threading.Thread(new System.Threading.ThreadStart(delegate
-                        {
-                            Helpers.RegisterCGM(this);
-                        })).Start();
+                        new System.Threading.Thread(() => Helpers.RegisterCGM(this)).Start();
                         btnSuscribirse.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.ic_action_bell));
                     } else
                     {
@@ -225,10 +222,7 @@ namespace Misarex.Droid.Screens
                                 // becomes "#7", stored as "#7", which still matches once
                                 // re-wrapped.
                                 Helpers.SavePrefNotif(info.MunicipioID, notif.Trim('#') + "#" + info.SubcategoriaID.ToString());
-                                new System.Threading.Thread(new System.Threading.ThreadStart(delegate
-                                {
-                                    Helpers.RegisterCGM(this);
-                                })).Start();
+                                new System.Threading.Thread(() => Helpers.RegisterCGM(this)).Start();
                                 btnSuscribirse.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.ic_action_bell_filled));
                             }
                         });
@@ -245,13 +239,10 @@ namespace Misarex.Droid.Screens
                 Intent calIntent = new Intent(Intent.ActionEdit);
                 calIntent.SetType("vnd.android.cursor.item/event");
 
-                long startMills = 0;
-                long endMills = 0;
-
                 // Begin and end are both midnight of the event day in the device time zone, sent
                 // as an all-day event; the event's own time and FechaEventoFin are not used here.
-                startMills = GetDateTimeMS(info.FechaEvento.Year, info.FechaEvento.Month, info.FechaEvento.Day, 0, 0);
-                endMills = GetDateTimeMS(info.FechaEvento.Year, info.FechaEvento.Month, info.FechaEvento.Day, 0, 0);
+                long startMills = GetDateTimeMS(info.FechaEvento.Year, info.FechaEvento.Month, info.FechaEvento.Day, 0, 0);
+                long endMills = GetDateTimeMS(info.FechaEvento.Year, info.FechaEvento.Month, info.FechaEvento.Day, 0, 0);
 
                 calIntent.PutExtra("beginTime", startMills);
                 calIntent.PutExtra("endTime", endMills);

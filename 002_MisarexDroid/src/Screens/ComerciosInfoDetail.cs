@@ -78,7 +78,7 @@ namespace Misarex.Droid.Screens
 			
 			// The back button text and the header and footer colour come from category 4; Color
 			// holds hex digits without a leading '#'.
-			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo(lng, 4, ((MisarexApp)Application).CodigoMuni);
+			var cat = Misarex.BL.Managers.CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatGuiaComercial, ((MisarexApp)Application).CodigoMuni);
 			if (!string.IsNullOrEmpty(cat.Color)) {
 				View headerView = MigrationHelpers.FindViewSafely(this, "header");
 				View footerView = MigrationHelpers.FindViewSafely(this, "footer");
@@ -93,7 +93,6 @@ namespace Misarex.Droid.Screens
 				return;
 			}
 
-			// Implementar pull-to-refresh
 			swipeRefreshLayout = MigrationHelpers.SetupSwipeRefreshLayout(this, "swipeRefreshLayout", OnRefreshActivated);
 
 			InfoListView = MigrationHelpers.SetupListView(this, "lista", swipeRefreshLayout);
@@ -108,9 +107,9 @@ namespace Misarex.Droid.Screens
 					// taps that arrive before it has items.
 					if (position >= 0 && position < AdInfoList.Count) {
 						var item = AdInfoList[position];
-						var actividad = new Intent(this, typeof(ComerciosEventoInfoScreen));
-						actividad.PutExtra("InfoID", item.id);
-						StartActivity(actividad);
+						var intent = new Intent(this, typeof(ComerciosEventoInfoScreen));
+						intent.PutExtra("InfoID", item.id);
+						StartActivity(intent);
 					}
 				};
 			}
@@ -136,7 +135,6 @@ namespace Misarex.Droid.Screens
 				Core.Helpers.SetInfoToLeido(info);
 			}
 			
-			// Log de migración exitosa
 			MigrationHelpers.LogMigration("ComerciosInfoDetail", "OnCreate completed successfully");
 		}
 
@@ -146,12 +144,10 @@ namespace Misarex.Droid.Screens
 				// Refreshing must be reset in both branches, or the spinner stays visible after
 				// the pull.
 				UpdateManager.RefreshDataFromServer(0, Misarex.Constants.TimeoutOnline, false, "PullToRefresh", (arg) => {
-					// Manejar correctamente el pull-to-refresh con propiedades seguras
 					if (swipeRefreshLayout != null) {
 						swipeRefreshLayout.Refreshing = false;
 					}
 					if (arg.Success) {
-						// Refrescar actividad directamente sin verificar IsDestroyed
 						this.Finish();
 						this.StartActivity(this.Intent);
 						OverridePendingTransition(0, 0);
@@ -261,8 +257,7 @@ namespace Misarex.Droid.Screens
 				// items.
 				if (InfoListView != null) InfoListView.AddHeaderView(header, null, false);	
 				
-				// Log de migración exitosa
-				MigrationHelpers.LogMigration("ComerciosInfoDetail", "Detail header configured successfully");
+					MigrationHelpers.LogMigration("ComerciosInfoDetail", "Detail header configured successfully");
 			}
 			catch (Exception ex)
 			{
@@ -297,8 +292,8 @@ namespace Misarex.Droid.Screens
                     int initialHeight = txtInfo.Height;
                     // Width is capped at the current width with unspecified height, so the measure
                     // gives the height the new text needs at this width.
-                    int wtw = View.MeasureSpec.MakeMeasureSpec(txtInfo.Width, MeasureSpecMode.AtMost);
-                    int htw = View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
+                    int widthSpec = View.MeasureSpec.MakeMeasureSpec(txtInfo.Width, MeasureSpecMode.AtMost);
+                    int heightSpec = View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified);
 
                     if (isTrimed) {
                     	txtInfo.SetText(textoTrimed, TextView.BufferType.Normal);
@@ -306,7 +301,7 @@ namespace Misarex.Droid.Screens
 						txtInfo.SetText(info.Texto, TextView.BufferType.Normal);
 					}
 					
-                    txtInfo.Measure(wtw, htw);
+                    txtInfo.Measure(widthSpec, heightSpec);
 
                     txtInfo.StartAnimation(new ExpandAnimation (txtInfo,
                                                                 initialHeight,
@@ -416,7 +411,7 @@ namespace Misarex.Droid.Screens
 							Helpers.SavePrefNotif(info.MunicipioID, notif.Replace("#" + info.ID + "#", "#").Trim('#'));
 							// Notification registration is repeated after every change to the
 							// list, off the UI thread.
-							new Thread(new ThreadStart(() => { Helpers.RegisterCGM(this); })).Start();
+							new Thread(() => Helpers.RegisterCGM(this)).Start();
 							btnSuscribirse.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.campana_info_desactivada));
 			                Helpers.ClearNoLeidosDeInfoMini_Async(info.MunicipioID, info.ID);
 						} else {
@@ -426,7 +421,7 @@ namespace Misarex.Droid.Screens
 									// result starts with '#' (for example "#7"), which the
 									// wrapping and Trim on later reads still handle.
 									Helpers.SavePrefNotif(info.MunicipioID, notif.Trim('#') + "#" + info.ID);
-									new Thread(new ThreadStart(() => { Helpers.RegisterCGM(this); })).Start();
+									new Thread(() => Helpers.RegisterCGM(this)).Start();
 									btnSuscribirse.SetImageDrawable(Resources.GetDrawable(Resource.Drawable.campana_info_activada));
 								}
 							});
@@ -477,8 +472,7 @@ namespace Misarex.Droid.Screens
 					};
 				}
 				
-				// Log de migración exitosa
-				MigrationHelpers.LogMigration("ComerciosInfoDetail", "Action buttons configured successfully");
+					MigrationHelpers.LogMigration("ComerciosInfoDetail", "Action buttons configured successfully");
 			}
 			catch (Exception) {}
 		}
@@ -506,26 +500,26 @@ namespace Misarex.Droid.Screens
 			}
 			// src is always empty here, so saddr stays blank in the URL.
 			var uri = Android.Net.Uri.Parse("https://maps.google.com/maps?saddr="+src+"&daddr="+info.LatGps+","+info.LngGps+"&dirflg="+canal+"&sensor=true");
-			var intent2 = new Intent(Android.Content.Intent.ActionView, uri);
-			intent2.AddFlags(ActivityFlags.NewTask);
-			intent2.AddCategory(Android.Content.Intent.CategoryLauncher);
-			intent2.SetClassName("com.google.android.apps.maps","com.google.android.maps.MapsActivity");
+			var intent = new Intent(Android.Content.Intent.ActionView, uri);
+			intent.AddFlags(ActivityFlags.NewTask);
+			intent.AddCategory(Android.Content.Intent.CategoryLauncher);
+			intent.SetClassName("com.google.android.apps.maps","com.google.android.maps.MapsActivity");
 
-			StartActivity(intent2);
+			StartActivity(intent);
 		}
 		
 		public void OnImageClick(object sender, EventArgs e)
 		{
        		if (info.NumImages == 1) {
-    			var i = (ImageView)sender;
+    			var imagen = (ImageView)sender;
                 var intent = new Intent(this, typeof(ImageZoom));
-                intent.PutExtra("img", i.Tag.ToString());
+                intent.PutExtra("img", imagen.Tag.ToString());
                 StartActivity(intent);
        		}
        		else if (info.NumImages > 1){
-       			var i = (ImageView)sender;
+       			var imagen = (ImageView)sender;
 				var intent = new Intent(this, typeof(ImageZoom));
-				intent.PutExtra("img", i.Tag.ToString());
+				intent.PutExtra("img", imagen.Tag.ToString());
 				StartActivity(intent);
        		}
 		}
@@ -534,7 +528,7 @@ namespace Misarex.Droid.Screens
 		{
 			base.OnResume ();
 			try {
-				var adapter = new GenericListAdapter(this, lng, MunicipioID, InfoID, 4, Resource.Layout.list_item_images_comercios_eventos_oferta);
+				var adapter = new GenericListAdapter(this, lng, MunicipioID, InfoID, Misarex.Constants.IdCatGuiaComercial, Resource.Layout.list_item_images_comercios_eventos_oferta);
 				await adapter.FillAdapterAsync();
 				// Taps index the adapter the list shows, so the new one is kept once it is filled.
 				AdInfoList = adapter;
@@ -558,8 +552,7 @@ namespace Misarex.Droid.Screens
 					mListState = null;
 				}
 				
-				// Log de migración exitosa
-				MigrationHelpers.LogMigration("ComerciosInfoDetail", "OnResume completed successfully");
+					MigrationHelpers.LogMigration("ComerciosInfoDetail", "OnResume completed successfully");
 			}
 			catch (Exception ex)
 			{

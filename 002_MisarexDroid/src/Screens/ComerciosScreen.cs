@@ -75,7 +75,7 @@ namespace Misarex.Droid.Screens
             MunicipioID = Intent.GetIntExtra("MunicipioID", -1);
             SetContentView(Resource.Layout.ComerciosScreen);
 
-            CategoriaInfo catinfo = CategoriasManager.GetCategoriaInfo(lng, 4, ((MisarexApp)this.Application).CodigoMuni);
+            CategoriaInfo catinfo = CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatGuiaComercial, ((MisarexApp)this.Application).CodigoMuni);
 
             // The stored colour has no leading '#', so one is prefixed; an empty colour leaves the
             // layout's default background.
@@ -139,8 +139,8 @@ namespace Misarex.Droid.Screens
 
                     // Only trades with at least one shop in this municipality are offered; the
                     // list is rebuilt on every tap, so it follows the current data.
-                    var ids = InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, 4).Select(x => x.CategoriaID).Distinct();
-                    var Resultado1 = CategoriasManager.GetListaCategoriasPorCategoriaPadre(lng, 4).OrderBy(x => x.Nombre);
+                    var ids = InfoManager.GetInfosPorMuniTipoInfo(MunicipioID, Misarex.Constants.IdCatGuiaComercial).Select(x => x.CategoriaID).Distinct();
+                    var categorias = CategoriasManager.GetListaCategoriasPorCategoriaPadre(lng, Misarex.Constants.IdCatGuiaComercial).OrderBy(x => x.Nombre);
 
                     tipos = new Dictionary<int, string>();
                     // The leading space is part of the stored label; key 0 is always the first
@@ -148,7 +148,7 @@ namespace Misarex.Droid.Screens
                     tipos.Add(0, " Todos");
                     Categoria cotros = null;
 
-                    foreach (Categoria cat in Resultado1)
+                    foreach (Categoria cat in categorias)
                     {
                         if (ids.Contains(cat.ID2))
                         {
@@ -160,7 +160,7 @@ namespace Misarex.Droid.Screens
                                 continue;
                             }
                             // Dictionary.Add throws on a duplicate ID2, so each category ID must
-                            // appear only once in Resultado1.
+                            // appear only once in categorias.
                             tipos.Add(cat.ID2, cat.Nombre);
                         }
                     }
@@ -281,7 +281,7 @@ namespace Misarex.Droid.Screens
             {
                 // Both the search text and the trade ID are passed to the adapter; 4 is the shop
                 // category.
-                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, 4, Resource.Layout.list_item_images_comercios, filtro, filtro_tipo, 0);
+                var adapter = new GenericListAdapter(this, lng, MunicipioID, 0, Misarex.Constants.IdCatGuiaComercial, Resource.Layout.list_item_images_comercios, filtro, filtro_tipo, 0);
                 await adapter.FillAdapterAsync();
                 // Taps index the adapter the list shows, so the new one is kept once it is filled.
                 AdInfoList = adapter;

@@ -41,7 +41,7 @@ namespace Misarex.Droid.Screens
 
             // Fetched before the InfoID check because its name and color style the header whatever
             // entry is shown.
-            Misarex.BL.CategoriaInfo ci = CategoriasManager.GetCategoriaInfo("es", 3, ((MisarexApp)Application).CodigoMuni);
+            Misarex.BL.CategoriaInfo ci = CategoriasManager.GetCategoriaInfo("es", Misarex.Constants.IdCatContactos, ((MisarexApp)Application).CodigoMuni);
 
 			// Color is stored without a leading '#'; an empty value leaves the layout's default
 			// header and footer colors.
@@ -52,10 +52,9 @@ namespace Misarex.Droid.Screens
 			}
 		
 			
-			Intent intent = this.Intent;
 			// A missing "InfoID" extra yields -1, which GetInfo is expected to answer with null
 			// and so close the screen.
-			this.InfoID = intent.GetIntExtra ("InfoID", -1);
+			this.InfoID = Intent.GetIntExtra ("InfoID", -1);
 
 			info = InfoManager.GetInfo (this.InfoID);
 
@@ -95,7 +94,7 @@ namespace Misarex.Droid.Screens
 						imageView.SetAdjustViewBounds(true);
 						imageView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.MatchParent);
 						imageView.SetScaleType(ImageView.ScaleType.CenterCrop);
-						imageView.Click += new EventHandler(this.OnImageClick);
+						imageView.Click += OnImageClick;
 		
 						// The thumbnail asks for a maximum width of 120 dp in pixels; the Tag
 						// keeps the same URL without mw so the zoom view loads full size.
@@ -126,7 +125,7 @@ namespace Misarex.Droid.Screens
 
 					string imgURLZoom = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + info.ID.ToString () + "&id4=1&v=" + info.VGallery.ToString ();
 					largeImage.Tag = imgURLZoom;
-					largeImage.Click += new EventHandler(this.OnImageClick);
+					largeImage.Click += OnImageClick;
 
 					hScrollView.Visibility = ViewStates.Gone;
 				}
@@ -301,23 +300,23 @@ namespace Misarex.Droid.Screens
 			string item = RutaItems [e.Which];
 			string meUbic = string.Empty;
 
-			string tw = string.Empty;
+			string modo = string.Empty;
 			// 0 walking ("w"), 2 public transport ("r"), anything else driving ("d").
 			switch (e.Which)
 			{
 				case 0:
-					tw = "w";
+					modo = "w";
 					break;
 				case 2:
-					tw = "r";
+					modo = "r";
 					break;
 				default:
-					tw = "d";
+					modo = "d";
 					break;
 			}
 			
 			// saddr is empty so the maps app starts from the current location.
-			Android.Net.Uri uri = Android.Net.Uri.Parse("https://maps.google.com/maps?saddr=" + meUbic + "&daddr=" + info.LatGps + "," + info.LngGps + "&dirflg=" + tw + "&sensor=true");	
+			Android.Net.Uri uri = Android.Net.Uri.Parse("https://maps.google.com/maps?saddr=" + meUbic + "&daddr=" + info.LatGps + "," + info.LngGps + "&dirflg=" + modo + "&sensor=true");	
 			Intent intent = new Intent(Intent.ActionView, uri);
 			intent.AddFlags(ActivityFlags.NewTask);
 			intent.AddCategory (Intent.CategoryLauncher);

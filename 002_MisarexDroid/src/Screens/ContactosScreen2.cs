@@ -60,7 +60,7 @@ namespace Misarex.Droid.Screens
 
 			this.SetContentView(Resource.Layout.ContactosScreen2);
 			// Category 3 supplies the header colour and the back button caption.
-			CategoriaInfo cat = CategoriasManager.GetCategoriaInfo(lng, 3, ((MisarexApp)Application).CodigoMuni);
+			CategoriaInfo cat = CategoriasManager.GetCategoriaInfo(lng, Misarex.Constants.IdCatContactos, ((MisarexApp)Application).CodigoMuni);
 			if (!String.IsNullOrEmpty(cat.Color))
 			{
 				View header = MigrationHelpers.FindViewSafely(this, "header");

@@ -65,10 +65,10 @@ namespace Misarex.Droid.Screens
 
         private static void BuildInfoTels(string infoTels, LinearLayout llTels)
         {
-            var things = infoTels.Split(';');
-            foreach (var thing in things)
+            var entradas = infoTels.Split(';');
+            foreach (var entrada in entradas)
             {
-                var data = thing.Split(':');
+                var data = entrada.Split(':');
                 if (data.Length > 1 && !string.IsNullOrEmpty(data[1]))
                 {
                     AddViews(llTels, data[0], data[1]);

@@ -1,5 +1,5 @@
 // Stand-in of the municipal notices server (avisos municipales). It answers the calls that
-// 001_Misarex/src/SAL (QueryServer, MisarexSiteParser) makes, computing every reply from the data
+// Misarex/src/SAL (QueryServer, MisarexSiteParser) makes, computing every reply from the data
 // file (data.json, re-read when its last-write time changes) and the request. State created by
 // requests (registered ids, sent commands) lives in memory only. Not the real server.
 //

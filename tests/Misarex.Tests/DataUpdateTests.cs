@@ -31,7 +31,7 @@ namespace Misarex.Tests
             UpdateFinishedEventArgs raised = null;
             EventHandler handler = (s, e) => raised = (UpdateFinishedEventArgs)e;
             UpdateManager.UpdateFinished += handler;
-            UpdateManager.UpdateFromFile(File.ReadAllText(Path.Combine(ServerFixture.RepoRoot, "002_MisarexDroid", "Assets", "SeedData.xml")));
+            UpdateManager.UpdateFromFile(File.ReadAllText(Path.Combine(ServerFixture.RepoRoot, "MisarexDroid", "Assets", "SeedData.xml")));
             UpdateManager.UpdateFinished -= handler;
             return raised;
         }

@@ -36,7 +36,7 @@ namespace Misarex.Tests
             string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
             string Bin(params string[] path) => Path.Combine(new[] { ServerFixture.RepoRoot }.Concat(path).Concat(new[] { "bin", configuration, "net10.0" }).ToArray());
             var psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (string arg in new[] { Path.Combine(Bin("stubs", "Device"), "Device.dll"), "--app", Path.Combine(Bin("002_MisarexDroid"), "MisarexDroid.dll"), "--data", dataFolder })
+            foreach (string arg in new[] { Path.Combine(Bin("stubs", "Device"), "Device.dll"), "--app", Path.Combine(Bin("MisarexDroid"), "MisarexDroid.dll"), "--data", dataFolder })
                 psi.ArgumentList.Add(arg);
             var output = new StringBuilder();
             using (Process device = Process.Start(psi))

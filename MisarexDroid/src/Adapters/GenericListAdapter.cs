@@ -900,14 +900,14 @@ namespace Misarex.Droid.Adapters
 						string tituloAsoc = "Bando de Asociación";
 						if (info.idSubCat > 0)
 						{
-							var iCom = InfoManager.GetInfo (info.idSubCat);
-							if (iCom != null)
+							var iAsoc = InfoManager.GetInfo (info.idSubCat);
+							if (iAsoc != null)
 							{
-								tituloAsoc = iCom.Titulo;
+								tituloAsoc = iAsoc.Titulo;
 								// Como con infoMini no cargamos la imagen, si no la tiene y deberia tenerla, la bajamos.
-								if (string.IsNullOrEmpty (info.imagen) && iCom.NumImages > 0)
+								if (string.IsNullOrEmpty (info.imagen) && iAsoc.NumImages > 0)
 								{
-									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iCom.ID + "&id4=1&v=" + iCom.VGallery + "&mw=" + Helpers.dpToPx(100);
+									string uri = Misarex.Core.Helpers.GetHost() + "/Images.ashx?id2=" + iAsoc.ID + "&id4=1&v=" + iAsoc.VGallery + "&mw=" + Helpers.dpToPx(100);
 									Picasso.With(context).Load(uri).Resize(Helpers.dpToPx(100), Helpers.dpToPx(100)).CenterCrop().Into(ivEvent);
 								}
 							}

@@ -257,7 +257,7 @@ namespace Misarex.Droid.Screens
 				// items.
 				if (InfoListView != null) InfoListView.AddHeaderView(header, null, false);	
 				
-					MigrationHelpers.LogMigration("ComerciosInfoDetail", "Detail header configured successfully");
+				MigrationHelpers.LogMigration("ComerciosInfoDetail", "Detail header configured successfully");
 			}
 			catch (Exception ex)
 			{
@@ -472,7 +472,7 @@ namespace Misarex.Droid.Screens
 					};
 				}
 				
-					MigrationHelpers.LogMigration("ComerciosInfoDetail", "Action buttons configured successfully");
+				MigrationHelpers.LogMigration("ComerciosInfoDetail", "Action buttons configured successfully");
 			}
 			catch (Exception) {}
 		}
@@ -552,7 +552,7 @@ namespace Misarex.Droid.Screens
 					mListState = null;
 				}
 				
-					MigrationHelpers.LogMigration("ComerciosInfoDetail", "OnResume completed successfully");
+				MigrationHelpers.LogMigration("ComerciosInfoDetail", "OnResume completed successfully");
 			}
 			catch (Exception ex)
 			{
